@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class DelegateManager : MonoBehaviour 
+{
+	void Start () 
+	{
+	 
+	}
+	 
+	void Update () 
+	{
+	}
+}
