@@ -3,7 +3,6 @@ using UnityEngine;
 using FrameWork;
 using NetworkExtentions;
     
-public delegate void AlertPopupEventDelegate();
 public delegate UnityEngine.Object AssetLoaderDelegate( string path, System.Type type );
 public delegate void CollisionDelegate( Collision other );
 public delegate void CommonItemNotSelected();

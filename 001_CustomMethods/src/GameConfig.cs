@@ -5,7 +5,9 @@ public enum TargetStoreTypes
 	APPSTORE,
 	PLAYSTORE,
 	YANDEX,
-	WEBSITE
+	WEBSITE,
+	GOOGLEPLAY = PLAYSTORE,
+	TSTORE
 };
 
 public class GameConfig 
@@ -17,6 +19,7 @@ public class GameConfig
     public static bool jalsatoSandBox = false;
     public static string jalsatoConsumerKey = string.Empty;
     public static string jalsatoConsumerSecret = string.Empty;
+    public static string JALSATO_APP_ID = string.Empty;
     public static TargetStoreTypes currentStore = TargetStoreTypes.APPSTORE;
 
     public static bool showReviewBonusPopup = false;

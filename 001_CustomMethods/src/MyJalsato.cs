@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public class MyJalsato {
 	
 	public static string lastPaymentID;
-	public static User user;
+	public static Jalsato.User user;
 	
 	public static ValueChangedDelegate OnValueChanged = new ValueChangedDelegate( delegate(string key, object value) {});
 	
@@ -49,7 +49,7 @@ public class MyJalsato {
 					MyJalsato.ShowTitleBar();
 					SoundManager.PlayBgm("A_Title");
 				}
-		        Jalsato.Authorizer.DirectLogin( delegate(User user)
+		        Jalsato.Authorizer.DirectLogin( delegate(Jalsato.User user)
 		        {
 					if(user == null)
 					{
@@ -94,7 +94,7 @@ public class MyJalsato {
 		            ServerLoading.Hide();
 		            UnityEngine.Debug.LogError(onFailure);
 		        }
-		        ,User.UserGrade.ALL);
+		        ,Jalsato.User.UserGrade.ALL);
 		    },
 		    // TSAV only login src, do NOT modify
 		    // failure
@@ -113,7 +113,7 @@ public class MyJalsato {
 		else{
 	        if(!Jalsato.Authorizer.IsAuthorized())
 	        {
-	        Jalsato.Authorizer.DirectLogin (delegate(User user)
+	        Jalsato.Authorizer.DirectLogin (delegate(Jalsato.User user)
 	        {
 				
 					if(user == null)
@@ -160,7 +160,7 @@ public class MyJalsato {
 	            ServerLoading.Hide();
 	            UnityEngine.Debug.LogError(onFailure);
 	        }
-	        ,User.UserGrade.ALL);
+	        ,Jalsato.User.UserGrade.ALL);
 	        }
 		}
     }
@@ -192,7 +192,7 @@ public class MyJalsato {
 	});
 	}
 	
-	private static void JalsatoLoginSucceed(User user)
+	private static void JalsatoLoginSucceed(Jalsato.User user)
 	{
 		UnityEngine.Debug.Log("ID : " +user.userName);
 		UnityEngine.Debug.Log("Login OK");
@@ -420,7 +420,7 @@ public class MyJalsato {
 	{
 		if(Application.platform == RuntimePlatform.IPhonePlayer   ||Application.platform == RuntimePlatform.Android)
 		{
-			User localUser = Platform.GetLocalUser();
+			Jalsato.User localUser = Platform.GetLocalUser();
 			
 			friends = new List<UnityEngine.SocialPlatforms.IUserProfile>();
             Debug.Log("LoadFriend : " + friends.Count);
@@ -440,7 +440,7 @@ public class MyJalsato {
 		Debug.Log("CallFriend start : "  + start + " PageSize : "  +pageSize + " total : "  +total);
         Debug.Log("CallFriend friend count : "  + friends.Count);
 		
-		User localUser = Platform.GetLocalUser();
+		Jalsato.User localUser = Platform.GetLocalUser();
 		
 		localUser.LoadFriendsGalrevia(new System.Action<bool>((bool success) =>{
 			
@@ -471,9 +471,9 @@ public class MyJalsato {
 		
 		if(Application.platform == RuntimePlatform.IPhonePlayer   ||Application.platform == RuntimePlatform.Android)
 		{	
-			User localUser = Platform.GetLocalUser();
+			Jalsato.User localUser = Platform.GetLocalUser();
 			
-			User.LoadIgnoredUserIds(localUser.id, (string[] success) =>{
+			Jalsato.User.LoadIgnoredUserIds(localUser.id, (string[] success) =>{
 				
 	            if(success != null)
 	            {

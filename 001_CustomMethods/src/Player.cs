@@ -32,7 +32,7 @@ public class Player
     [NetIgnore]
     private List<GameFriendInfo> myFriends;
 
-    [NetIgnore]
+    [field: NetIgnore]
     public event ValueChangedDelegate OnValueChanged = delegate(string a, object b) { };
 
 	public Player(){

@@ -610,7 +610,7 @@ public class ShipT9 : MonoBehaviour, IUnitShootee, IUnitShooter
     public void Dot(int ap, IUnitShooter shooter, string type, int count, float period, EffectType effectType = EffectType.ATTACKED)
     {
         var dot = gameObject.AddComponent<Dot>();
-        dot.Init(shooter: shooter, target: this, type: type, ap: ap, count: count, period: period, effectType: effectType);
+        dot.Init(shooter: shooter, target: this, type: type, damage: ap, count: count, period: period, effectType: effectType);
     }
 
     public void Heal(int ap, IUnitShooter shooter, EffectType type = EffectType.CURE, string secondEffect = null)

@@ -2,13 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-public enum ColliderType
-{
-	Sphere,
-	Cube,
-	Capsule
-}
-
 [NetSerializable]
 public class StageData
 {

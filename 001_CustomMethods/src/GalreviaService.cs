@@ -1,0 +1,4 @@
+// The game's service namespace; SupporterController imports it.
+namespace Galrevia.Service
+{
+}

@@ -1,0 +1,300 @@
+// Stand-in for the rest of the JALSATO Platform SDK: sign-in answers with the device's local user (no friends),
+// the wallet answers unpaid, and the SDK's dialogs, widget, dashboard and social extras are inert.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+namespace Jalsato
+{
+	public class User : ILocalUser
+	{
+		public enum UserGrade
+		{
+			ALL,
+		}
+
+		internal User(string id, string userName)
+		{
+			this.id = id;
+			this.userName = userName;
+			friends = new IUserProfile[0];
+		}
+
+		public string id { get; private set; }
+		public string userName { get; private set; }
+		public Texture2D image { get { return null; } }
+		public IUserProfile[] friends { get; private set; }
+
+		public void LoadFriends(Action<bool> callback)
+		{
+			if (callback != null)
+				callback(true);
+		}
+
+		public void LoadFriendsGalrevia(Action<bool> callback, int startIndex, int count)
+		{
+			if (callback != null)
+				callback(true);
+		}
+
+		public static void LoadIgnoredUserIds(string userId, Action<string[]> onSuccess, Action<string> onFailure)
+		{
+			if (onSuccess != null)
+				onSuccess(new string[0]);
+		}
+
+		public static void LoadUser(string userId, Action<User> onSuccess, Action<string> onFailure)
+		{
+			User local = Platform.GetLocalUser();
+			if (userId == local.id)
+			{
+				if (onSuccess != null)
+					onSuccess(local);
+			}
+			else if (onFailure != null)
+				onFailure("user not found: " + userId);
+		}
+	}
+
+	public static class Platform
+	{
+		static User localUser;
+
+		// The device's own user: an id made on first use and kept in PlayerPrefs, named after the system account.
+		public static User GetLocalUser()
+		{
+			if (localUser == null)
+			{
+				string id = PlayerPrefs.GetString("Jalsato.LocalUserId", "");
+				if (id == "")
+				{
+					id = Guid.NewGuid().ToString("N");
+					PlayerPrefs.SetString("Jalsato.LocalUserId", id);
+				}
+				localUser = new User(id, Environment.UserName);
+			}
+			return localUser;
+		}
+
+		// Deliberately inert: there are no device notifications here.
+		public static void SetNotificationEnabled(bool enabled)
+		{
+		}
+
+		public static void SetLocalNotificationEnabled(bool enabled)
+		{
+		}
+	}
+
+	public static class Authorizer
+	{
+		static string accessToken;
+		static string accessTokenSecret;
+
+		public static bool IsAuthorized()
+		{
+			return accessToken != null;
+		}
+
+		public static void Login(Action<User> onSuccess, Action<string> onFailure)
+		{
+			accessToken = Guid.NewGuid().ToString("N");
+			accessTokenSecret = Guid.NewGuid().ToString("N");
+			if (onSuccess != null)
+				onSuccess(Platform.GetLocalUser());
+		}
+
+		public static void DirectLogin(Action<User> onSuccess, Action<string> onFailure, User.UserGrade grade)
+		{
+			Login(onSuccess, onFailure);
+		}
+
+		public static void DirectLogout(Action<bool> onSuccess, Action<string> onFailure)
+		{
+			accessToken = null;
+			accessTokenSecret = null;
+			if (onSuccess != null)
+				onSuccess(true);
+		}
+
+		public static string GetOAuthAccessToken()
+		{
+			return accessToken;
+		}
+
+		public static string GetOAuthAccessTokenSecret()
+		{
+			return accessTokenSecret;
+		}
+	}
+
+	public class PaymentItem
+	{
+		public readonly string itemId;
+		public readonly string itemName;
+		public readonly int unitPrice;
+		public readonly int quantity;
+		public readonly string imageUrl;
+		public readonly string description;
+
+		public PaymentItem(string itemId, string itemName, int unitPrice, int quantity)
+			: this(itemId, itemName, unitPrice, quantity, null, null)
+		{
+		}
+
+		public PaymentItem(string itemId, string itemName, int unitPrice, int quantity, string imageUrl, string description)
+		{
+			this.itemId = itemId;
+			this.itemName = itemName;
+			this.unitPrice = unitPrice;
+			this.quantity = quantity;
+			this.imageUrl = imageUrl;
+			this.description = description;
+		}
+	}
+
+	public static class Wallet
+	{
+		// Set only by a test: while true the wallet pays every request. Nothing in the start or the game sets it.
+		public static bool PayForTest;
+
+		static readonly HashSet<string> payments = new HashSet<string>();
+
+		// Opens, then answers unpaid (cancelled) unless a test made it pay, then closes.
+		public static void RequestPayment(List<PaymentItem> items, string message, string callbackUrl, Action<string> onSuccess, Action<string> onFailure, Action onOpened, Action onClosed)
+		{
+			if (onOpened != null)
+				onOpened();
+			if (PayForTest)
+			{
+				string paymentId = Guid.NewGuid().ToString("N");
+				payments.Add(paymentId);
+				if (onSuccess != null)
+					onSuccess(paymentId);
+			}
+			else if (onFailure != null)
+				onFailure("payment cancelled by user");
+			if (onClosed != null)
+				onClosed();
+		}
+
+		public static void VerifyPayment(string paymentId, Action<string> onSuccess, Action<string> onFailure)
+		{
+			if (paymentId != null && payments.Contains(paymentId))
+			{
+				if (onSuccess != null)
+					onSuccess(paymentId);
+			}
+			else if (onFailure != null)
+				onFailure("unknown payment: " + paymentId);
+		}
+	}
+
+	public enum WidgetPosition
+	{
+		BottomCenter,
+	}
+
+	// Deliberately inert: the SDK's title bar widget is only drawn.
+	public static class Widget
+	{
+		public static void Show(WidgetPosition position, bool expandable, bool expanded)
+		{
+		}
+
+		public static void Dismiss()
+		{
+		}
+	}
+
+	// Deliberately inert: the SDK's dialogs are never shown, so they neither open nor close.
+	public static class InviteDialog
+	{
+		public static void Show(Hashtable parameters, Action<string> onOpened, Action<string> onClosed)
+		{
+		}
+	}
+
+	public class RequestDialog
+	{
+		public Hashtable parameters;
+
+		public void Show(Action<string> onOpened, Action<string> onClosed)
+		{
+		}
+	}
+
+	public static class Dashboard
+	{
+		public static void Launch(Hashtable param)
+		{
+		}
+	}
+
+	// Deliberately inert: achievements, scores and leaderboards live on the SDK's server; calls get no answer.
+	public class Achievement : IAchievement
+	{
+		public string id { get; set; }
+
+		public static void LoadAchievements(Action<IAchievement[]> callback)
+		{
+		}
+
+		public void ReportProgress(Action<bool> callback)
+		{
+		}
+	}
+
+	public class AchievementDescription : IAchievementDescription
+	{
+		public static void LoadAchievementDescriptions(Action<IAchievementDescription[]> callback)
+		{
+		}
+	}
+
+	public class Score : IScore
+	{
+		public string leaderboardID { get; set; }
+		public long value { get; set; }
+
+		public void ReportScore(Action<bool> callback)
+		{
+		}
+	}
+
+	public static class Leaderboard
+	{
+		public static void LoadScores(string leaderboardId, UserScope userScope, TimeScope timeScope, int startIndex, int count, Action<IScore[]> callback)
+		{
+		}
+	}
+
+	// The object the Android plug-in answers to. Deliberately inert beyond that: there is no plug-in here, so no
+	// answer ever comes and the callbacks are not kept.
+	public class JalsatoReceiver : MonoBehaviour
+	{
+		static JalsatoReceiver receiver;
+		int lastKey;
+
+		public static JalsatoReceiver Receiver
+		{
+			get
+			{
+				if (receiver == null)
+				{
+					GameObject go = new GameObject("JalsatoReceiver");
+					DontDestroyOnLoad(go);
+					receiver = go.AddComponent<JalsatoReceiver>();
+				}
+				return receiver;
+			}
+		}
+
+		public string AddCallback(Action<string> onSuccess, Action<string> onFailure)
+		{
+			return (++lastKey).ToString();
+		}
+	}
+}
