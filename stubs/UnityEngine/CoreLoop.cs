@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -48,6 +49,9 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
+			// While a request is on the way, game time keeps pace with real time, so its timeout means what it says.
+			if (coroutines.Any(c => c.wait is WWW && !((WWW)c.wait).isDone))
+				Thread.Sleep((int)(Time.step * 1000));
 			Time.Advance();
 			List<MonoBehaviour> behaviours = Running();
 			foreach (MonoBehaviour behaviour in behaviours)
