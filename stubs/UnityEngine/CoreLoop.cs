@@ -107,7 +107,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in GameObject.all.ToList())
-				if (go.transform.parentTransform == null)
+				if (!go.destroyed && go.transform.parentTransform == null)
 					Object.DestroyImmediate(go);
 			invocations.Clear();
 			destroyAt.Clear();
