@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Plugins")]
+[assembly: InternalsVisibleTo("Game")]
 
 namespace UnityEngine
 {

@@ -1,0 +1,47 @@
+// The engine's part for the first scene, Intro: the objects of the scene that the game's code looks up, with
+// their inspector values.
+using UnityEngine;
+
+namespace Game
+{
+	public static class Intro
+	{
+		public const string Version = "1.0";
+
+		public static void Load(string serverURL)
+		{
+			GameObject camera = new GameObject("UI Camera");
+			camera.tag = "UICamera";
+			camera.AddComponent<Camera>();
+			camera.AddComponent<UICamera>();
+			new GameObject("Localization").AddComponent<Localization>().startingLanguage = "jp";
+			new GameObject("NetworkManager").AddComponent<NetworkManager>();
+
+			GameObject notice = new GameObject("GameNotice");
+			notice.transform.parent = camera.transform;
+			notice.transform.localPosition = new Vector3(Screen.width, 0f, 0f);
+			GameObject textList = new GameObject("TextList");
+			textList.transform.parent = notice.transform;
+			new GameObject("Text").AddComponent<UILabel>().transform.parent = textList.transform;
+			GameObject ok = new GameObject("BtnOK");
+			ok.transform.parent = notice.transform;
+			ok.AddComponent<UIEventListener>();
+			ok.AddComponent<BoxCollider>();
+
+			GameObject version = new GameObject("Version");
+			version.AddComponent<UILabel>();
+			version.transform.parent = camera.transform;
+
+			// Inspector values are in place before Awake, as Unity loads them with the scene.
+			GameObject title = new GameObject("Title");
+			title.SetActive(false);
+			Title3DController controller = title.AddComponent<Title3DController>();
+			controller.serverURL = serverURL;
+			controller.version = Version;
+			controller.targetStore = TargetStoreTypes.APPSTORE;
+			controller.VersionObject = version;
+			title.SetActive(true);
+			Application.loadedLevelName = "Intro";
+		}
+	}
+}
