@@ -46,6 +46,8 @@ namespace GameServer
 		{
 			listener.Prefixes.Add(prefix);
 			data = DataFile.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameData.txt"));
+			// The game's own rules that the server applies (a battle's crystals) read the tables through GameData.instance.
+			GameData.SetInstance(data);
 			levels = Fields.Get<Dictionary<long, PlayerData>>(data, "playerLevelTable");
 			items = Fields.Get<Dictionary<string, ItemData>>(data, "itemDatas");
 			bagSize = Fields.Get<Dictionary<string, int>>(data, "priceTable")["bagsize"];
