@@ -168,7 +168,6 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static int frameCount { get; private set; }
 		public static int renderedFrameCount { get { return frameCount; } }
-		public static float realtimeSinceStartup { get { return frameCount * step; } }
 
 		internal static void Advance()
 		{

@@ -459,12 +459,6 @@ namespace UnityEngine
 				behaviour.Message(methodName, args);
 		}
 
-		internal void BroadcastMessage(string methodName, object value)
-		{
-			foreach (GameObject go in Subtree().Where(go => go.activeInHierarchy).ToList())
-				go.SendMessage(methodName, value);
-		}
-
 		public static GameObject Find(string name)
 		{
 			if (!name.Contains("/"))
@@ -490,11 +484,6 @@ namespace UnityEngine
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			return PlayerLoop.Scene().FirstOrDefault(go => go.tagValue == tag);
-		}
-
-		internal static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return PlayerLoop.Scene().Where(go => go.tagValue == tag).ToArray();
 		}
 
 		internal override void DestroyNow()

@@ -76,11 +76,6 @@ namespace UnityEngine
 			return scale == 0f ? 0f : value / scale;
 		}
 
-		internal Vector3 TransformDirection(Vector3 direction)
-		{
-			return rotation * direction;
-		}
-
 		public Transform Find(string name)
 		{
 			Transform current = this;
@@ -148,11 +143,6 @@ namespace UnityEngine
 			Quaternion turn = Quaternion.AngleAxis(angle, axis);
 			position = point + turn * (position - point);
 			rotation = turn * rotation;
-		}
-
-		internal void Translate(Vector3 translation)
-		{
-			position += TransformDirection(translation);
 		}
 	}
 }
