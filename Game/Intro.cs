@@ -8,8 +8,10 @@ namespace Game
 	{
 		public const string Version = "1.0";
 
+		// Places the scene, and again whenever the game loads "Intro", as Unity reloads the scene.
 		public static void Load(string serverURL)
 		{
+			Application.scenes["Intro"] = () => Load(serverURL);
 			GameObject camera = new GameObject("UI Camera");
 			camera.tag = "UICamera";
 			camera.AddComponent<Camera>();

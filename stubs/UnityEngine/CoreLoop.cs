@@ -115,6 +115,7 @@ namespace UnityEngine
 			pendingLoad = null;
 			Time.Reset();
 			Application.loadedLevelName = "";
+			Application.scenes.Clear();
 		}
 
 		static void Resume(Func<Coroutine, bool> ready)
@@ -336,13 +337,19 @@ namespace UnityEngine
 			}
 		}
 
-		// Scenes are not written: a loaded scene holds only the objects kept across the load.
+		// Scenes are not written: a loaded scene holds the objects kept across the load, and what the start or a
+		// test places for it here, by the scene's name.
+		public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+
 		public static void LoadLevel(string levelName)
 		{
 			foreach (GameObject go in GameObject.all.ToList())
 				if (!go.destroyed && go.transform.parentTransform == null && !go.keepOnLoad && !go.isTemplate)
 					Object.DestroyImmediate(go);
 			loadedLevelName = levelName;
+			Action place;
+			if (scenes.TryGetValue(levelName, out place))
+				place();
 		}
 
 		public static AsyncOperation LoadLevelAsync(string levelName)

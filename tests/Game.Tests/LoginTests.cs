@@ -20,6 +20,7 @@ namespace Game.Tests
 			PlayerLoop.Reset();
 			LoginManager.Logout();
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "GameTests");
+			File.Delete(Path.Combine(Application.persistentDataPath, "battle"));
 			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 			free.Start();
 			port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -128,6 +129,30 @@ namespace Game.Tests
 			Assert.True(PlayerLoop.RunUntil(InTown, 10f));
 			Assert.False(File.Exists(file));
 			Assert.Equal(3500, Player.GetPlayer().GP);
+		}
+
+		[Fact]
+		public void SequenceErrorReturnsToTheTitleAndANewLoginWorks()
+		{
+			StartServer();
+			Login();
+			Assert.True(PlayerLoop.RunUntil(InTown, 10f));
+			GameObject camera = new GameObject("UI Camera");
+			camera.tag = "UICamera";
+			camera.AddComponent<Camera>();
+
+			// The same account logs in elsewhere: the server numbers the account's calls anew.
+			object[] login = { null, 0, "captain@players.example", "captain", "", "", "", "" };
+			new WebClient().UploadData("http://127.0.0.1:" + port + "/gateway.php", NetworkManager.EncPacket("LoginService.login", login));
+			NetworkManager.Call<Player>(p => { }, "PlayerService.load");
+			Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("UI Camera/NotifyPopup(Clone)") != null, 5f));
+			PlayerLoop.Run(0.5f);
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup(Clone)/YES"));
+			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "Intro" && GameObject.Find("Title"), 5f));
+
+			Login();
+			Assert.True(PlayerLoop.RunUntil(InTown, 10f));
+			Assert.Equal(3000, Player.GetPlayer().GP);
 		}
 	}
 }
