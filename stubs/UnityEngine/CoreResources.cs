@@ -52,6 +52,17 @@ namespace UnityEngine
 			return asset;
 		}
 
+		// Places a scene written in the prefab format, one root line a scene object (paths start at the scene's
+		// objects): what the scene would hold once loaded.
+		public static void PlaceScene(string file)
+		{
+			IEnumerable<string> objects = File.ReadAllLines(file).Where(l => l.Trim().Length > 0).Select(l => "  " + l);
+			GameObject scene = Object.Instantiate(Prefab.Parse(new[] { "Scene:" }.Concat(objects).ToArray()));
+			foreach (Transform child in scene.transform.Cast<Transform>().ToList())
+				child.parent = null;
+			Object.DestroyImmediate(scene);
+		}
+
 		internal static GameObject Template(string name)
 		{
 			GameObject go = new GameObject(name);

@@ -557,6 +557,32 @@ namespace UnityEngine
 	public struct Bounds
 	{
 		public Vector3 size { get; set; }
+		internal Vector3 center;
+
+		Vector3 Min { get { return center - size * 0.5f; } }
+		Vector3 Max { get { return center + size * 0.5f; } }
+
+		// The distance along the ray at which it enters the box (0 from inside), by the slab method.
+		internal bool IntersectRay(Ray ray, out float distance)
+		{
+			float near = 0f, far = Mathf.Infinity;
+			float[] origin = { ray.origin.x, ray.origin.y, ray.origin.z }, direction = { ray.direction.x, ray.direction.y, ray.direction.z };
+			float[] min = { Min.x, Min.y, Min.z }, max = { Max.x, Max.y, Max.z };
+			for (int axis = 0; axis < 3; axis++)
+			{
+				if (direction[axis] == 0f)
+				{
+					if (origin[axis] < min[axis] || origin[axis] > max[axis])
+						near = Mathf.Infinity;
+					continue;
+				}
+				float a = (min[axis] - origin[axis]) / direction[axis], b = (max[axis] - origin[axis]) / direction[axis];
+				near = Mathf.Max(near, Mathf.Min(a, b));
+				far = Mathf.Min(far, Mathf.Max(a, b));
+			}
+			distance = near;
+			return near <= far;
+		}
 	}
 
 	public struct Ray

@@ -1,46 +1,60 @@
 // Stand-in for Unity's physics: colliders, rigidbodies, raycasts and layers.
-// Inert: nothing is simulated and raycasts answer nothing (false, with an empty hit); bodies and colliders store their values.
+// Raycasts test enabled colliders' world bounds (boxes around their shapes), nearest first; nothing is simulated.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public static class Physics
 	{
+		// Unity's default mask: every layer but "Ignore Raycast".
+		const int DefaultRaycastLayers = ~(1 << 2);
+
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
 		public static bool Raycast(Ray ray)
 		{
-			return false;
+			RaycastHit hitInfo;
+			return Raycast(ray, out hitInfo);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
-			hitInfo = new RaycastHit();
-			return false;
+			return Raycast(ray, out hitInfo, Mathf.Infinity);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
-			hitInfo = new RaycastHit();
-			return false;
+			return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers);
 		}
 
+		// The nearest enabled collider of the mask's layers whose world bounds the ray meets within the distance.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
-			return false;
+			foreach (Collider collider in PlayerLoop.Active<Collider>())
+			{
+				RaycastHit hit;
+				if ((layerMask & (1 << collider.gameObject.layer)) != 0 && collider.Raycast(ray, out hit, distance))
+				{
+					hitInfo = hit;
+					distance = hit.distance;
+				}
+			}
+			return hitInfo.collider != null;
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
 		{
-			return false;
+			RaycastHit hitInfo;
+			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
 		}
 	}
 
 	public struct RaycastHit
 	{
-		public Collider collider { get; }
+		public Collider collider { get; internal set; }
 		public Vector3 point { get; set; }
+		internal float distance;
 	}
 
 	public struct LayerMask
@@ -67,7 +81,33 @@ namespace UnityEngine
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = new RaycastHit();
-			return false;
+			float entry;
+			if (!enabled || !Bounds.IntersectRay(ray, out entry) || entry > distance)
+				return false;
+			hitInfo = new RaycastHit { collider = this, point = ray.origin + ray.direction * entry, distance = entry };
+			return true;
+		}
+
+		// The collider's shape in its object's space, as a box.
+		internal virtual Vector3 Center { get { return Vector3.zero; } }
+		internal virtual Vector3 Size { get { return Vector3.one; } }
+
+		// The world box around the shape: its eight corners through the hierarchy's scale, rotation and position.
+		internal Bounds Bounds
+		{
+			get
+			{
+				Vector3 min = Vector3.one * Mathf.Infinity, max = min * -1f;
+				for (int corner = 0; corner < 8; corner++)
+				{
+					Vector3 p = Center + Vector3.Scale(Size * 0.5f, new Vector3((corner & 1) * 2 - 1, (corner & 2) - 1, (corner & 4) / 2 - 1));
+					for (Transform t = transform; t != null; t = t.parent)
+						p = t.localPosition + t.localRotation * Vector3.Scale(t.localScale, p);
+					min = new Vector3(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y), Mathf.Min(min.z, p.z));
+					max = new Vector3(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y), Mathf.Max(max.z, p.z));
+				}
+				return new Bounds { center = (min + max) * 0.5f, size = max - min };
+			}
 		}
 	}
 
@@ -75,12 +115,18 @@ namespace UnityEngine
 	{
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
+
+		internal override Vector3 Center { get { return center; } }
+		internal override Vector3 Size { get { return size; } }
 	}
 
 	public class SphereCollider : Collider
 	{
 		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
+
+		internal override Vector3 Center { get { return center; } }
+		internal override Vector3 Size { get { return Vector3.one * radius * 2f; } }
 	}
 
 	public class CapsuleCollider : Collider
@@ -88,8 +134,12 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
+
+		internal override Vector3 Center { get { return center; } }
+		internal override Vector3 Size { get { return new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f); } }
 	}
 
+	// The mesh's own bounds are not kept: a mesh collider is a unit box.
 	public class MeshCollider : Collider
 	{
 		public bool convex { get; set; }

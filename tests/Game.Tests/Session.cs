@@ -1,0 +1,50 @@
+// A player of the stand-in game server, logged in as LoginTests do; the scenes the game loads are placed from
+// Scenes/<scene>.prefab, as the scene would hold them.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+
+namespace Game.Tests
+{
+	public class Session : IDisposable
+	{
+		public const string Captain = "captain@players.example";
+		public readonly GameServer.Server Server;
+		public readonly string Url;
+
+		public Session()
+		{
+			PlayerLoop.Reset();
+			LoginManager.Logout();
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "GameTests");
+			File.Delete(Path.Combine(Application.persistentDataPath, "battle"));
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			Url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+			free.Stop();
+			Intro.Load(Url + "gateway.php");
+			foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scenes"), "*.prefab"))
+				Application.scenes[Path.GetFileNameWithoutExtension(file)] = () => Resources.PlaceScene(file);
+			Server = new GameServer.Server(Url);
+			Server.Start();
+		}
+
+		public void Dispose()
+		{
+			Server.Stop();
+		}
+
+		// Logs in from the title and runs until the town is loaded and has started.
+		public void Login(string id = Captain)
+		{
+			PlayerLoop.Frame();
+			GUI.Type(id);
+			GUI.Press("Login");
+			if (!PlayerLoop.RunUntil(() => Application.loadedLevelName == "MainForNGUI", 10f))
+				throw new TimeoutException("no login");
+			PlayerLoop.Run(1f);
+		}
+	}
+}
