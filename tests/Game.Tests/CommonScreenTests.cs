@@ -1,5 +1,6 @@
 // The game's common screens run on the stand-in engine and plug-ins: popups from their prefabs, the loading bar,
 // scene loads, a coroutine-timed effect and an iTween callback.
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -13,7 +14,7 @@ namespace Game.Tests
 		public CommonScreenTests()
 		{
 			PlayerLoop.Reset();
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "GameTests");
+			Application.persistentDataPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameData");
 			uiCamera = new GameObject("UI Camera");
 			uiCamera.tag = "UICamera";
 			uiCamera.AddComponent<Camera>();

@@ -19,7 +19,7 @@ namespace Game.Tests
 		{
 			PlayerLoop.Reset();
 			LoginManager.Logout();
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "GameTests");
+			Application.persistentDataPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameData");
 			File.Delete(Path.Combine(Application.persistentDataPath, "battle"));
 			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 			free.Start();
