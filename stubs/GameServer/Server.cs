@@ -27,6 +27,8 @@ namespace GameServer
 		readonly Dictionary<string, Func<Account, Call, object>> calls;
 		readonly Dictionary<string, Account> players = new Dictionary<string, Account>();
 		readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();
+		// Friendships and requests: the left player asked the right one; accepted when they became friends.
+		readonly List<FriendRelation> relations = new List<FriendRelation>();
 		readonly GameData data;
 		readonly Dictionary<long, PlayerData> levels;
 		readonly Dictionary<string, ItemData> items;
@@ -60,7 +62,37 @@ namespace GameServer
 				{ "StageService.localSync", (a, c) => Settle(a, c.Arg<Battle>(0)) },
 				{ "PlayerService.loadShips", (a, c) => a.Ships },
 				{ "PlayerService.load", (a, c) => a.Player },
+				{ "FriendRelationService.FriendsOf", (a, c) => relations.Where(r => r.accepted && r.leftPlayerID == a.Player.ID).ToList() },
+				{ "FriendRelationService.RequestsOf", (a, c) => relations.Where(r => !r.accepted && r.rightPlayerID == a.Player.ID).ToList() },
+				{ "FriendRelationService.RecommendFriend", RecommendFriend },
+				{ "FriendRelationService.IDTransform", (a, c) => players.Where(p => c.Arg<List<string>>(0).Contains(p.Key)).Select(p => p.Value.Player.ID).ToList() },
+				{ "PlayerService.createSocialFruit", CreateSocialFruit },
+				{ "PlayerService.launchFirstTime", (a, c) => { a.Player.GP += c.Arg<int>(0); return true; } },
+				{ "PlayerService.addEndingReward", AddEndingReward },
+				{ "FTEService.setFTE", (a, c) => { a.Player.SetFTE(c.Arg<string>(0), c.Arg<string>(1)); return true; } },
 			};
+		}
+
+		// The stored player of that id, made as its first login would make it: what the server holds of it.
+		public Player StoredPlayer(string id)
+		{
+			return Stored(id).Player;
+		}
+
+		public List<ShipProperty> StoredShips(string id)
+		{
+			return Stored(id).Ships;
+		}
+
+		Account Stored(string id, string name = null)
+		{
+			lock (players)
+			{
+				Account account;
+				if (!players.TryGetValue(id, out account))
+					players.Add(id, account = NewPlayer(id, name ?? id));
+				return account;
+			}
 		}
 
 		public void Start()
@@ -142,12 +174,7 @@ namespace GameServer
 		object Login(Account none, Call call)
 		{
 			string id = call.Arg<string>(0);
-			Account account;
-			if (!players.TryGetValue(id, out account))
-			{
-				account = NewPlayer(id, call.Arg<string>(1));
-				players.Add(id, account);
-			}
+			Account account = Stored(id, call.Arg<string>(1));
 			string key = Guid.NewGuid().ToString("N");
 			sessions.Add(key, account);
 			// After a login the game numbers its calls from 4 (notice 1, game data 2, login 3).
@@ -195,6 +222,47 @@ namespace GameServer
 			foreach (string item in StartItems)
 				AddItem(player, item, 1);
 			return account;
+		}
+
+		// A relation as the other player's entry in a list of the asking player: the other's level, name and flagship.
+		FriendRelation Relation(Account left, Account right, bool accepted)
+		{
+			Account other = accepted ? right : left;
+			return new FriendRelation
+			{
+				id = ++lastID, leftPlayerID = left.Player.ID, rightPlayerID = right.Player.ID, time = GalreviaTime.GetTime(),
+				playerLevel = other.Player.LEVEL, playerName = other.Player.Name, gid = other.Player.GetGID(), accepted = accepted,
+				shipProperty = other.Ships.Find(s => s.ID == other.Player.Fleet()[0]),
+			};
+		}
+
+		// Players within five levels who are neither friends nor asked, as entries whose left player is the one recommended.
+		object RecommendFriend(Account account, Call call)
+		{
+			return players.Values.Where(p => p != account && Math.Abs(p.Player.LEVEL - account.Player.LEVEL) <= 5
+				&& !relations.Any(r => r.leftPlayerID == p.Player.ID && r.rightPlayerID == account.Player.ID
+					|| r.leftPlayerID == account.Player.ID && r.rightPlayerID == p.Player.ID))
+				.Select(p => Relation(p, account, false)).ToList();
+		}
+
+		// New fruits on the social tree, each timed from now, as the game adds them locally.
+		object CreateSocialFruit(Account account, Call call)
+		{
+			List<List<long>> fruits = Fields.Get<List<List<long>>>(account.Player, "socialFruits");
+			for (int i = call.Arg<int>(0); i > 0; i--)
+				fruits.Add(new List<long> { 0, GalreviaTime.GetTime() });
+			return true;
+		}
+
+		// The ending's reward stars, once, when the ending was seen.
+		object AddEndingReward(Account account, Call call)
+		{
+			Player player = account.Player;
+			if (!player.GetEnding("endingpopup") || player.GetEnding("endingreward"))
+				return false;
+			player.SetFTE("endingreward", "done");
+			player.MC += Fields.Get<Dictionary<string, int>>(data, "priceTable")["rewardmc"];
+			return true;
 		}
 
 		ShipProperty AddShip(Account account, string shipDataID)

@@ -104,6 +104,8 @@ namespace UnityEngine
 						go.layer = Char.IsDigit(pair[1][0]) ? int.Parse(pair[1]) : LayerMask.NameToLayer(pair[1]);
 					else if (pair[0] == "active")
 						go.SetActive(bool.Parse(pair[1]));
+					else if (pair[0] == "pos")
+						go.transform.localPosition = Vector(pair[1].Replace(',', ' '));
 				}
 				pending.Add(new KeyValuePair<GameObject, string>(go, match.Groups["components"].Value));
 			}
@@ -157,10 +159,24 @@ namespace UnityEngine
 				property.SetValue(target, value, null);
 		}
 
+		// "x y z" for a Vector3; "x y z; x y z" for a list of them.
+		static Vector3 Vector(string text)
+		{
+			float[] v = text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+			return new Vector3(v[0], v[1], v[2]);
+		}
+
 		static object Value(Type type, string text, GameObject root)
 		{
 			if (text.StartsWith("\""))
-				return text.Substring(1, text.Length - 2);
+			{
+				text = text.Substring(1, text.Length - 2);
+				if (type == typeof(Vector3))
+					return Vector(text);
+				if (type == typeof(List<Vector3>))
+					return text.Split(';').Select(Vector).ToList();
+				return text;
+			}
 			if (type == typeof(bool))
 				return bool.Parse(text);
 			if (type.IsEnum)

@@ -25,6 +25,8 @@ namespace Game.Tests
 			Url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
 			free.Stop();
 			Intro.Load(Url + "gateway.php");
+			// A request left pending by an earlier test must not hold up this one's.
+			NetworkManager.DisposeConnection();
 			foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scenes"), "*.prefab"))
 				Application.scenes[Path.GetFileNameWithoutExtension(file)] = () => Resources.PlaceScene(file);
 			Server = new GameServer.Server(Url);
