@@ -1,5 +1,5 @@
-// Stand-in for the rest of the JALSATO Platform SDK: sign-in answers with the device's local user (no friends),
-// the wallet answers unpaid, and the SDK's dialogs, widget, dashboard and social extras are inert.
+// Stand-in for the rest of the JALSATO Platform SDK: sign-in answers on a later frame with the device's local user
+// (no friends), the wallet answers unpaid, and the SDK's dialogs, widget, dashboard and social extras are inert.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -98,12 +98,28 @@ namespace Jalsato
 			return accessToken != null;
 		}
 
+		// Set only by a test: the next sign-in fails with this error (as "... cancelled by user" when the player
+		// closes the SDK's screen). Nothing in the start or the game sets it.
+		public static string FailNextLogin;
+
+		// The SDK's sign-in screen answers on a later frame, through the receiver, as the plug-in does.
 		public static void Login(Action<User> onSuccess, Action<string> onFailure)
 		{
-			accessToken = Guid.NewGuid().ToString("N");
-			accessTokenSecret = Guid.NewGuid().ToString("N");
-			if (onSuccess != null)
-				onSuccess(Platform.GetLocalUser());
+			string failure = FailNextLogin;
+			FailNextLogin = null;
+			JalsatoReceiver.Receiver.Answer(() =>
+			{
+				if (failure != null)
+				{
+					if (onFailure != null)
+						onFailure(failure);
+					return;
+				}
+				accessToken = Guid.NewGuid().ToString("N");
+				accessTokenSecret = Guid.NewGuid().ToString("N");
+				if (onSuccess != null)
+					onSuccess(Platform.GetLocalUser());
+			});
 		}
 
 		public static void DirectLogin(Action<User> onSuccess, Action<string> onFailure, User.UserGrade grade)
@@ -271,8 +287,8 @@ namespace Jalsato
 		}
 	}
 
-	// The object the Android plug-in answers to. Deliberately inert beyond that: there is no plug-in here, so no
-	// answer ever comes and the callbacks are not kept.
+	// The object the Android plug-in answers to. There is no plug-in here: only the sign-in's answer comes
+	// (Answer); other callbacks are not kept.
 	public class JalsatoReceiver : MonoBehaviour
 	{
 		static JalsatoReceiver receiver;
@@ -295,6 +311,17 @@ namespace Jalsato
 		public string AddCallback(Action<string> onSuccess, Action<string> onFailure)
 		{
 			return (++lastKey).ToString();
+		}
+
+		internal void Answer(Action answer)
+		{
+			StartCoroutine(NextFrame(answer));
+		}
+
+		static IEnumerator NextFrame(Action answer)
+		{
+			yield return null;
+			answer();
 		}
 	}
 }
