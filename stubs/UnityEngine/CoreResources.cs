@@ -1,5 +1,5 @@
 // Stand-in for Unity's Resources and TextAsset: reads Resources/<path>.prefab views (format in DESIGN.md) and text
-// files; a path with no file is missing art, given as a blank placeholder object.
+// files; a .png is a blank texture; a path with no file is missing art, given as a blank placeholder object.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -46,6 +46,8 @@ namespace UnityEngine
 				asset = Template(Path.GetFileName(path));
 			else if (file.EndsWith(".prefab"))
 				asset = Prefab.Parse(File.ReadAllLines(file));
+			else if (file.EndsWith(".png"))
+				asset = new Texture2D { name = Path.GetFileName(path) };
 			else
 				asset = new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
 			loaded[path] = asset;

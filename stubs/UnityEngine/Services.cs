@@ -1,5 +1,5 @@
-// Stand-in for Unity's device services: Debug (standard output), Screen, PlayerPrefs (a text file), WWW (real HTTP)
-// and the Android bridge.
+// Stand-in for Unity's device services: Debug (standard output), Screen, PlayerPrefs (a text file), WWW (real HTTP,
+// to this machine only) and the Android bridge.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -134,7 +134,8 @@ namespace UnityEngine
 		}
 	}
 
-	// A request on a background thread: GET, or POST of the given bytes as application/octet-stream.
+	// A request on a background thread: GET, or POST of the given bytes as application/octet-stream. The device reaches
+	// no network beyond this machine: a request to another host fails.
 	public class WWW
 	{
 		volatile bool done;
@@ -171,6 +172,8 @@ namespace UnityEngine
 		{
 			try
 			{
+				if (!new Uri(url).IsLoopback)
+					throw new WebException("no network beyond this machine: " + url);
 				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 				if (postData != null)
 				{
