@@ -8,10 +8,11 @@ namespace Game
 	{
 		public const string Version = "1.0";
 
-		// Places the scene, and again whenever the game loads "Intro", as Unity reloads the scene.
-		public static void Load(string serverURL)
+		// Places the scene, and again whenever the game loads "Intro", as Unity reloads the scene; store is the
+		// title's inspector value, the store the build is made for.
+		public static void Load(string serverURL, TargetStoreTypes store = TargetStoreTypes.APPSTORE)
 		{
-			Application.scenes["Intro"] = () => Load(serverURL);
+			Application.scenes["Intro"] = () => Load(serverURL, store);
 			GameObject camera = new GameObject("UI Camera");
 			camera.tag = "UICamera";
 			camera.AddComponent<Camera>();
@@ -40,7 +41,7 @@ namespace Game
 			Title3DController controller = title.AddComponent<Title3DController>();
 			controller.serverURL = serverURL;
 			controller.version = Version;
-			controller.targetStore = TargetStoreTypes.APPSTORE;
+			controller.targetStore = store;
 			controller.VersionObject = version;
 			title.SetActive(true);
 			Application.loadedLevelName = "Intro";

@@ -14,7 +14,7 @@ namespace Game.Tests
 		public readonly GameServer.Server Server;
 		public readonly string Url;
 
-		public Session()
+		public Session(TargetStoreTypes store = TargetStoreTypes.APPSTORE)
 		{
 			PlayerLoop.Reset();
 			LoginManager.Logout();
@@ -24,7 +24,7 @@ namespace Game.Tests
 			free.Start();
 			Url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
 			free.Stop();
-			Intro.Load(Url + "gateway.php");
+			Intro.Load(Url + "gateway.php", store);
 			foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scenes"), "*.prefab"))
 				Application.scenes[Path.GetFileNameWithoutExtension(file)] = () => Resources.PlaceScene(file);
 			Server = new GameServer.Server(Url);
