@@ -8,7 +8,7 @@ using System.Threading;
 
 namespace GameServer
 {
-	public class Server
+	public partial class Server
 	{
 		// The reply of NoticeService.loadv2: "pass", "ok;text;reviewUrl", "cancel;text" or "url;text;updateUrl".
 		public string Notice = "pass";
