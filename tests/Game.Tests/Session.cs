@@ -38,6 +38,16 @@ namespace Game.Tests
 			Server.Stop();
 		}
 
+		// A tap where the camera (by default the main one) shows the object, as a player's finger.
+		public static void Tap(GameObject target, Camera camera = null)
+		{
+			Input.mousePosition = (camera ?? Camera.main).WorldToScreenPoint(target.transform.position);
+			Input.SetMouseButton(0, true);
+			PlayerLoop.Frame();
+			Input.SetMouseButton(0, false);
+			PlayerLoop.Frame();
+		}
+
 		// Logs in from the title and runs until the town is loaded and has started.
 		public void Login(string id = Captain)
 		{

@@ -33,22 +33,12 @@ namespace Game.Tests
 			Assert.Equal(GameData.GetSystemNotice(), GameObject.Find("UI Camera/NoticeBar").GetComponentInChildren<UILabel>().text);
 		}
 
-		// A tap where the main camera shows the object, as a player's finger.
-		static void Tap(GameObject target)
-		{
-			Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position);
-			Input.SetMouseButton(0, true);
-			PlayerLoop.Frame();
-			Input.SetMouseButton(0, false);
-			PlayerLoop.Frame();
-		}
-
 		[Fact]
 		public void TapOnTheShopFliesThereAndOpensItAndTheToolbarLoadsTheWorldMap()
 		{
 			session.Login();
 			Transform shop = GameObject.Find("UI Camera/ShopMain").transform;
-			Tap(GameObject.Find("Town/Shop"));
+			Session.Tap(GameObject.Find("Town/Shop"));
 			PlayerLoop.Run(2.5f);
 			Assert.Equal(new Vector3(5f, 2f, 4f), Camera.main.transform.position);
 			Assert.Equal(0f, shop.localPosition.x);
