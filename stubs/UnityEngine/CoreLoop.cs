@@ -61,6 +61,7 @@ namespace UnityEngine
 					behaviour.Message("Start");
 				}
 			Send(behaviours, "FixedUpdate");
+			Physics.Triggers();
 			Resume(c => c.wait is WaitForFixedUpdate);
 			Send(behaviours, "Update");
 			RunInvocations();

@@ -583,6 +583,14 @@ namespace UnityEngine
 			distance = near;
 			return near <= far;
 		}
+
+		// Whether the two boxes overlap or touch.
+		internal bool Intersects(Bounds other)
+		{
+			Vector3 min = Min, max = Max, otherMin = other.Min, otherMax = other.Max;
+			return min.x <= otherMax.x && max.x >= otherMin.x && min.y <= otherMax.y && max.y >= otherMin.y
+				&& min.z <= otherMax.z && max.z >= otherMin.z;
+		}
 	}
 
 	public struct Ray

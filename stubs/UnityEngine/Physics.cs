@@ -1,6 +1,7 @@
-// Stand-in for Unity's physics: colliders, rigidbodies, raycasts and layers.
-// Raycasts test enabled colliders' world bounds (boxes around their shapes), nearest first; nothing is simulated.
+// Stand-in for Unity's physics: colliders, rigidbodies, raycasts, triggers and layers.
+// Raycasts and triggers test enabled colliders' world bounds (boxes around their shapes); nothing else is simulated.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -48,6 +49,38 @@ namespace UnityEngine
 			RaycastHit hitInfo;
 			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
 		}
+
+		// The pairs of colliders that overlapped at the last fixed step.
+		static HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+		// Each fixed step: OnTriggerEnter, Stay or Exit to both objects of a trigger collider and another collider whose
+		// world bounds overlap it, where one of the two has a Rigidbody. A pair ends without a message when one of its
+		// colliders is turned off or destroyed.
+		internal static void Triggers()
+		{
+			List<Collider> colliders = PlayerLoop.Active<Collider>().Where(c => c.enabled).ToList();
+			List<Bounds> bounds = colliders.Select(c => c.Bounds).ToList();
+			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < colliders.Count; i++)
+				for (int j = i + 1; j < colliders.Count; j++)
+					if ((colliders[i].isTrigger || colliders[j].isTrigger) && (colliders[i].HasBody || colliders[j].HasBody)
+						&& bounds[i].Intersects(bounds[j]))
+						now.Add(new KeyValuePair<Collider, Collider>(colliders[i], colliders[j]));
+			foreach (KeyValuePair<Collider, Collider> pair in touching)
+				if (!now.Contains(pair) && colliders.Contains(pair.Key) && colliders.Contains(pair.Value))
+					Send("OnTriggerExit", pair);
+			foreach (KeyValuePair<Collider, Collider> pair in now)
+				Send(touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter", pair);
+			touching = now;
+		}
+
+		static void Send(string message, KeyValuePair<Collider, Collider> pair)
+		{
+			if (pair.Key && pair.Value && pair.Key.gameObject.activeInHierarchy)
+				pair.Key.gameObject.SendMessage(message, pair.Value);
+			if (pair.Key && pair.Value && pair.Value.gameObject.activeInHierarchy)
+				pair.Value.gameObject.SendMessage(message, pair.Key);
+		}
 	}
 
 	public struct RaycastHit
@@ -86,6 +119,18 @@ namespace UnityEngine
 				return false;
 			hitInfo = new RaycastHit { collider = this, point = ray.origin + ray.direction * entry, distance = entry };
 			return true;
+		}
+
+		// Whether a Rigidbody on its object or a parent carries the collider.
+		internal bool HasBody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parent)
+					if (t.GetComponent<Rigidbody>() != null)
+						return true;
+				return false;
+			}
 		}
 
 		// The collider's shape in its object's space, as a box.
