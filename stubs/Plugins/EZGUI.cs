@@ -1,4 +1,5 @@
-// Stand-in for EZGUI / SpriteManager 2: sprites and text as stored state, input delegates fed by UICamera.Click.
+// Stand-in for EZGUI / SpriteManager 2: sprites and text as stored state, input delegates fed by UICamera.Click and
+// UICamera.Drag.
 // EZGUI's delegate types are declared by the game (EZNew.cs), in the game's assembly, which this one cannot see; the
 // input delegates are therefore taken as EZPointerDelegate, of the same shape as the game's EZInputDelegate.
 using System.Collections.Generic;
@@ -160,12 +161,22 @@ public class UIPanelBase : MonoBehaviour, IUIObject
 
 	internal void Tap()
 	{
-		foreach (POINTER_INFO.INPUT_EVENT evt in new[] { POINTER_INFO.INPUT_EVENT.PRESS, POINTER_INFO.INPUT_EVENT.TAP })
-		{
-			POINTER_INFO ptr = new POINTER_INFO { evt = evt, targetObj = this };
-			if (inputDelegate != null)
-				inputDelegate(ref ptr);
-		}
+		Send(POINTER_INFO.INPUT_EVENT.PRESS, Vector3.zero);
+		Send(POINTER_INFO.INPUT_EVENT.TAP, Vector3.zero);
+	}
+
+	// A drag: the press, then the pointer's move by delta.
+	internal void Drag(Vector3 delta)
+	{
+		Send(POINTER_INFO.INPUT_EVENT.PRESS, Vector3.zero);
+		Send(POINTER_INFO.INPUT_EVENT.DRAG, delta);
+	}
+
+	void Send(POINTER_INFO.INPUT_EVENT evt, Vector3 delta)
+	{
+		POINTER_INFO ptr = new POINTER_INFO { evt = evt, targetObj = this, inputDelta = delta };
+		if (inputDelegate != null)
+			inputDelegate(ref ptr);
 	}
 }
 

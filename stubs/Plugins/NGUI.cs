@@ -1,4 +1,4 @@
-// Stand-in for NGUI 2.x: widgets as stored state, the event listener, UICamera's tap, NGUITools and UIGrid layout.
+// Stand-in for NGUI 2.x: widgets as stored state, the event listener, UICamera's tap and drag, NGUITools and UIGrid layout.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -267,6 +267,15 @@ public class UICamera : MonoBehaviour
 			currentTouch = null;
 		}
 		return true;
+	}
+
+	// A drag across go by delta (screen pixels), as EZGUI delivers it to a panel. Returns whether it reached one.
+	public static bool Drag(GameObject go, Vector3 delta)
+	{
+		UIPanelBase panel = go != null && go.activeInHierarchy ? go.GetComponent<UIPanelBase>() : null;
+		if (panel != null)
+			panel.Drag(delta);
+		return panel != null;
 	}
 
 	static bool IsInside(Transform t, Transform root)

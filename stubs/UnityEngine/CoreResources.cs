@@ -72,7 +72,8 @@ namespace UnityEngine
 	}
 
 	// Reads the prefab view format: one line a GameObject, children indented by two spaces,
-	// "Name [tag=T layer=L active=false]: Component(field=value, ...) Component ...".
+	// "Name [tag=T layer=L active=false]: Component(field=value, ...) Component ..."; an array's values are separated
+	// by spaces.
 	static class Prefab
 	{
 		static readonly Regex line = new Regex(@"^(?<indent> *)(?<name>[^\[:]+?)\s*(\[(?<attrs>[^\]]*)\])?\s*:(?<components>.*)$");
@@ -167,6 +168,14 @@ namespace UnityEngine
 				return Enum.Parse(type, text);
 			if (type.IsPrimitive)
 				return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+			if (type.IsArray)
+			{
+				string[] items = text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+				Array array = Array.CreateInstance(type.GetElementType(), items.Length);
+				for (int i = 0; i < items.Length; i++)
+					array.SetValue(Value(type.GetElementType(), items[i], root), i);
+				return array;
+			}
 			Transform found = text == "." ? root.transform : root.transform.Find(text);
 			if (found == null)
 				throw new UnityException("No object " + text + " in prefab " + root.name);
