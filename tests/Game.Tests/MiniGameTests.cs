@@ -143,6 +143,14 @@ namespace Game.Tests
 			PlayerLoop.Run(1f);
 			Assert.True(Number("ScoreLabel") > 0);
 			Assert.Equal(highScore, Number("HighScoreLabel"));
+
+			// The town pays the saved gold out.
+			Player stored = session.Server.StoredPlayer(Session.Captain);
+			int saved = MiniGamePref.GetGold(), gp = stored.GP;
+			Application.LoadLevel("MainForNGUI");
+			PlayerLoop.Run(3f);
+			Assert.Equal(gp + saved, stored.GP);
+			Assert.Equal(0, MiniGamePref.GetGold());
 		}
 
 		[Fact]
