@@ -24,6 +24,7 @@ namespace GameServer
 		const string StartStage = "w1s1_easy";
 
 		readonly HttpListener listener = new HttpListener();
+		readonly string prefix;
 		readonly Dictionary<string, Func<Account, Call, object>> calls;
 		readonly Dictionary<string, Account> players = new Dictionary<string, Account>();
 		readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();
@@ -46,6 +47,7 @@ namespace GameServer
 
 		public Server(string prefix)
 		{
+			this.prefix = prefix;
 			listener.Prefixes.Add(prefix);
 			data = DataFile.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameData.txt"));
 			// The game's own rules that the server applies (a battle's crystals) read the tables through GameData.instance.
@@ -70,6 +72,9 @@ namespace GameServer
 				{ "PlayerService.launchFirstTime", (a, c) => { a.Player.GP += c.Arg<int>(0); return true; } },
 				{ "PlayerService.addEndingReward", AddEndingReward },
 				{ "FTEService.setFTE", (a, c) => { a.Player.SetFTE(c.Arg<string>(0), c.Arg<string>(1)); return true; } },
+				// The help and support pages are on this server's own address.
+				{ "OptionService.getHelpURL", (a, c) => prefix + "help" },
+				{ "OptionService.getSupportURL", (a, c) => prefix + "support/" + c.Arg<string>(0) },
 			};
 		}
 

@@ -359,9 +359,13 @@ namespace UnityEngine
 			return PlayerLoop.pendingLoad;
 		}
 
+		// What the device was asked to open, in order: there is no browser.
+		public static readonly List<string> openedURLs = new List<string>();
+
 		public static void OpenURL(string url)
 		{
 			Debug.Log("OpenURL " + url);
+			openedURLs.Add(url);
 		}
 
 		public static void Quit()

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Resources and TextAsset: reads Resources/<path>.prefab views (format in DESIGN.md) and text
-// files; a .png is a blank texture; a path with no file is missing art, given as a blank placeholder object.
+// files; a .png is a blank texture, a .wav a silent clip; a path with no file is missing art, given as a blank
+// placeholder object.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -48,6 +49,8 @@ namespace UnityEngine
 				asset = Prefab.Parse(File.ReadAllLines(file));
 			else if (file.EndsWith(".png"))
 				asset = new Texture2D { name = Path.GetFileName(path) };
+			else if (file.EndsWith(".wav"))
+				asset = new AudioClip { name = Path.GetFileName(path) };
 			else
 				asset = new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
 			loaded[path] = asset;
