@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Plugins")]
 [assembly: InternalsVisibleTo("Game")]
+[assembly: InternalsVisibleTo("Game.Tests")]
 
 namespace UnityEngine
 {

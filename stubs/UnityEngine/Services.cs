@@ -217,18 +217,27 @@ namespace UnityEngine
 	}
 
 	// Inert: there is no Java VM; calls do nothing and return defaults.
+	// The Android bridge. There is no device: calls answer defaults, and each call is kept in calls (class, method and
+	// arguments), where a reader sees what the game asked the device for.
 	public class AndroidJavaObject : IDisposable
 	{
+		public static readonly List<(string className, string methodName, object[] args)> calls = new List<(string, string, object[])>();
+
+		readonly string className;
+
 		public AndroidJavaObject(string className, params object[] args)
 		{
+			this.className = className;
 		}
 
 		public void Call(string methodName, params object[] args)
 		{
+			calls.Add((className, methodName, args));
 		}
 
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
 		{
+			calls.Add((className, methodName, args));
 			return default(ReturnType);
 		}
 
