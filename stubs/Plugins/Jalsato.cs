@@ -173,8 +173,8 @@ namespace Jalsato
 
 	public static class Wallet
 	{
-		// Set only by a test: while true the wallet pays every request. Nothing in the start or the game sets it.
-		public static bool PayForTest;
+		// Set only by a test: the next request is paid. Nothing in the start or the game sets it.
+		public static bool PayNextPayment;
 
 		static readonly HashSet<string> payments = new HashSet<string>();
 
@@ -183,7 +183,9 @@ namespace Jalsato
 		{
 			if (onOpened != null)
 				onOpened();
-			if (PayForTest)
+			bool paid = PayNextPayment;
+			PayNextPayment = false;
+			if (paid)
 			{
 				string paymentId = Guid.NewGuid().ToString("N");
 				payments.Add(paymentId);
