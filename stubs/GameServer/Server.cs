@@ -75,6 +75,7 @@ namespace GameServer
 				// The help and support pages are on this server's own address.
 				{ "OptionService.getHelpURL", (a, c) => prefix + "help" },
 				{ "OptionService.getSupportURL", (a, c) => prefix + "support/" + c.Arg<string>(0) },
+				{ "WalletService.addMC", AddMC },
 			};
 		}
 
