@@ -76,6 +76,7 @@ namespace GameServer
 				{ "OptionService.getHelpURL", (a, c) => prefix + "help" },
 				{ "OptionService.getSupportURL", (a, c) => prefix + "support/" + c.Arg<string>(0) },
 				{ "WalletService.addMC", AddMC },
+				{ "ShopService.buyItem", BuyItem },
 			};
 		}
 
