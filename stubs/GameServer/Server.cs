@@ -112,7 +112,7 @@ namespace GameServer
 		public void Stop()
 		{
 			listener.Stop();
-			thread.Join();
+			thread?.Join();
 		}
 
 		void Serve()

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -12,33 +11,17 @@ namespace Game.Tests
 {
 	public class LoginTests : IDisposable
 	{
-		readonly int port;
-		GameServer.Server server;
-
-		public LoginTests()
-		{
-			PlayerLoop.Reset();
-			LoginManager.Logout();
-			Application.persistentDataPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameData");
-			File.Delete(Path.Combine(Application.persistentDataPath, "battle"));
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			port = ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
-			Intro.Load("http://127.0.0.1:" + port + "/gateway.php");
-		}
+		readonly Session session = new Session(serve: false);
 
 		public void Dispose()
 		{
-			if (server != null)
-				server.Stop();
+			session.Dispose();
 		}
 
 		void StartServer(string notice = "pass")
 		{
-			server = new GameServer.Server("http://127.0.0.1:" + port + "/");
-			server.Notice = notice;
-			server.Start();
+			session.Server.Notice = notice;
+			session.Server.Start();
 		}
 
 		static void Login()
@@ -143,7 +126,7 @@ namespace Game.Tests
 
 			// The same account logs in elsewhere: the server numbers the account's calls anew.
 			object[] login = { null, 0, "captain@players.example", "captain", "", "", "", "" };
-			new WebClient().UploadData("http://127.0.0.1:" + port + "/gateway.php", NetworkManager.EncPacket("LoginService.login", login));
+			new WebClient().UploadData(session.Url + "gateway.php", NetworkManager.EncPacket("LoginService.login", login));
 			NetworkManager.Call<Player>(p => { }, "PlayerService.load");
 			Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("UI Camera/NotifyPopup(Clone)") != null, 5f));
 			PlayerLoop.Run(0.5f);

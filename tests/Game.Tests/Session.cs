@@ -14,7 +14,7 @@ namespace Game.Tests
 		public readonly GameServer.Server Server;
 		public readonly string Url;
 
-		public Session(TargetStoreTypes store = TargetStoreTypes.APPSTORE)
+		public Session(TargetStoreTypes store = TargetStoreTypes.APPSTORE, bool serve = true)
 		{
 			PlayerLoop.Reset();
 			LoginManager.Logout();
@@ -30,7 +30,8 @@ namespace Game.Tests
 			foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scenes"), "*.prefab"))
 				Application.scenes[Path.GetFileNameWithoutExtension(file)] = () => Resources.PlaceScene(file);
 			Server = new GameServer.Server(Url);
-			Server.Start();
+			if (serve)
+				Server.Start();
 		}
 
 		public void Dispose()
