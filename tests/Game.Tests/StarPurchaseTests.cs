@@ -33,14 +33,20 @@ namespace Game.Tests
 			UICamera.Click(row.Find("Buy").gameObject);
 		}
 
+		// Logs in and opens the dialog with the HUD's star button; the stars the player had.
+		int Open()
+		{
+			session.Login();
+			UICamera.Click(GameObject.Find("UI Camera/TopBar/BtnGalreviaStar"));
+			PlayerLoop.Run(1f);
+			return Player.GetPlayer().MC;
+		}
+
 		[Fact]
 		public void HudStarButtonListsThePacksAndAnUnpaidBuyAddsNothing()
 		{
 			Player stored = session.Server.StoredPlayer(Session.Captain);
-			session.Login();
-			int stars = Player.GetPlayer().MC;
-			UICamera.Click(GameObject.Find("UI Camera/TopBar/BtnGalreviaStar"));
-			PlayerLoop.Run(1f);
+			int stars = Open();
 			Assert.Equal(0f, Dialog().localPosition.x);
 			Assert.Equal(new[] { "120", "660[00ff00](+10%)", "1440[00ff00](+20%)" }, Rows());
 
@@ -59,10 +65,7 @@ namespace Game.Tests
 		public void PaidBuyAddsThePackAndItsBonusHereAndAtTheServer()
 		{
 			Player stored = session.Server.StoredPlayer(Session.Captain);
-			session.Login();
-			int stars = Player.GetPlayer().MC;
-			UICamera.Click(GameObject.Find("UI Camera/TopBar/BtnGalreviaStar"));
-			PlayerLoop.Run(1f);
+			int stars = Open();
 			Jalsato.Wallet.PayNextPayment = true;
 			Buy("1440[00ff00](+20%)");
 			Assert.True(PlayerLoop.RunUntil(() => stored.MC == stars + 1440, 3f));
