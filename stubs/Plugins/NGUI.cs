@@ -1,4 +1,4 @@
-// Stand-in for NGUI 2.x: widgets as stored state, the event listener, UICamera's tap, NGUITools and UIGrid layout.
+// Stand-in for NGUI 2.x: widgets as stored state, the event listener, UICamera's tap and drag, NGUITools and UIGrid layout.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -242,16 +242,7 @@ public class UICamera : MonoBehaviour
 			panel.Tap();
 			return true;
 		}
-		List<UICamera> cameras = PlayerLoop.Active<UICamera>().ToList();
-		if (cameras.Count > 0 && !cameras.Any(c => c.enabled))
-			return false;
-		if (ActivePanel != null && !IsInside(go.transform, ActivePanel.transform))
-			return false;
-		UIButton button = go.GetComponent<UIButton>();
-		if (button != null && !button.isEnabled)
-			return false;
-		Collider collider = go.GetComponent<Collider>();
-		if (collider != null && !collider.enabled)
+		if (!Reaches(go))
 			return false;
 		currentTouch = new MouseOrTouch();
 		try
@@ -267,6 +258,48 @@ public class UICamera : MonoBehaviour
 			currentTouch = null;
 		}
 		return true;
+	}
+
+	// A drag of go onto target, as NGUI's UICamera delivers it: the press on go, the move to target's screen point,
+	// the release there, and the drop on what the touch is then over. Returns whether the press reached go.
+	public static bool Drag(GameObject go, GameObject target)
+	{
+		if (go == null || !go.activeInHierarchy || !Reaches(go))
+			return false;
+		Camera camera = mainCamera;
+		Vector3 start = camera.WorldToScreenPoint(go.transform.position);
+		Input.mousePosition = start;
+		currentTouch = new MouseOrTouch();
+		try
+		{
+			go.SendMessage("OnPress", true);
+			Input.mousePosition = camera.WorldToScreenPoint(target.transform.position);
+			go.SendMessage("OnDrag", (Vector2)(Input.mousePosition - start));
+			go.SendMessage("OnPress", false);
+			RaycastHit hit;
+			if (Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider.gameObject != go)
+				hit.collider.gameObject.SendMessage("OnDrop", go);
+		}
+		finally
+		{
+			currentTouch = null;
+		}
+		return true;
+	}
+
+	// Whether a touch reaches go: a camera takes touches, no modal panel keeps it out, it is enabled.
+	static bool Reaches(GameObject go)
+	{
+		List<UICamera> cameras = PlayerLoop.Active<UICamera>().ToList();
+		if (cameras.Count > 0 && !cameras.Any(c => c.enabled))
+			return false;
+		if (ActivePanel != null && !IsInside(go.transform, ActivePanel.transform))
+			return false;
+		UIButton button = go.GetComponent<UIButton>();
+		if (button != null && !button.isEnabled)
+			return false;
+		Collider collider = go.GetComponent<Collider>();
+		return collider == null || collider.enabled;
 	}
 
 	static bool IsInside(Transform t, Transform root)
