@@ -1114,6 +1114,7 @@ public class Player
                 if (totalnumber <= maxBundle)
                 {
                     this.inventoryItemData[mDraggedPlace] = null;
+                    this.inventoryCount[mDraggedPlace] = 0;
                     this.inventoryCount[place] = totalnumber;
                 }
                 else
