@@ -99,6 +99,7 @@ public class NotifyPopup : MonoBehaviour
 			// text at 430.
 			m_LabelContents.lineWidth = (int)m_SpriteBG.transform.localScale.x-70;
 
+			m_LabelContents.GetComponent<UILocalize>().key = string.Empty;
 			m_LabelContents.GetComponent<UILocalize>().Localize();
 		}
 
