@@ -77,6 +77,8 @@ namespace GameServer
 				{ "OptionService.getSupportURL", (a, c) => prefix + "support/" + c.Arg<string>(0) },
 				{ "WalletService.addMC", AddMC },
 				{ "ShopService.buyItem", BuyItem },
+				{ "PlayerService.addBag", AddBag },
+				{ "PlayerService.checkInventoryChange", CheckInventoryChange },
 			};
 		}
 
