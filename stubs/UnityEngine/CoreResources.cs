@@ -94,7 +94,11 @@ namespace UnityEngine
 				if (root == null)
 					root = go;
 				else
+				{
+					// A child without a pos sits at its parent's origin, as in the editor.
 					go.transform.parent = parents[depth - 1].transform;
+					go.transform.localPosition = Vector3.zero;
+				}
 				parents.RemoveRange(depth, parents.Count - depth);
 				parents.Add(go);
 				foreach (string attr in match.Groups["attrs"].Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
@@ -177,6 +181,9 @@ namespace UnityEngine
 					return Vector(text);
 				if (type == typeof(List<Vector3>))
 					return text.Split(';').Select(Vector).ToList();
+				// "A; B": the objects at those paths.
+				if (type == typeof(List<GameObject>))
+					return text.Split(';').Select(p => (GameObject)Value(type.GetGenericArguments()[0], p.Trim(), root)).ToList();
 				return text;
 			}
 			if (type == typeof(bool))
