@@ -79,6 +79,10 @@ namespace GameServer
 				{ "ShopService.buyItem", BuyItem },
 				{ "PlayerService.addBag", AddBag },
 				{ "PlayerService.checkInventoryChange", CheckInventoryChange },
+				{ "PlayerService.addUnlockRegionIDs", AddUnlockRegionIDs },
+				{ "QuestService.complete", CompleteQuest },
+				{ "QuestService.getRandomQuest", GetRandomQuest },
+				{ "QuestService.questCompleteWithGetRandomQuest", CompleteRandomQuest },
 			};
 		}
 

@@ -57,7 +57,7 @@ namespace Game.Tests
 			Assert.NotNull(Player.GetShip(player.Fleet()[0]));
 			Assert.NotNull(GameData.GetStageData("w1s1_easy"));
 			Assert.Equal(GameState.PLAY, GameData.state);
-			Assert.Null(GameObject.Find("Title"));
+			Assert.Null(GameObject.Find("/Title"));
 		}
 
 		[Fact]
