@@ -27,8 +27,6 @@ namespace GameServer
 		readonly Dictionary<string, Func<Account, Call, object>> calls;
 		readonly Dictionary<string, Account> players = new Dictionary<string, Account>();
 		readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();
-		// Friendships and requests: the left player asked the right one; accepted when they became friends.
-		readonly List<FriendRelation> relations = new List<FriendRelation>();
 		readonly GameData data;
 		readonly Dictionary<long, PlayerData> levels;
 		readonly Dictionary<string, ItemData> items;
@@ -62,14 +60,19 @@ namespace GameServer
 				{ "StageService.localSync", (a, c) => Settle(a, c.Arg<Battle>(0)) },
 				{ "PlayerService.loadShips", (a, c) => a.Ships },
 				{ "PlayerService.load", (a, c) => a.Player },
-				{ "FriendRelationService.FriendsOf", (a, c) => relations.Where(r => r.accepted && r.leftPlayerID == a.Player.ID).ToList() },
-				{ "FriendRelationService.RequestsOf", (a, c) => relations.Where(r => !r.accepted && r.rightPlayerID == a.Player.ID).ToList() },
+				{ "FriendRelationService.FriendsOf", FriendsOf },
+				{ "FriendRelationService.RequestsOf", RequestsOf },
 				{ "FriendRelationService.RecommendFriend", RecommendFriend },
-				{ "FriendRelationService.IDTransform", (a, c) => players.Where(p => c.Arg<List<string>>(0).Contains(p.Key)).Select(p => p.Value.Player.ID).ToList() },
+				{ "FriendRelationService.IDTransform", IDTransform },
 				{ "PlayerService.createSocialFruit", CreateSocialFruit },
 				{ "PlayerService.launchFirstTime", (a, c) => { a.Player.GP += c.Arg<int>(0); return true; } },
 				{ "PlayerService.addEndingReward", AddEndingReward },
 				{ "FTEService.setFTE", (a, c) => { a.Player.SetFTE(c.Arg<string>(0), c.Arg<string>(1)); return true; } },
+				{ "FriendRelationService.GamerCheck", GamerCheck },
+				{ "FriendRelationService.RequestFriend", RequestFriend },
+				{ "FriendRelationService.MakeFriend", MakeFriend },
+				{ "FriendRelationService.DeleteRequest", DeleteRequest },
+				{ "FriendRelationService.DeleteFriend", DeleteFriend },
 			};
 		}
 
@@ -222,27 +225,6 @@ namespace GameServer
 			foreach (string item in StartItems)
 				AddItem(player, item, 1);
 			return account;
-		}
-
-		// A relation as the other player's entry in a list of the asking player: the other's level, name and flagship.
-		FriendRelation Relation(Account left, Account right, bool accepted)
-		{
-			Account other = accepted ? right : left;
-			return new FriendRelation
-			{
-				id = ++lastID, leftPlayerID = left.Player.ID, rightPlayerID = right.Player.ID, time = GalreviaTime.GetTime(),
-				playerLevel = other.Player.LEVEL, playerName = other.Player.Name, gid = other.Player.GetGID(), accepted = accepted,
-				shipProperty = other.Ships.Find(s => s.ID == other.Player.Fleet()[0]),
-			};
-		}
-
-		// Players within five levels who are neither friends nor asked, as entries whose left player is the one recommended.
-		object RecommendFriend(Account account, Call call)
-		{
-			return players.Values.Where(p => p != account && Math.Abs(p.Player.LEVEL - account.Player.LEVEL) <= 5
-				&& !relations.Any(r => r.leftPlayerID == p.Player.ID && r.rightPlayerID == account.Player.ID
-					|| r.leftPlayerID == account.Player.ID && r.rightPlayerID == p.Player.ID))
-				.Select(p => Relation(p, account, false)).ToList();
 		}
 
 		// New fruits on the social tree, each timed from now, as the game adds them locally.
