@@ -1,8 +1,10 @@
-// Stand-in for the rest of the JALSATO Platform SDK: sign-in answers on a later frame with the device's local user
-// (no friends), the wallet answers unpaid, and the SDK's dialogs, widget, dashboard and social extras are inert.
+// Stand-in for the rest of the JALSATO Platform SDK: sign-in answers on a later frame with the device's local user,
+// whose platform friends are those a test gives it, the wallet answers unpaid, the invite dialog keeps whom it
+// invited, and the SDK's other dialogs, widget, dashboard and social extras are inert.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
@@ -15,7 +17,7 @@ namespace Jalsato
 			ALL,
 		}
 
-		internal User(string id, string userName)
+		public User(string id, string userName)
 		{
 			this.id = id;
 			this.userName = userName;
@@ -25,18 +27,25 @@ namespace Jalsato
 		public string id { get; private set; }
 		public string userName { get; private set; }
 		public Texture2D image { get { return null; } }
+		// The friends loaded so far.
 		public IUserProfile[] friends { get; private set; }
+		// The user's friends on the platform, as a test gives them.
+		public readonly List<IUserProfile> platformFriends = new List<IUserProfile>();
 
 		public void LoadFriends(Action<bool> callback)
 		{
-			if (callback != null)
-				callback(true);
+			LoadFriendsGalrevia(callback, 1, platformFriends.Count);
 		}
 
+		// Loads the page of count friends from startIndex (from 1) on a later frame, after those loaded before.
 		public void LoadFriendsGalrevia(Action<bool> callback, int startIndex, int count)
 		{
-			if (callback != null)
-				callback(true);
+			JalsatoReceiver.Receiver.Answer(() =>
+			{
+				friends = platformFriends.Take(startIndex - 1 + count).ToArray();
+				if (callback != null)
+					callback(true);
+			});
 		}
 
 		public static void LoadIgnoredUserIds(string userId, Action<string[]> onSuccess, Action<string> onFailure)
@@ -225,14 +234,18 @@ namespace Jalsato
 		}
 	}
 
-	// Deliberately inert: the SDK's dialogs are never shown, so they neither open nor close.
+	// The invitations sent, by the invited user's id; the dialog is not drawn, so it neither opens nor closes.
 	public static class InviteDialog
 	{
+		public static readonly List<string> Invited = new List<string>();
+
 		public static void Show(Hashtable parameters, Action<string> onOpened, Action<string> onClosed)
 		{
+			Invited.Add((string)parameters["to_user_id"]);
 		}
 	}
 
+	// Deliberately inert: the SDK's request dialog is never shown, so it neither opens nor closes.
 	public class RequestDialog
 	{
 		public Hashtable parameters;
@@ -287,8 +300,8 @@ namespace Jalsato
 		}
 	}
 
-	// The object the Android plug-in answers to. There is no plug-in here: only the sign-in's answer comes
-	// (Answer); other callbacks are not kept.
+	// The object the Android plug-in answers to. There is no plug-in here: only the sign-in's and the friend
+	// loads' answers come (Answer); other callbacks are not kept.
 	public class JalsatoReceiver : MonoBehaviour
 	{
 		static JalsatoReceiver receiver;
