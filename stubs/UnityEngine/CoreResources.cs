@@ -177,6 +177,17 @@ namespace UnityEngine
 					return Vector(text);
 				if (type == typeof(List<Vector3>))
 					return text.Split(';').Select(Vector).ToList();
+				// "path; path" for an array of objects; a quoted path for a GameObject is a prefab in Resources.
+				if (type.IsArray)
+				{
+					string[] paths = text.Split(';');
+					Array array = Array.CreateInstance(type.GetElementType(), paths.Length);
+					for (int i = 0; i < paths.Length; i++)
+						array.SetValue(Value(type.GetElementType(), paths[i].Trim(), root), i);
+					return array;
+				}
+				if (type == typeof(GameObject))
+					return Resources.Load(text);
 				return text;
 			}
 			if (type == typeof(bool))
