@@ -1,0 +1,149 @@
+// The friend panel from the town's BtnFriend: a request from a level recommendation accepted by the other player,
+// a request declined and a friend removed, and the platform friends on a device.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Jalsato;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class FriendTests : IDisposable
+	{
+		const string Other = "other@players.example";
+		Session session;
+
+		public FriendTests()
+		{
+			// The friend lists load once a game: each test is a new game.
+			GameConfig.loadingFriend = false;
+		}
+
+		public void Dispose()
+		{
+			session.Dispose();
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			Platform.GetLocalUser().platformFriends.Clear();
+		}
+
+		static void Open(int tab)
+		{
+			Assert.True(UICamera.Click(GameObject.Find("UI Camera/BottomToolBar/BtnFriend")));
+			PlayerLoop.Run(2f);
+			Assert.True(UICamera.Click(GameObject.Find("UI Camera/FriendMain/Tab" + tab)));
+		}
+
+		static List<Transform> Slots(int tab)
+		{
+			PlayerLoop.Frame();
+			return GameObject.Find("UI Camera/FriendMain/Window" + tab + "/Grid").transform.Cast<Transform>().ToList();
+		}
+
+		static string Name(Transform slot)
+		{
+			return slot.Find("LbName").GetComponent<UILabel>().text;
+		}
+
+		// The slot's button, then YES on the question it asks, and the server's answer.
+		static void Press(Transform slot, string button)
+		{
+			Assert.True(UICamera.Click(slot.Find(button).gameObject));
+			Assert.True(UICamera.Click(GameObject.Find("UI Camera/FriendMain/NotifyPopup(Clone)/YES")));
+			PlayerLoop.Run(1f);
+		}
+
+		static string Count()
+		{
+			return GameObject.Find("UI Camera/FriendMain/Count").GetComponent<UILabel>().text;
+		}
+
+		List<FriendRelation> Relations(string left, string right)
+		{
+			long from = session.Server.StoredPlayer(left).ID, to = session.Server.StoredPlayer(right).ID;
+			return session.Server.StoredRelations().Where(r => r.leftPlayerID == from && r.rightPlayerID == to).ToList();
+		}
+
+		[Fact]
+		public void RecommendedPlayerGetsTheRequestAndAcceptsIt()
+		{
+			session = new Session();
+			session.Server.StoredPlayer(Other);
+			session.Login();
+			Open(3);
+			Transform recommended = Slots(3).Single();
+			Assert.Equal(Other, Name(recommended));
+			Press(recommended, "BtnInvite");
+			Assert.Empty(Slots(3));
+			Assert.False(Relations(Session.Captain, Other).Single().accepted);
+
+			// The other player, on another device.
+			GameConfig.loadingFriend = false;
+			LoginManager.Logout();
+			Application.LoadLevel("Intro");
+			session.Login(Other);
+			Open(2);
+			Transform request = Slots(2).Single();
+			Assert.Equal(Session.Captain, Name(request));
+			Press(request, "BtnAccep");
+			Assert.Empty(Slots(2));
+			Assert.True(Relations(Session.Captain, Other).Single().accepted);
+			Assert.True(Relations(Other, Session.Captain).Single().accepted);
+
+			Assert.True(UICamera.Click(GameObject.Find("UI Camera/FriendMain/Tab1")));
+			Assert.Equal(Session.Captain, Name(Slots(1).Single()));
+			Assert.Equal("(1 / 10)", Count());
+		}
+
+		[Fact]
+		public void RequestIsDeclinedAndFriendRemoved()
+		{
+			session = new Session();
+			long captain = session.Server.StoredPlayer(Session.Captain).ID;
+			long asking = session.Server.StoredPlayer("asking@players.example").ID, friend = session.Server.StoredPlayer(Other).ID;
+			session.Server.StoredRelations().AddRange(new[]
+			{
+				new FriendRelation { leftPlayerID = asking, rightPlayerID = captain },
+				new FriendRelation { leftPlayerID = friend, rightPlayerID = captain, accepted = true },
+				new FriendRelation { leftPlayerID = captain, rightPlayerID = friend, accepted = true },
+			});
+			session.Login();
+			Open(2);
+			Press(Slots(2).Single(), "BtnRejection");
+			Assert.Empty(Slots(2));
+
+			Assert.True(UICamera.Click(GameObject.Find("UI Camera/FriendMain/Tab1")));
+			Transform slot = Slots(1).Single();
+			Assert.Equal(Other, Name(slot));
+			Assert.Equal("(1 / 10)", Count());
+			Press(slot, "BtnDelete");
+			Assert.Empty(Slots(1));
+			Assert.Equal("(0 / 10)", Count());
+			Assert.Empty(session.Server.StoredRelations());
+		}
+
+		[Fact]
+		public void PlatformFriendsOnADeviceAreAskedInTheGameOrInvitedToIt()
+		{
+			Application.platform = RuntimePlatform.Android;
+			Authorizer.DirectLogout(null, null);
+			session = new Session();
+			session.Server.StoredPlayer(Other);
+			Platform.GetLocalUser().platformFriends.AddRange(new[] { new Jalsato.User(Other, "Other"), new Jalsato.User("sailor", "Sailor") });
+			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "MainForNGUI", 10f));
+			PlayerLoop.Run(1f);
+			Open(4);
+			List<Transform> slots = Slots(4);
+			Assert.Equal(new[] { Other, "Sailor" }, slots.Select(Name));
+			Assert.True(slots[0].Find("BtnInvite").gameObject.activeSelf);
+			Assert.False(slots[1].Find("BtnInvite").gameObject.activeSelf);
+
+			Assert.True(UICamera.Click(slots[1].Find("BtnInviteFriend").gameObject));
+			PlayerLoop.Run(1f);
+			Assert.Contains("sailor", InviteDialog.Invited);
+			Press(Slots(4).Single(), "BtnInvite");
+			Assert.Empty(Slots(4));
+			Assert.False(Relations(Platform.GetLocalUser().id, Other).Single().accepted);
+		}
+	}
+}
