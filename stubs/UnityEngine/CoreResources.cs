@@ -176,34 +176,36 @@ namespace UnityEngine
 			return new Vector3(v[0], v[1], v[2]);
 		}
 
+		// A quoted value: a string, a Vector3 "x y z", a prefab in Resources for a GameObject (as the inspector names an
+		// asset), or "A; B" for a list or an array of such items or of objects at those paths.
 		static object Value(Type type, string text, GameObject root)
 		{
-			if (text.StartsWith("\""))
-			{
-				text = text.Substring(1, text.Length - 2);
-				if (type == typeof(Vector3))
-					return Vector(text);
-				if (type == typeof(List<Vector3>))
-					return text.Split(';').Select(Vector).ToList();
-				// "A; B": the objects at those paths.
-				if (type == typeof(List<GameObject>))
-					return text.Split(';').Select(p => (GameObject)Value(type.GetGenericArguments()[0], p.Trim(), root)).ToList();
+			if (!text.StartsWith("\""))
+				return Item(type, text, root);
+			text = text.Substring(1, text.Length - 2);
+			Type element = type.IsArray ? type.GetElementType()
+				: type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+			if (element == null)
+				return type == typeof(GameObject) ? Resources.Load(text) : Item(type, text, root);
+			string[] items = text.Split(';').Select(i => i.Trim()).ToArray();
+			Array array = Array.CreateInstance(element, items.Length);
+			for (int i = 0; i < items.Length; i++)
+				array.SetValue(Item(element, items[i], root), i);
+			return type.IsArray ? array : Activator.CreateInstance(type, array);
+		}
+
+		static object Item(Type type, string text, GameObject root)
+		{
+			if (type == typeof(string))
 				return text;
-			}
+			if (type == typeof(Vector3))
+				return Vector(text);
 			if (type == typeof(bool))
 				return bool.Parse(text);
 			if (type.IsEnum)
 				return Enum.Parse(type, text);
 			if (type.IsPrimitive)
 				return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
-			if (type.IsArray)
-			{
-				string[] items = text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-				Array array = Array.CreateInstance(type.GetElementType(), items.Length);
-				for (int i = 0; i < items.Length; i++)
-					array.SetValue(Value(type.GetElementType(), items[i], root), i);
-				return array;
-			}
 			Transform found = text == "." ? root.transform : root.transform.Find(text);
 			if (found == null)
 				throw new UnityException("No object " + text + " in prefab " + root.name);
@@ -211,5 +213,6 @@ namespace UnityEngine
 				return found.gameObject;
 			return found.gameObject.GetComponent(type);
 		}
+
 	}
 }
