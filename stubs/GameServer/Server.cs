@@ -36,7 +36,7 @@ namespace GameServer
 		long lastID;
 		Thread thread;
 
-		class Account
+		partial class Account
 		{
 			public User User = new User();
 			public Player Player = new Player();
@@ -70,6 +70,9 @@ namespace GameServer
 				{ "PlayerService.launchFirstTime", (a, c) => { a.Player.GP += c.Arg<int>(0); return true; } },
 				{ "PlayerService.addEndingReward", AddEndingReward },
 				{ "FTEService.setFTE", (a, c) => { a.Player.SetFTE(c.Arg<string>(0), c.Arg<string>(1)); return true; } },
+				{ "PlayerService.purchaseEnergy", PurchaseEnergy },
+				{ "StageService.start", StartBattle },
+				{ "PlayerService.addBonus", AddBonus },
 			};
 		}
 
