@@ -68,15 +68,19 @@ namespace Game.Tests
 		public void ShortEnergyIsBoughtALockedStageShowsItsLockAndTheButtonsLeaveTheMap()
 		{
 			Player stored = session.Server.StoredPlayer(Session.Captain);
+			stored.SetStageCrystal("w1s1", 3);
 			stored.Energy = 1;
 			int stars = stored.MC;
 			session.Login();
 			OpenMap();
-			GameObject stage = GameObject.Find(Stages + "/w1s2");
-			Session.Tap(stage, GameObject.Find("UICamera").GetComponent<Camera>());
-			GameObject lockPopup = GameObject.Find(Stages + "/LockPopup(Clone)");
-			Assert.Equal(stage.transform.localPosition, lockPopup.transform.localPosition);
-			Assert.Equal("1", lockPopup.transform.Find("Number").GetComponent<UILabel>().text);
+			// w2s1 has its crystals but w1s2 is not cleared; w2s2 has neither.
+			foreach (string[] stage in new[] { new[] { "w2s1", "0" }, new[] { "w2s2", "4" } })
+			{
+				Session.Tap(GameObject.Find(Stages + "/" + stage[0]), GameObject.Find("UICamera").GetComponent<Camera>());
+				Transform lockPopup = GameObject.Find(Stages + "/LockPopup(Clone)").transform;
+				Assert.Equal(GameData.GetStagePosition(stage[0]), lockPopup.localPosition);
+				Assert.Equal(stage[1], lockPopup.Find("Number").GetComponent<UILabel>().text);
+			}
 
 			SelectEasy("w1s1");
 			UICamera.Click(GameObject.Find(Map + "SupporterPanel/OK"));
