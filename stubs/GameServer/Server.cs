@@ -35,7 +35,7 @@ namespace GameServer
 		long lastID;
 		Thread thread;
 
-		class Account
+		partial class Account
 		{
 			public User User = new User();
 			public Player Player = new Player();
@@ -86,6 +86,9 @@ namespace GameServer
 				{ "FriendRelationService.MakeFriend", MakeFriend },
 				{ "FriendRelationService.DeleteRequest", DeleteRequest },
 				{ "FriendRelationService.DeleteFriend", DeleteFriend },
+				{ "PlayerService.purchaseEnergy", PurchaseEnergy },
+				{ "StageService.start", StartBattle },
+				{ "PlayerService.addBonus", AddBonus },
 			};
 		}
 
