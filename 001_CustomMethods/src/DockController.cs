@@ -167,7 +167,7 @@ public class DockController : MonoBehaviour
 		if( Input.GetMouseButtonUp(0) )
 		{
 			Debug.Log("MouseButtonUp");
-			int layermask = LayerMask.NameToLayer("NGUI");
+			int layermask = ~(1 << LayerMask.NameToLayer("NGUI"));
 			
 			if ( Physics.Raycast(ray, out hit, Mathf.Infinity, layermask) )
 			{
