@@ -30,6 +30,14 @@ namespace Game.Tests
 			return GameObject.Find("Dock").transform.Cast<Transform>().ToArray();
 		}
 
+		// A tap on the ship in the slot, then its detail's BtnSell.
+		static void Sell(Transform slot)
+		{
+			Session.Tap(slot.gameObject);
+			PlayerLoop.Run(1f);
+			UICamera.Click(GameObject.Find("UI Camera/DockMain/ShipDetailInfo/DetailShip/ButtonBar/BtnSell/Button"));
+		}
+
 		[Fact]
 		public void DockOpensWithThePlayersShipsInTheSlotsOfPageOne()
 		{
@@ -56,6 +64,50 @@ namespace Game.Tests
 			PlayerLoop.Run(1f);
 			Assert.Equal(new[] { escort, ship.ID }, Player.GetPlayer().Fleet().Take(2));
 			Assert.Equal(new[] { escort, ship.ID }, session.Server.StoredPlayer(Session.Captain).Fleet().Take(2));
+		}
+
+		[Fact]
+		public void ShipOutsideTheFleetIsSoldForItsPriceAndAFleetShipIsNot()
+		{
+			long sold = session.Server.GiveShip(Session.Captain, "ship_s01").ID;
+			Player stored = session.Server.StoredPlayer(Session.Captain);
+			int gold = stored.GP;
+			Transform[] slots = OpenDock();
+			Player player = Player.GetPlayer();
+			int price = player.FindShipProperty(sold).GP;
+			Sell(slots[3]);
+			UICamera.Click(GameObject.Find("UI Camera/DockMain/NotifyPopup(Clone)/YES"));
+			PlayerLoop.Run(1f);
+			Assert.Null(player.FindShipProperty(sold));
+			Assert.DoesNotContain(session.Server.StoredShips(Session.Captain), s => s.ID == sold);
+			Assert.Null(slots[3].GetComponentInChildren<ShipDecorator>());
+			Assert.Equal(gold + price, player.GP);
+			Assert.Equal(gold + price, stored.GP);
+
+			Sell(slots[0]);
+			Assert.Equal(L.T("popup.mydock.alert.fleetsell"), Label("UI Camera/DockMain/NotifyPopup(Clone)/Contents"));
+			UICamera.Click(GameObject.Find("UI Camera/DockMain/NotifyPopup(Clone)/YES"));
+			PlayerLoop.Run(1f);
+			Assert.Equal(3, player.Ships.Count);
+			Assert.Equal(3, session.Server.StoredShips(Session.Captain).Count);
+			Assert.Equal(gold + price, player.GP);
+		}
+
+		[Fact]
+		public void AddDockBuysAPageOfNineSlotsForStars()
+		{
+			Transform[] slots = OpenDock();
+			Player player = Player.GetPlayer();
+			int stars = player.MC;
+			UICamera.Click(GameObject.Find("UI Camera/DockMain/BottomMenu/BtnAddDock/Button"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup(Clone)/YES"));
+			PlayerLoop.Run(5f);
+			Assert.Equal(slots.Length + 9, GameObject.Find("Dock").transform.childCount);
+			Assert.Equal(2, player.GetTotalDockPage());
+			Assert.Equal(stars - GameData.GetAddDockMC(), player.MC);
+			Player stored = session.Server.StoredPlayer(Session.Captain);
+			Assert.Equal(2, stored.GetTotalDockPage());
+			Assert.Equal(stars - GameData.GetAddDockMC(), stored.MC);
 		}
 	}
 }
