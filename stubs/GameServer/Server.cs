@@ -89,6 +89,9 @@ namespace GameServer
 				{ "PlayerService.purchaseEnergy", PurchaseEnergy },
 				{ "StageService.start", StartBattle },
 				{ "PlayerService.addBonus", AddBonus },
+				{ "PlayerService.addDock", AddDock },
+				{ "MydockService.setFleet", SetFleet },
+				{ "MydockService.sellShip", SellShip },
 			};
 		}
 

@@ -1,0 +1,113 @@
+// The dock: opened from the town, its slots and ships, a ship's detail and fleet position, selling a ship and
+// buying a dock page.
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class DockTests : IDisposable
+	{
+		readonly Session session = new Session();
+
+		public void Dispose()
+		{
+			session.Dispose();
+		}
+
+		static string Label(string path)
+		{
+			return GameObject.Find(path).GetComponent<UILabel>().text;
+		}
+
+		// Logs in and opens the dock with a tap on it in the town; the slot containers of the dock.
+		Transform[] OpenDock()
+		{
+			session.Login();
+			Session.Tap(GameObject.Find("Town/MyDock"));
+			PlayerLoop.Run(3f);
+			return GameObject.Find("Dock").transform.Cast<Transform>().ToArray();
+		}
+
+		// A tap on the ship in the slot, then its detail's BtnSell.
+		static void Sell(Transform slot)
+		{
+			Session.Tap(slot.gameObject);
+			PlayerLoop.Run(1f);
+			UICamera.Click(GameObject.Find("UI Camera/DockMain/ShipDetailInfo/DetailShip/ButtonBar/BtnSell/Button"));
+		}
+
+		[Fact]
+		public void DockOpensWithThePlayersShipsInTheSlotsOfPageOne()
+		{
+			Transform[] slots = OpenDock();
+			Player player = Player.GetPlayer();
+			Assert.Equal(player.GetTotalDockPage() * 9, slots.Length);
+			for (int i = 0; i < slots.Length; i++)
+				Assert.Equal(i < player.Ships.Count ? player.Ships[i].Name : null, slots[i].GetComponentInChildren<ShipDecorator>()?.prop.Name);
+		}
+
+		[Fact]
+		public void TappedShipShowsItsDetailAndTakesTheFirstFleetPosition()
+		{
+			Transform[] slots = OpenDock();
+			ShipProperty ship = Player.GetPlayer().Ships[0];
+			long escort = Player.GetPlayer().Fleet()[1];
+			Session.Tap(slots[0].gameObject);
+			PlayerLoop.Run(1f);
+			Assert.Equal(ship.Name, Label("UI Camera/DockMain/ShipDetailInfo/DetailShip/InformationBar/LbName"));
+			Assert.Equal(ship.Level.ToString(), Label("UI Camera/DockMain/ShipDetailInfo/DetailShip/InformationBar/LbLevel"));
+
+			UICamera.Click(GameObject.Find("UI Camera/DockMain/ShipDetailInfo/DetailShip/ButtonBar/BtnPosition/Button"));
+			UICamera.Click(GameObject.Find("UI Camera/DockMain/ShipDetailInfo/ChangePositionOverView/BtnFirst/Button"));
+			PlayerLoop.Run(1f);
+			Assert.Equal(new[] { escort, ship.ID }, Player.GetPlayer().Fleet().Take(2));
+			Assert.Equal(new[] { escort, ship.ID }, session.Server.StoredPlayer(Session.Captain).Fleet().Take(2));
+		}
+
+		[Fact]
+		public void ShipOutsideTheFleetIsSoldForItsPriceAndAFleetShipIsNot()
+		{
+			long sold = session.Server.GiveShip(Session.Captain, "ship_s01").ID;
+			Player stored = session.Server.StoredPlayer(Session.Captain);
+			int gold = stored.GP;
+			Transform[] slots = OpenDock();
+			Player player = Player.GetPlayer();
+			int price = player.FindShipProperty(sold).GP;
+			Sell(slots[3]);
+			UICamera.Click(GameObject.Find("UI Camera/DockMain/NotifyPopup(Clone)/YES"));
+			PlayerLoop.Run(1f);
+			Assert.Null(player.FindShipProperty(sold));
+			Assert.DoesNotContain(session.Server.StoredShips(Session.Captain), s => s.ID == sold);
+			Assert.Null(slots[3].GetComponentInChildren<ShipDecorator>());
+			Assert.Equal(gold + price, player.GP);
+			Assert.Equal(gold + price, stored.GP);
+
+			Sell(slots[0]);
+			Assert.Equal(L.T("popup.mydock.alert.fleetsell"), Label("UI Camera/DockMain/NotifyPopup(Clone)/Contents"));
+			UICamera.Click(GameObject.Find("UI Camera/DockMain/NotifyPopup(Clone)/YES"));
+			PlayerLoop.Run(1f);
+			Assert.Equal(3, player.Ships.Count);
+			Assert.Equal(3, session.Server.StoredShips(Session.Captain).Count);
+			Assert.Equal(gold + price, player.GP);
+		}
+
+		[Fact]
+		public void AddDockBuysAPageOfNineSlotsForStars()
+		{
+			Transform[] slots = OpenDock();
+			Player player = Player.GetPlayer();
+			int stars = player.MC;
+			UICamera.Click(GameObject.Find("UI Camera/DockMain/BottomMenu/BtnAddDock/Button"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup(Clone)/YES"));
+			PlayerLoop.Run(5f);
+			Assert.Equal(slots.Length + 9, GameObject.Find("Dock").transform.childCount);
+			Assert.Equal(2, player.GetTotalDockPage());
+			Assert.Equal(stars - GameData.GetAddDockMC(), player.MC);
+			Player stored = session.Server.StoredPlayer(Session.Captain);
+			Assert.Equal(2, stored.GetTotalDockPage());
+			Assert.Equal(stars - GameData.GetAddDockMC(), stored.MC);
+		}
+	}
+}
