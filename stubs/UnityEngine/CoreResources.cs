@@ -80,6 +80,7 @@ namespace UnityEngine
 		static readonly Regex line = new Regex(@"^(?<indent> *)(?<name>[^\[:]+?)\s*(\[(?<attrs>[^\]]*)\])?\s*:(?<components>.*)$");
 		static readonly Regex component = new Regex(@"(?<type>\w+)(\((?<args>([^()""]|""[^""]*"")*)\))?");
 		static readonly Regex argument = new Regex(@"\s*(?<field>\w+)\s*=\s*(?<value>""[^""]*""|[^,]+)\s*,?");
+		static readonly Regex member = new Regex(@"(?<field>\w+)=(?<value>.*?)(?=\s+\w+=|$)");
 
 		internal static GameObject Parse(string[] lines)
 		{
@@ -141,7 +142,7 @@ namespace UnityEngine
 			return type;
 		}
 
-		static void Assign(Component target, string member, string text, GameObject root)
+		static void Assign(object target, string member, string text, GameObject root)
 		{
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 			FieldInfo field = null;
@@ -178,6 +179,22 @@ namespace UnityEngine
 				if (type == typeof(List<Vector3>))
 					return text.Split(';').Select(Vector).ToList();
 				return text;
+			}
+			// "a; b" for an array; "{field=value field=value}" for a record of a serializable class.
+			if (type.IsArray)
+			{
+				string[] items = text.Split(';');
+				Array array = Array.CreateInstance(type.GetElementType(), items.Length);
+				for (int i = 0; i < items.Length; i++)
+					array.SetValue(Value(type.GetElementType(), items[i].Trim(), root), i);
+				return array;
+			}
+			if (text.StartsWith("{"))
+			{
+				object record = Activator.CreateInstance(type);
+				foreach (Match m in member.Matches(text.Trim('{', '}')))
+					Assign(record, m.Groups["field"].Value, m.Groups["value"].Value.Trim(), root);
+				return record;
 			}
 			if (type == typeof(bool))
 				return bool.Parse(text);
