@@ -70,6 +70,8 @@ namespace GameServer
 				{ "PlayerService.launchFirstTime", (a, c) => { a.Player.GP += c.Arg<int>(0); return true; } },
 				{ "PlayerService.addEndingReward", AddEndingReward },
 				{ "FTEService.setFTE", (a, c) => { a.Player.SetFTE(c.Arg<string>(0), c.Arg<string>(1)); return true; } },
+				{ "GachaService.GetGachaTicket", GetGachaTicket },
+				{ "GachaService.GetCacha", GetCacha },
 			};
 		}
 
