@@ -92,6 +92,8 @@ namespace GameServer
 				{ "PlayerService.addDock", AddDock },
 				{ "MydockService.setFleet", SetFleet },
 				{ "MydockService.sellShip", SellShip },
+				{ "GachaService.GetGachaTicket", GetGachaTicket },
+				{ "GachaService.GetCacha", GetCacha },
 			};
 		}
 

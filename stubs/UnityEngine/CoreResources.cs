@@ -84,6 +84,7 @@ namespace UnityEngine
 		static readonly Regex line = new Regex(@"^(?<indent> *)(?<name>[^\[:]+?)\s*(\[(?<attrs>[^\]]*)\])?\s*:(?<components>.*)$");
 		static readonly Regex component = new Regex(@"(?<type>\w+)(\((?<args>([^()""]|""[^""]*"")*)\))?");
 		static readonly Regex argument = new Regex(@"\s*(?<field>\w+)\s*=\s*(?<value>""[^""]*""|[^,]+)\s*,?");
+		static readonly Regex member = new Regex(@"(?<field>\w+)=(?<value>.*?)(?=\s+\w+=|$)");
 
 		internal static GameObject Parse(string[] lines)
 		{
@@ -149,7 +150,7 @@ namespace UnityEngine
 			return type;
 		}
 
-		static void Assign(Component target, string member, string text, GameObject root)
+		static void Assign(object target, string member, string text, GameObject root)
 		{
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 			FieldInfo field = null;
@@ -176,17 +177,17 @@ namespace UnityEngine
 			return new Vector3(v[0], v[1], v[2]);
 		}
 
-		// A quoted value: a string, a Vector3 "x y z", a prefab in Resources for a GameObject (as the inspector names an
-		// asset), or "A; B" for a list or an array of such items or of objects at those paths.
+		// A quoted value is a string, a Vector3 "x y z", or for a GameObject a prefab in Resources (as the inspector names
+		// an asset); a list or an array is its items joined by ';', each an item as below.
 		static object Value(Type type, string text, GameObject root)
 		{
-			if (!text.StartsWith("\""))
-				return Item(type, text, root);
-			text = text.Substring(1, text.Length - 2);
+			bool quoted = text.StartsWith("\"");
+			if (quoted)
+				text = text.Substring(1, text.Length - 2);
 			Type element = type.IsArray ? type.GetElementType()
 				: type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 			if (element == null)
-				return type == typeof(GameObject) ? Resources.Load(text) : Item(type, text, root);
+				return quoted && type == typeof(GameObject) ? Resources.Load(text) : Item(type, text, root);
 			string[] items = text.Split(';').Select(i => i.Trim()).ToArray();
 			Array array = Array.CreateInstance(element, items.Length);
 			for (int i = 0; i < items.Length; i++)
@@ -194,12 +195,21 @@ namespace UnityEngine
 			return type.IsArray ? array : Activator.CreateInstance(type, array);
 		}
 
+		// A string, a Vector3, a number, true/false, an enum's name, "{field=value field=value}" for a record of a
+		// serializable class, or the path of an object of the prefab.
 		static object Item(Type type, string text, GameObject root)
 		{
 			if (type == typeof(string))
 				return text;
 			if (type == typeof(Vector3))
 				return Vector(text);
+			if (text.StartsWith("{"))
+			{
+				object record = Activator.CreateInstance(type);
+				foreach (Match m in member.Matches(text.Trim('{', '}')))
+					Assign(record, m.Groups["field"].Value, m.Groups["value"].Value.Trim(), root);
+				return record;
+			}
 			if (type == typeof(bool))
 				return bool.Parse(text);
 			if (type.IsEnum)
