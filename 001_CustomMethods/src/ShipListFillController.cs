@@ -29,7 +29,7 @@ public class ShipListFillController : MonoBehaviour {
 			// next one in the same cell.
 			slot.rank[childCount].spriteName = shipdata.grade;
 			slot.thumbnail[childCount].spriteName = shipdata.modelId + "_" + shipdata.element.Substring(0, 1);
-			slot.name[childCount].text = L.ShipName(shipdata.id);
+			slot.name[childCount].text = L.ShipName(shipdata.modelId);
 
 			// A zero in the grade's per-level table hides that grade at this level.
 			if(shipdata.grade == "rare" && GameData.r[level]==0) {

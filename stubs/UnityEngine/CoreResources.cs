@@ -172,6 +172,24 @@ namespace UnityEngine
 			return new Vector3(v[0], v[1], v[2]);
 		}
 
+		// "field=value field=value; field=value ...": an array of a plain serializable class, one record an item.
+		static Array Records(Type type, string text, GameObject root)
+		{
+			string[] items = text.Split(';');
+			Array array = Array.CreateInstance(type, items.Length);
+			for (int i = 0; i < items.Length; i++)
+			{
+				object record = Activator.CreateInstance(type);
+				foreach (string pair in items[i].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					FieldInfo field = type.GetField(pair.Split('=')[0]);
+					field.SetValue(record, Value(field.FieldType, pair.Split('=')[1], root));
+				}
+				array.SetValue(record, i);
+			}
+			return array;
+		}
+
 		static object Value(Type type, string text, GameObject root)
 		{
 			if (text.StartsWith("\""))
@@ -181,6 +199,8 @@ namespace UnityEngine
 					return Vector(text);
 				if (type == typeof(List<Vector3>))
 					return text.Split(';').Select(Vector).ToList();
+				if (type.IsArray && type.GetElementType().IsSerializable && type.GetElementType().IsClass && type != typeof(string[]))
+					return Records(type.GetElementType(), text, root);
 				return text;
 			}
 			if (type == typeof(bool))
