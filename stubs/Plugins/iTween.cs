@@ -1,7 +1,7 @@
 // Stand-in for iTween 2.0 and iTweenPath: each tween is an iTween component on its target that runs in Update
 // after its delay, lands exactly on its end state and sends onstart/onupdate/oncomplete by SendMessage.
-// Fades, shakes and punches keep their time and callbacks but change nothing: materials are inert here and a
-// shake or punch ends where it started.
+// A fade sets the alpha of the renderers' materials on its target and below; shakes, punches and the camera fade
+// keep their time and callbacks but change nothing: a shake or punch ends where it started.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -36,6 +36,7 @@ public class iTween : MonoBehaviour
 		ScaleTo,
 		RotateTo,
 		RotateBy,
+		FadeTo,
 		Timed,
 	}
 
@@ -52,6 +53,8 @@ public class iTween : MonoBehaviour
 	EaseType? easeType;
 	LoopType loopType;
 	Vector3[] points;
+	Renderer[] faded;
+	float[] alphas;
 
 	public static Hashtable Hash(params object[] args)
 	{
@@ -69,8 +72,8 @@ public class iTween : MonoBehaviour
 	public static void ScaleTo(GameObject target, Vector3 scale, float time) { Launch(target, Kind.ScaleTo, Hash("scale", scale, "time", time)); }
 	public static void RotateTo(GameObject target, Vector3 rotation, float time) { Launch(target, Kind.RotateTo, Hash("rotation", rotation, "time", time)); }
 	public static void RotateBy(GameObject target, Hashtable args) { Launch(target, Kind.RotateBy, args); }
-	public static void FadeTo(GameObject target, Hashtable args) { Launch(target, Kind.Timed, args); }
-	public static void FadeTo(GameObject target, float alpha, float time) { Launch(target, Kind.Timed, Hash("alpha", alpha, "time", time)); }
+	public static void FadeTo(GameObject target, Hashtable args) { Launch(target, Kind.FadeTo, args); }
+	public static void FadeTo(GameObject target, float alpha, float time) { Launch(target, Kind.FadeTo, Hash("alpha", alpha, "time", time)); }
 	public static void ShakePosition(GameObject target, Hashtable args) { Launch(target, Kind.Timed, args); }
 	public static void ShakePosition(GameObject target, Vector3 amount, float time) { Launch(target, Kind.Timed, Hash("amount", amount, "time", time)); }
 	public static void ShakeRotation(GameObject target, Vector3 amount, float time) { Launch(target, Kind.Timed, Hash("amount", amount, "time", time)); }
@@ -241,6 +244,10 @@ public class iTween : MonoBehaviour
 				start = Euler;
 				points = new[] { start, start + (args["amount"] is Vector3 ? (Vector3)args["amount"] : Axes(Vector3.zero)) * 360f };
 				break;
+			case Kind.FadeTo:
+				faded = GetComponentsInChildren<Renderer>();
+				alphas = faded.Select(r => r.material.color.a).ToArray();
+				break;
 		}
 		Send("onstart");
 	}
@@ -263,11 +270,17 @@ public class iTween : MonoBehaviour
 
 	static int Group(Kind kind)
 	{
-		return kind == Kind.ScaleTo ? 1 : kind == Kind.RotateTo || kind == Kind.RotateBy ? 2 : 0;
+		return kind == Kind.ScaleTo ? 1 : kind == Kind.RotateTo || kind == Kind.RotateBy ? 2 : kind == Kind.FadeTo ? 3 : 0;
 	}
 
 	void Apply(float eased)
 	{
+		for (int i = 0; faded != null && i < faded.Length; i++)
+		{
+			Color color = faded[i].material.color;
+			color.a = alphas[i] + (Number("alpha", Number("amount", 0f)) - alphas[i]) * eased;
+			faded[i].material.color = color;
+		}
 		if (points == null)
 			return;
 		Vector3 value = eased >= 1f ? points[points.Length - 1] : PointAt(eased);
