@@ -1,6 +1,7 @@
 // Stand-in for the rest of the JALSATO Platform SDK: sign-in answers on a later frame with the device's local user,
 // whose platform friends are those a test gives it, the wallet answers unpaid, the invite dialog keeps whom it
-// invited, and the SDK's other dialogs, widget, dashboard and social extras are inert.
+// invited, reported scores and achievements are kept and loaded back, and the SDK's other dialogs, widget and
+// dashboard are inert.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -57,10 +58,11 @@ namespace Jalsato
 		public static void LoadUser(string userId, Action<User> onSuccess, Action<string> onFailure)
 		{
 			User local = Platform.GetLocalUser();
-			if (userId == local.id)
+			User found = userId == local.id ? local : local.platformFriends.OfType<User>().FirstOrDefault(f => f.id == userId);
+			if (found != null)
 			{
 				if (onSuccess != null)
-					onSuccess(local);
+					onSuccess(found);
 			}
 			else if (onFailure != null)
 				onFailure("user not found: " + userId);
@@ -264,17 +266,25 @@ namespace Jalsato
 		}
 	}
 
-	// Deliberately inert: achievements, scores and leaderboards live on the SDK's server; calls get no answer.
+	// Achievements and scores the device reported, kept here in place of the SDK's server: a load answers them.
 	public class Achievement : IAchievement
 	{
+		static readonly List<Achievement> reported = new List<Achievement>();
+
 		public string id { get; set; }
 
 		public static void LoadAchievements(Action<IAchievement[]> callback)
 		{
+			if (callback != null)
+				callback(reported.ToArray());
 		}
 
 		public void ReportProgress(Action<bool> callback)
 		{
+			if (!reported.Contains(this))
+				reported.Add(this);
+			if (callback != null)
+				callback(true);
 		}
 	}
 
@@ -287,18 +297,27 @@ namespace Jalsato
 
 	public class Score : IScore
 	{
+		internal static readonly List<Score> reported = new List<Score>();
+
 		public string leaderboardID { get; set; }
 		public long value { get; set; }
 
 		public void ReportScore(Action<bool> callback)
 		{
+			reported.Add(this);
+			if (callback != null)
+				callback(true);
 		}
 	}
 
 	public static class Leaderboard
 	{
+		// The reported scores of the board, highest first, count of them from startIndex (from 1).
 		public static void LoadScores(string leaderboardId, UserScope userScope, TimeScope timeScope, int startIndex, int count, Action<IScore[]> callback)
 		{
+			if (callback != null)
+				callback(Score.reported.Where(s => s.leaderboardID == leaderboardId).OrderByDescending(s => s.value)
+					.Skip(startIndex - 1).Take(count).ToArray());
 		}
 	}
 

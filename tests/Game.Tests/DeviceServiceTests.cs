@@ -1,8 +1,10 @@
 // The device services the game asks for through the Android bridge: the return notifications booked at the title and
-// the native quit alert of the back key.
+// the native quit alert of the back key; and the SDK's social platform wrapper.
 using System;
 using System.Linq;
+using Jalsato;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using Xunit;
 
 namespace Game.Tests
@@ -50,6 +52,36 @@ namespace Game.Tests
 
 			GameObject.Find("NativeCodeCommunicator").SendMessage("Callback_AlertWindow", "3");
 			Assert.True(Application.quitRequested);
+		}
+
+		[Fact]
+		public void TheSocialPlatformSignsInAndLoadsWhatTheSdkHolds()
+		{
+			Jalsato.User local = Platform.GetLocalUser();
+			Jalsato.User sailor = new Jalsato.User("sailor", "Sailor");
+			local.platformFriends.Clear();
+			local.platformFriends.Add(sailor);
+			SocialPlatform platform = SocialPlatform.GetInstance();
+			Assert.Same(platform, UnityEngine.Social.Active);
+
+			Jalsato.User signedIn = null;
+			platform.Authenticate(u => signedIn = u, null);
+			PlayerLoop.Run(0.1f);
+			Assert.Same(local, signedIn);
+			Assert.Same(local, platform.localUser);
+			platform.LoadFriends(platform.localUser, null);
+			PlayerLoop.Run(0.1f);
+			Assert.Equal(new[] { sailor }, local.friends);
+			Jalsato.User loaded = null;
+			platform.LoadUser("sailor", u => loaded = u, null);
+			Assert.Same(sailor, loaded);
+
+			platform.ReportScore(120, "voyage", null);
+			platform.ReportScore(300, "voyage", null);
+			IScore[] scores = null;
+			platform.LoadScores("voyage", s => scores = s);
+			Assert.Equal(new long[] { 300, 120 }, scores.Cast<Score>().Select(s => s.value));
+			local.platformFriends.Clear();
 		}
 	}
 }
