@@ -1,5 +1,6 @@
 // The device services the game asks for through the Android bridge: the return notifications booked at the title and
-// the native quit alert of the back key; and the SDK's social platform wrapper.
+// the native quit alert of the back key, the review bonus asked after a first clear; and the SDK's social platform
+// wrapper.
 using System;
 using System.Linq;
 using Jalsato;
@@ -52,6 +53,37 @@ namespace Game.Tests
 
 			GameObject.Find("NativeCodeCommunicator").SendMessage("Callback_AlertWindow", "3");
 			Assert.True(Application.quitRequested);
+		}
+
+		[Fact]
+		public void AFirstClearAsksForAReviewWhoseBonusIsPaidOnce()
+		{
+			session.Server.Notice = "pass;" + session.Url + "review";
+			Player stored = session.Server.StoredPlayer(Session.Captain);
+			session.Login();
+			Player player = Player.GetPlayer();
+			int stars = player.MC;
+			player.SetStageCrystal(player.GetLastStageID(), 1);
+			UICamera.Click(GameObject.Find("UI Camera/BottomToolBar/BtnWorldMap"));
+			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "WorldMap", 3f));
+			PlayerLoop.Run(2f);
+			var alert = AndroidJavaObject.calls.Single(c => c.methodName == "showAlert");
+			Assert.Equal((int)NativeCodeCommunicator.AlertDialogType.REVIEW_QUESTION, alert.args[0]);
+
+			Application.openedURLs.Clear();
+			GameObject communicator = GameObject.Find("NativeCodeCommunicator");
+			communicator.SendMessage("Callback_AlertWindow", "1");
+			PlayerLoop.Run(1f);
+			int bonus = stored.MC - stars;
+			Assert.True(bonus > 0);
+			Assert.Equal(stars + bonus, player.MC);
+			Assert.Equal("done", player.GetFTE("reviewbonus"));
+			Assert.Equal(new[] { session.Url + "review" }, Application.openedURLs);
+
+			communicator.SendMessage("Callback_AlertWindow", "1");
+			PlayerLoop.Run(1f);
+			Assert.Equal(stars + bonus, player.MC);
+			Assert.Equal(stars + bonus, stored.MC);
 		}
 
 		[Fact]
