@@ -94,6 +94,8 @@ namespace GameServer
 				{ "MydockService.sellShip", SellShip },
 				{ "GachaService.GetGachaTicket", GetGachaTicket },
 				{ "GachaService.GetCacha", GetCacha },
+				{ "MydockService.setQuickSlot", SetQuickSlot },
+				{ "MydockService.unEquipQuickSlot", UnEquipQuickSlot },
 			};
 		}
 
