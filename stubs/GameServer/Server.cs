@@ -95,6 +95,8 @@ namespace GameServer
 				{ "GachaService.GetGachaTicket", GetGachaTicket },
 				{ "GachaService.GetCacha", GetCacha },
 				{ "MydockService.combine", Combine },
+				{ "MydockService.setQuickSlot", SetQuickSlot },
+				{ "MydockService.unEquipQuickSlot", UnEquipQuickSlot },
 			};
 		}
 
