@@ -1,4 +1,5 @@
-// Stand-in for the game server's dock calls: a dock page bought with stars, a ship's fleet position and a ship sold for its price.
+// Stand-in for the game server's dock calls: a dock page bought with stars, a ship's fleet position, a ship sold for its
+// price and a ship enchanted with a part.
 using System.Collections.Generic;
 
 namespace GameServer
@@ -55,6 +56,22 @@ namespace GameServer
 					fleet[i] = 0;
 			account.Player.GP += ship.GP;
 			return true;
+		}
+
+		// A part the player holds onto a ship of at least the part's rank: its enchant "stat;amount" is added to
+		// the ship's stat bonus (AP to apPlus, DP to dpPlus, HP to hpPlus) and one of it leaves the inventory.
+		object Enchant(Account account, Call call)
+		{
+			long id = call.Arg<long>(0);
+			ItemData item;
+			ShipProperty ship = account.Ships.Find(s => s.ID == id);
+			if (ship == null || !items.TryGetValue(call.Arg<string>(1), out item) || item.type != "part"
+				|| GameData.GetShipRank(ship.Grade) < GameData.GetShipRank(item.shipRank) || account.Player.DeleteItem(item.id) != 0)
+				return Error("no such ship or part to enchant with");
+			string[] enchant = item.enchant.Split(';');
+			string stat = enchant[0].ToLowerInvariant() + "Plus";
+			Fields.Set(ship, stat, Fields.Get<int>(ship, stat) + int.Parse(enchant[1]));
+			return ship;
 		}
 	}
 }
