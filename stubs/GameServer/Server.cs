@@ -97,6 +97,7 @@ namespace GameServer
 				{ "MydockService.combine", Combine },
 				{ "MydockService.setQuickSlot", SetQuickSlot },
 				{ "MydockService.unEquipQuickSlot", UnEquipQuickSlot },
+				{ "MydockService.enchant", Enchant },
 			};
 		}
 
