@@ -6,15 +6,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class CombineTests : IDisposable
+	public class CombineTests : SessionTests
 	{
 		const string View = "UI Camera/DockMain/Anchor_Center/ShipCombine(Clone)";
-		readonly Session session = new Session();
-
-		public void Dispose()
-		{
-			session.Dispose();
-		}
 
 		// Logs in, opens the dock and its combine view, and taps the base ship of slot 0; the dock's slots.
 		Transform[] OpenCombine()

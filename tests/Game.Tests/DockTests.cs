@@ -7,20 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class DockTests : IDisposable
+	public class DockTests : SessionTests
 	{
-		readonly Session session = new Session();
-
-		public void Dispose()
-		{
-			session.Dispose();
-		}
-
-		static string Label(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
-		}
-
 		// Logs in and opens the dock with a tap on it in the town; the slot containers of the dock.
 		Transform[] OpenDock()
 		{

@@ -6,15 +6,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class EnchantTests : IDisposable
+	public class EnchantTests : SessionTests
 	{
 		const string View = "UI Camera/DockMain/Anchor_Center/ShipEnchant(Clone)/";
-		readonly Session session = new Session();
-
-		public void Dispose()
-		{
-			session.Dispose();
-		}
 
 		// Logs in, opens the dock and its enchant view, taps the ship of the first slot and picks the part.
 		ShipProperty ChoosePart(string part)

@@ -7,20 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class GachaTests : IDisposable
+	public class GachaTests : SessionTests
 	{
-		readonly Session session = new Session();
-
-		public void Dispose()
-		{
-			session.Dispose();
-		}
-
-		static string Label(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
-		}
-
 		// Taps the town's gacha, then a menu button (after its tab) up to the scene it loads.
 		static void Open(string tab, string button)
 		{

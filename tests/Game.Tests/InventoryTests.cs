@@ -7,15 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class InventoryTests : IDisposable
+	public class InventoryTests : SessionTests
 	{
-		readonly Session session = new Session();
-
-		public void Dispose()
-		{
-			session.Dispose();
-		}
-
 		// Logs in and opens the inventory from the town's toolbar.
 		void Open()
 		{

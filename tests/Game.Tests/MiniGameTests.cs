@@ -7,15 +7,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class MiniGameTests : IDisposable
+	public class MiniGameTests : SessionTests
 	{
-		readonly Session session = new Session();
 		GameObject game, ship;
-
-		public void Dispose()
-		{
-			session.Dispose();
-		}
 
 		void Load()
 		{

@@ -7,20 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class OldGachaTests : IDisposable
+	public class OldGachaTests : SessionTests
 	{
-		readonly Session session = new Session();
-
-		public void Dispose()
-		{
-			session.Dispose();
-		}
-
-		static string Label(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
-		}
-
 		// The names of the listed ships, row by row, left then right.
 		static string[] Names(string grid, string cell)
 		{

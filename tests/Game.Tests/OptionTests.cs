@@ -5,15 +5,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class OptionTests : IDisposable
+	public class OptionTests : SessionTests
 	{
-		readonly Session session = new Session();
-
-		public void Dispose()
-		{
-			session.Dispose();
-		}
-
 		static void Click(string button)
 		{
 			UICamera.Click(GameObject.Find("Town/OptionPopup(Clone)/" + button));

@@ -7,20 +7,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class PalaceTests : IDisposable
+	public class PalaceTests : SessionTests
 	{
 		const string Popup = "UI Camera/QuestPopup/";
-		readonly Session session = new Session();
-
-		public void Dispose()
-		{
-			session.Dispose();
-		}
-
-		static string Label(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
-		}
 
 		static void OpenPalace()
 		{

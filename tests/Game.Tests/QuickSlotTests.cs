@@ -6,15 +6,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class QuickSlotTests : IDisposable
+	public class QuickSlotTests : SessionTests
 	{
-		readonly Session session = new Session();
-
-		public void Dispose()
-		{
-			session.Dispose();
-		}
-
 		// The slot's button on the quick slot panel, then Equip on the battle inventory with what is picked there
 		// (the first item, picked as it opens, unless a tap on it unpicks it).
 		static void Equip(string slot, string inventory, bool unpick = false)

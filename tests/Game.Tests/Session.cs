@@ -60,4 +60,20 @@ namespace Game.Tests
 			PlayerLoop.Run(1f);
 		}
 	}
+
+	// A test class whose every test has a session of its own.
+	public abstract class SessionTests : IDisposable
+	{
+		protected readonly Session session = new Session();
+
+		public virtual void Dispose()
+		{
+			session.Dispose();
+		}
+
+		protected static string Label(string path)
+		{
+			return GameObject.Find(path).GetComponent<UILabel>().text;
+		}
+	}
 }

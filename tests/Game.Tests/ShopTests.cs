@@ -6,15 +6,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class ShopTests : IDisposable
+	public class ShopTests : SessionTests
 	{
-		readonly Session session = new Session();
-
-		public void Dispose()
-		{
-			session.Dispose();
-		}
-
 		// Logs in and opens the shop with a tap on it in the town; its slots, in the grid's order.
 		ShopSlot[] OpenShop()
 		{

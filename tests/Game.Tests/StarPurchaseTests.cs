@@ -6,14 +6,12 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class StarPurchaseTests : IDisposable
+	public class StarPurchaseTests : SessionTests
 	{
-		readonly Session session = new Session();
-
-		public void Dispose()
+		public override void Dispose()
 		{
 			Jalsato.Wallet.PayNextPayment = false;
-			session.Dispose();
+			base.Dispose();
 		}
 
 		static Transform Dialog()

@@ -6,20 +6,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class TownTests : IDisposable
+	public class TownTests : SessionTests
 	{
-		readonly Session session = new Session();
-
-		public void Dispose()
-		{
-			session.Dispose();
-		}
-
-		static string Label(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
-		}
-
 		[Fact]
 		public void TownShowsTheHudTheFleetAndTheTicker()
 		{

@@ -7,16 +7,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class WorldMapTests : IDisposable
+	public class WorldMapTests : SessionTests
 	{
 		const string Map = "UICamera/WorldmapController/";
 		const string Stages = Map + "ScrollView/Worldmap/WorldmapObject";
-		readonly Session session = new Session();
-
-		public void Dispose()
-		{
-			session.Dispose();
-		}
 
 		static void OpenMap()
 		{
