@@ -94,6 +94,7 @@ namespace GameServer
 				{ "MydockService.sellShip", SellShip },
 				{ "GachaService.GetGachaTicket", GetGachaTicket },
 				{ "GachaService.GetCacha", GetCacha },
+				{ "StageService.finish", FinishBattle },
 			};
 		}
 

@@ -1,5 +1,5 @@
 // Stand-in for the game server's stage calls: the start of a stage with its supporter, the energy refill for
-// stars and the review bonus.
+// stars, the review bonus and the finish of a battle.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -82,6 +82,17 @@ namespace GameServer
 			player.SetFTE("reviewbonus", "done");
 			player.MC += ReviewBonus;
 			return ReviewBonus;
+		}
+
+		// The battle's result applied to the stored player as the game applies it (Settle), when the battle brings back
+		// the secret of the battle started last; another secret is refused.
+		object FinishBattle(Account account, Call call)
+		{
+			Battle battle = call.Arg<Battle>(0);
+			if (account.BattleSecret == null || battle.secret != account.BattleSecret)
+				return false;
+			account.BattleSecret = null;
+			return Settle(account, battle);
 		}
 	}
 }
