@@ -98,6 +98,7 @@ namespace GameServer
 				{ "MydockService.setQuickSlot", SetQuickSlot },
 				{ "MydockService.unEquipQuickSlot", UnEquipQuickSlot },
 				{ "MydockService.enchant", Enchant },
+				{ "StageService.finish", FinishBattle },
 			};
 		}
 
