@@ -94,6 +94,8 @@ namespace GameServer
 				{ "MydockService.sellShip", SellShip },
 				{ "GachaService.GetGachaTicket", GetGachaTicket },
 				{ "GachaService.GetCacha", GetCacha },
+				{ "VisitFriendService.findPlayer", FindPlayer },
+				{ "FriendRelationService.VisitFriend", VisitFriend },
 			};
 		}
 
