@@ -96,6 +96,9 @@ namespace GameServer
 				{ "GachaService.GetCacha", GetCacha },
 				{ "VisitFriendService.findPlayer", FindPlayer },
 				{ "FriendRelationService.VisitFriend", VisitFriend },
+				{ "PlayerService.harvestSocialFruit", HarvestSocialFruit },
+				{ "FriendRelationService.FlowersOf", FlowersOf },
+				{ "FriendRelationService.TakeOffFlower", TakeOffFlower },
 			};
 		}
 
@@ -248,15 +251,6 @@ namespace GameServer
 			foreach (string item in StartItems)
 				AddItem(player, item, 1);
 			return account;
-		}
-
-		// New fruits on the social tree, each timed from now, as the game adds them locally.
-		object CreateSocialFruit(Account account, Call call)
-		{
-			List<List<long>> fruits = Fields.Get<List<List<long>>>(account.Player, "socialFruits");
-			for (int i = call.Arg<int>(0); i > 0; i--)
-				fruits.Add(new List<long> { 0, GalreviaTime.GetTime() });
-			return true;
 		}
 
 		// The ending's reward stars, once, when the ending was seen.

@@ -1,4 +1,6 @@
-// Stand-in for the game server's friend villages: VisitFriendService and the flowers of FriendRelationService.
+// Stand-in for the game server's social trees: VisitFriendService, the flowers of FriendRelationService and the
+// fruits of PlayerService.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -37,6 +39,54 @@ namespace GameServer
 			});
 			account.Player.AddSP(GameData.GetRewardSP());
 			return true;
+		}
+
+		// The flowers that friends planted on the player's tree.
+		object FlowersOf(Account account, Call call)
+		{
+			return flowers.Where(f => f.rightPlayerID == account.Player.ID).ToList();
+		}
+
+		// A flower taken off the player's tree gives the reward SP.
+		object TakeOffFlower(Account account, Call call)
+		{
+			if (flowers.RemoveAll(f => f.id == call.Arg<long>(0) && f.rightPlayerID == account.Player.ID) == 0)
+				return false;
+			account.Player.AddSP(GameData.GetRewardSP());
+			return true;
+		}
+
+		// New fruits on the social tree, each timed from now, as the game adds them locally.
+		object CreateSocialFruit(Account account, Call call)
+		{
+			List<List<long>> fruits = Fields.Get<List<List<long>>>(account.Player, "socialFruits");
+			for (int i = call.Arg<int>(0); i > 0; i--)
+				fruits.Add(new List<long> { 0, GalreviaTime.GetTime() });
+			return true;
+		}
+
+		// The fruit of that slot, grown to a grade, pays the gold of its grade and a new one is planted.
+		object HarvestSocialFruit(Account account, Call call)
+		{
+			List<List<long>> fruits = Fields.Get<List<List<long>>>(account.Player, "socialFruits");
+			int slot = call.Arg<int>(0);
+			SocialFruitData fruit = slot >= 0 && slot < fruits.Count ? FruitData(account.Player, fruits[slot][1]) : null;
+			if (fruit == null)
+				return false;
+			account.Player.GP += fruit.rewardGold;
+			fruits[slot] = new List<long> { 0, GalreviaTime.GetTime() };
+			return true;
+		}
+
+		// As GameData.GetSocialFruitGrade for this player's tree: the first grade whose maxTime the fruit's age is below,
+		// the last grade left out (past all, the one before it), at most the tree's fruitMaxGrade.
+		SocialFruitData FruitData(Player player, long planted)
+		{
+			long age = GalreviaTime.GetTime() - planted;
+			List<SocialFruitData> grades = Fields.Get<Dictionary<int, SocialFruitData>>(data, "socialFruitDatas").Values.OrderBy(f => f.grade).ToList();
+			SocialFruitData fruit = grades.Take(grades.Count - 1).FirstOrDefault(f => age < f.maxTime) ?? grades[grades.Count - 2];
+			int max = GameData.GetSocialTreeData(GameData.GetSocialTreeGrade(player.AccumulateSP)).fruitMaxGrade;
+			return GameData.GetSocialFruitData(Math.Min(fruit.grade, max));
 		}
 	}
 }
