@@ -99,6 +99,7 @@ namespace GameServer
 				{ "MydockService.unEquipQuickSlot", UnEquipQuickSlot },
 				{ "MydockService.enchant", Enchant },
 				{ "StageService.finish", FinishBattle },
+				{ "StageService.revive", Revive },
 			};
 		}
 

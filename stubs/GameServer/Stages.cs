@@ -1,5 +1,5 @@
 // Stand-in for the game server's stage calls: the start of a stage with its supporter, the energy refill for
-// stars, the review bonus and the finish of a battle.
+// stars, the review bonus, the revive of a fleet and the finish of a battle.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -82,6 +82,19 @@ namespace GameServer
 			player.SetFTE("reviewbonus", "done");
 			player.MC += ReviewBonus;
 			return ReviewBonus;
+		}
+
+		// The revive's stars taken, for the battle started last: "ok", "ne" when the stars are short, "iv" for
+		// another secret.
+		object Revive(Account account, Call call)
+		{
+			Player player = account.Player;
+			if (account.BattleSecret == null || call.Arg<string>(1) != account.BattleSecret)
+				return "iv";
+			if (player.MC < GameData.GetReviveMC())
+				return "ne";
+			player.MC -= GameData.GetReviveMC();
+			return "ok";
 		}
 
 		// The battle's result applied to the stored player as the game applies it (Settle), when the battle brings back
