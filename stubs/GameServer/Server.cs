@@ -319,13 +319,20 @@ namespace GameServer
 			}
 		}
 
-		// What a battle brought, counted as the game counts it: the gold and player XP earned; for a
-		// cleared stage also its crystals, the items found and the ships' XP shares and kills.
+		// What a battle brought, counted as the game counts it: the gold and player XP earned and the quick slots'
+		// items used; for a cleared stage also its crystals, the items found and the ships' XP shares and kills.
 		object Settle(Account account, Battle battle)
 		{
 			Player player = account.Player;
 			player.GP += Fields.Get<int>(battle, "gp");
 			AddXp(player, Fields.Get<int>(battle, "playerXP"));
+			List<int> used = Fields.Get<List<int>>(battle, "quickSlotUsage"), counts = Fields.Get<List<int>>(player, "battleQuickSlotCount");
+			for (int i = 0; i < Math.Min(used.Count, 4); i++)
+			{
+				counts[i] = Math.Max(0, counts[i] - used[i]);
+				if (counts[i] == 0)
+					Fields.Get<List<string>>(player, "battleQuickSlotIDs")[i] = null;
+			}
 			if (!Fields.Get<bool>(battle, "finished"))
 				return true;
 			string stage = GameData.GetOriginStageID(battle.stageID);
