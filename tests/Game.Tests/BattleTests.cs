@@ -12,14 +12,14 @@ namespace Game.Tests
 	{
 		const string Map = "UICamera/WorldmapController/";
 
-		// From the town to the battle of w1s1 on easy, without a supporter, its intro skipped.
-		void StartStage()
+		// From the town to the battle of the stage on easy, without a supporter, its intro skipped.
+		internal static void StartStage(Session session, string stage = "w1s1")
 		{
 			session.Login();
 			UICamera.Click(GameObject.Find("UI Camera/BottomToolBar/BtnWorldMap"));
 			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "WorldMap", 3f));
 			PlayerLoop.Run(1f);
-			Session.Tap(GameObject.Find(Map + "ScrollView/Worldmap/WorldmapObject/w1s1"), GameObject.Find("UICamera").GetComponent<Camera>());
+			Session.Tap(GameObject.Find(Map + "ScrollView/Worldmap/WorldmapObject/" + stage), GameObject.Find("UICamera").GetComponent<Camera>());
 			UICamera.Click(GameObject.Find(Map + "StageLevelDialog/Easy"));
 			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find(Map + "SupporterPanel/OK"));
@@ -30,7 +30,7 @@ namespace Game.Tests
 		}
 
 		// Taps the monster and answers the one the leader then aims at.
-		static MonsterT9 Attack(MonsterT9 monster)
+		internal static MonsterT9 Attack(MonsterT9 monster)
 		{
 			Session.Tap(monster.transform.Find("MonsterRange").gameObject);
 			MonsterT9 target = BattleT9Controller.selectedMonsterObject.transform.parent.GetComponent<MonsterT9>();
@@ -42,7 +42,7 @@ namespace Game.Tests
 		public void AStageIsFoughtToItsClear()
 		{
 			Player stored = session.Server.StoredPlayer(Session.Captain);
-			StartStage();
+			StartStage(session);
 			Player player = Player.GetPlayer();
 			int gold = player.GP;
 			ShipT9[] fleet = BattleT9Controller.ships.Take(3).ToArray();
@@ -88,7 +88,7 @@ namespace Game.Tests
 		{
 			Player stored = session.Server.StoredPlayer(Session.Captain);
 			int gold = stored.GP;
-			StartStage();
+			StartStage(session);
 			Session.Tap(BattleT9Controller.treasures[0].gameObject);
 			Assert.True(PlayerLoop.RunUntil(() => Player.GetPlayer().GP == gold + 30, 10f));
 			Battle battle = Player.GetPlayer().currentBattle;
