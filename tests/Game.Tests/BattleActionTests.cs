@@ -1,5 +1,4 @@
 // A battle's actions: quick-slot items, the leader's skills, the timeout, the revive, the pause menu and the ending.
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -22,7 +21,7 @@ namespace Game.Tests
 		public void AfterTheTimeTheFleetSinksARevivePutsItBackAndNoLosesTheBattle()
 		{
 			Player stored = session.Server.StoredPlayer(Session.Captain);
-			// No healer in the fleet.
+			// A brigantine for the caravel, whose heal would mend the timeout's damage.
 			stored.Fleet()[2] = session.Server.GiveShip(Session.Captain, "ship_s01").ID;
 			StartFinalStage(stored);
 			Player player = Player.GetPlayer();
@@ -93,30 +92,59 @@ namespace Game.Tests
 			Assert.Equal(new[] { 0, 1, 1 }, new[] { stored.GetStageCrystal("w1s1"), stored.GetQuickSlotCount(0), stored.GetQuickSlotCount(1) });
 		}
 
+		// A new ship of that kind leads the fleet into w1s1.
+		ShipT9 StartLedBy(string shipDataID)
+		{
+			session.Server.StoredPlayer(Session.Captain).Fleet()[0] = session.Server.GiveShip(Session.Captain, shipDataID).ID;
+			BattleTests.StartStage(session);
+			return BattleT9Controller.ships[0];
+		}
+
 		[Fact]
 		public void TheLeadersSkillsFireOnTheirGauge()
 		{
-			BattleTests.StartStage(session);
-			ShipT9 leader = BattleT9Controller.ships[0];
-			GameObject shot = GameObject.Find("UI Camera/GUI/BottomBar/SkillIcon1"), buff = GameObject.Find("UI Camera/GUI/BottomBar/SkillIcon2");
-
-			// About half a gauge of 100 pays buff_attack's 40: the fleet's AP is raised.
+			// shot_laser for 50, self_dash for 30.
+			ShipT9 leader = StartLedBy("ship_s01");
+			GameObject laser = GameObject.Find("UI Camera/GUI/BottomBar/SkillIcon1"), dash = GameObject.Find("UI Camera/GUI/BottomBar/SkillIcon2");
 			float gauge = leader.GetSkillGauge();
-			UICamera.Click(buff);
-			Assert.Equal(gauge - 40f, leader.GetSkillGauge());
-			Assert.All(BattleT9Controller.ships.Take(3), s => Assert.True(s.prop.isAppliedTimedEffect("ap")));
+			UICamera.Click(laser);
+			Assert.NotNull(leader.GetComponent<SkillLaser>());
+			Assert.Equal(gauge - 50f, leader.GetSkillGauge());
 
-			// shot_area's 30 is too much for the gauge left, until it has refilled.
+			// Too little gauge is left for the dash, until it has refilled.
 			PlayerLoop.Run(0.6f);
 			gauge = leader.GetSkillGauge();
-			UICamera.Click(shot);
+			UICamera.Click(dash);
 			Assert.Equal(gauge, leader.GetSkillGauge());
-			Assert.Null(leader.GetComponent<SkillMeteor>());
-			Assert.True(PlayerLoop.RunUntil(() => leader.GetSkillGauge() >= 30f && shot.GetComponent<UIButton>().isEnabled, 3f));
+			Assert.False(leader.prop.isAppliedTimedEffect("speed"));
+			Assert.True(PlayerLoop.RunUntil(() => dash.GetComponent<UIButton>().isEnabled, 4f));
 			gauge = leader.GetSkillGauge();
-			UICamera.Click(shot);
-			Assert.NotNull(leader.GetComponent<SkillMeteor>());
+			UICamera.Click(dash);
 			Assert.Equal(gauge - 30f, leader.GetSkillGauge());
+			Assert.All(BattleT9Controller.ships.Take(3), s => Assert.True(s.prop.isAppliedTimedEffect("speed")));
+		}
+
+		[Fact]
+		public void TheShieldTakesTheLeadersHits()
+		{
+			ShipT9 leader = StartLedBy("ship_n02");
+			UICamera.Click(GameObject.Find("UI Camera/GUI/BottomBar/SkillIcon1"));
+			Assert.Equal((int)(leader.prop.MaxHPTotal * 0.6f), leader.GetShieldHP());
+			int hp = leader.prop.HP;
+			leader.Hit(100, BattleT9Controller.monsters[0]);
+			Assert.Equal(hp, leader.prop.HP);
+		}
+
+		[Fact]
+		public void TheHealHealsTheFleetByHalfTheLeadersAP()
+		{
+			ShipT9 leader = StartLedBy("ship_n03");
+			foreach (ShipT9 ship in BattleT9Controller.ships.Take(3))
+				ship.prop.HP = 100;
+			UICamera.Click(GameObject.Find("UI Camera/GUI/BottomBar/SkillIcon1"));
+			// Twice as much on a critical.
+			int heal = leader.prop.APTotal / 2;
+			Assert.All(BattleT9Controller.ships.Take(3), s => Assert.Contains(s.prop.HP - 100, new[] { heal, heal * 2 }));
 		}
 
 		[Fact]
