@@ -497,9 +497,10 @@ namespace UnityEngine
 			foreach (Component component in components.Skip(1).Reverse().ToList())
 				component.DestroyNow();
 			t.parent = null;
+			// Removed while alive: a destroyed object equals no other, as Unity's fake null does.
+			all.Remove(this);
 			t.destroyed = true;
 			destroyed = true;
-			all.Remove(this);
 		}
 	}
 }

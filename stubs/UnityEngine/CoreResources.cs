@@ -62,10 +62,11 @@ namespace UnityEngine
 		public static void PlaceScene(string file)
 		{
 			IEnumerable<string> objects = File.ReadAllLines(file).Where(l => l.Trim().Length > 0).Select(l => "  " + l);
-			GameObject scene = Object.Instantiate(Prefab.Parse(new[] { "Scene:" }.Concat(objects).ToArray()));
+			GameObject template = Prefab.Parse(new[] { "Scene:" }.Concat(objects).ToArray()), scene = Object.Instantiate(template);
 			foreach (Transform child in scene.transform.Cast<Transform>().ToList())
 				child.parent = null;
 			Object.DestroyImmediate(scene);
+			Object.DestroyImmediate(template);
 		}
 
 		internal static GameObject Template(string name)
