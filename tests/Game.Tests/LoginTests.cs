@@ -102,6 +102,8 @@ namespace Game.Tests
 		public void LocalBattleSaveIsSyncedAtLoginAndDeleted()
 		{
 			StartServer();
+			// Saved in an earlier session, while its player was loaded.
+			Player.SetPlayer(new Player());
 			Battle battle = new Battle { stageID = "w1s1_easy" };
 			battle.GotTreasure(new List<string>(), 500);
 			Battle.Save("battle", battle);
