@@ -25,15 +25,8 @@ namespace GameServer
 			}
 			if (!account.Player.UseGP(cost))
 				return Error("too little gold for the combine");
-			List<long> fleet = account.Player.Fleet();
 			foreach (ShipProperty material in materials)
-			{
-				account.Ships.Remove(material);
-				Fields.Get<List<long>>(account.Player, "shipIDs").Remove(material.ID);
-				for (int i = 0; i < fleet.Count; i++)
-					if (fleet[i] == material.ID)
-						fleet[i] = 0;
-			}
+				RemoveShip(account, material);
 			ship.XP += xp;
 			return ship;
 		}

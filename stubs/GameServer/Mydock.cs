@@ -48,12 +48,7 @@ namespace GameServer
 			ShipProperty ship = account.Ships.Find(s => s.ID == id);
 			if (ship == null)
 				return false;
-			account.Ships.Remove(ship);
-			Fields.Get<List<long>>(account.Player, "shipIDs").Remove(id);
-			List<long> fleet = account.Player.Fleet();
-			for (int i = 0; i < fleet.Count; i++)
-				if (fleet[i] == id)
-					fleet[i] = 0;
+			RemoveShip(account, ship);
 			account.Player.GP += ship.GP;
 			return true;
 		}

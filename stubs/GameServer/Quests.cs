@@ -84,7 +84,7 @@ namespace GameServer
 			player.GP += quest.rewardGold;
 			AddXp(player, quest.rewardXP);
 			if (!string.IsNullOrEmpty(quest.rewardItemID) && quest.rewardItemID != "Empty")
-				AddItem(player, quest.rewardItemID, 1);
+				player.AddItem(quest.rewardItemID, 1);
 		}
 
 		// Another of the region's random quests than the current one, where there is one, made current.

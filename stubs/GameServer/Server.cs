@@ -255,7 +255,7 @@ namespace GameServer
 				AddShip(account, ship);
 			Fields.Set(player, "fleet", new List<long> { account.Ships[0].ID, account.Ships[1].ID, account.Ships[2].ID, 0 });
 			foreach (string item in StartItems)
-				AddItem(player, item, 1);
+				player.AddItem(item, 1);
 			return account;
 		}
 
@@ -278,26 +278,15 @@ namespace GameServer
 			return ship;
 		}
 
-		// As Player.AddItem: stacks of the item are topped up first, then empty slots are used, in the
-		// unlocked bags; what does not fit is lost.
-		void AddItem(Player player, string itemID, int count)
+		// The ship leaves the player's ships and any fleet place it held.
+		void RemoveShip(Account account, ShipProperty ship)
 		{
-			List<string> slots = player.InventoryItemData();
-			List<int> counts = player.InventoryCount();
-			int bundle = items[itemID].maxBundle;
-			for (int pass = 0; pass < 2; pass++)
-			{
-				for (int i = 0; i < player.nBags * bagSize && count > 0; i++)
-				{
-					if (slots[i] == itemID || (pass == 1 && slots[i] == null))
-					{
-						int added = Math.Min(bundle - counts[i], count);
-						slots[i] = itemID;
-						counts[i] += added;
-						count -= added;
-					}
-				}
-			}
+			account.Ships.Remove(ship);
+			Fields.Get<List<long>>(account.Player, "shipIDs").Remove(ship.ID);
+			List<long> fleet = account.Player.Fleet();
+			for (int i = 0; i < fleet.Count; i++)
+				if (fleet[i] == ship.ID)
+					fleet[i] = 0;
 		}
 
 		// As Player.AddXp: a level is gained when the XP passes the next level's threshold, and the
@@ -344,7 +333,7 @@ namespace GameServer
 			if (!cleared.Contains(stage))
 				cleared.Add(stage);
 			foreach (string item in battle.GetItems())
-				AddItem(player, item, 1);
+				player.AddItem(item, 1);
 			foreach (ShipProperty ship in account.Ships)
 			{
 				int gained;

@@ -14,7 +14,7 @@ namespace GameServer
 			if (!items.TryGetValue(call.Arg<string>(0), out item) || !item.sellable || account.Player.GP < item.val * count)
 				return ShopRefused;
 			account.Player.GP -= item.val * count;
-			AddItem(account.Player, item.id, count);
+			account.Player.AddItem(item.id, count);
 			return 0;
 		}
 	}
