@@ -60,14 +60,15 @@ namespace UnityEngine
 		{
 			List<Collider> colliders = PlayerLoop.Active<Collider>().Where(c => c.enabled).ToList();
 			List<Bounds> bounds = colliders.Select(c => c.Bounds).ToList();
+			List<bool> bodies = colliders.Select(c => c.HasBody).ToList();
+			HashSet<Collider> present = new HashSet<Collider>(colliders);
 			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
 			for (int i = 0; i < colliders.Count; i++)
 				for (int j = i + 1; j < colliders.Count; j++)
-					if ((colliders[i].isTrigger || colliders[j].isTrigger) && (colliders[i].HasBody || colliders[j].HasBody)
-						&& bounds[i].Intersects(bounds[j]))
+					if ((colliders[i].isTrigger || colliders[j].isTrigger) && (bodies[i] || bodies[j]) && bounds[i].Intersects(bounds[j]))
 						now.Add(new KeyValuePair<Collider, Collider>(colliders[i], colliders[j]));
 			foreach (KeyValuePair<Collider, Collider> pair in touching)
-				if (!now.Contains(pair) && colliders.Contains(pair.Key) && colliders.Contains(pair.Value))
+				if (!now.Contains(pair) && present.Contains(pair.Key) && present.Contains(pair.Value))
 					Send("OnTriggerExit", pair);
 			foreach (KeyValuePair<Collider, Collider> pair in now)
 				Send(touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter", pair);
