@@ -171,7 +171,7 @@ namespace UnityEngine
 				property.SetValue(target, value, null);
 		}
 
-		// "x y z" for a Vector3; "x y z; x y z" for a list of them.
+		// "x y z" for a Vector3.
 		static Vector3 Vector(string text)
 		{
 			float[] v = text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
