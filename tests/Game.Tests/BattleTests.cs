@@ -19,7 +19,7 @@ namespace Game.Tests
 			UICamera.Click(GameObject.Find("UI Camera/BottomToolBar/BtnWorldMap"));
 			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "WorldMap", 3f));
 			PlayerLoop.Run(1f);
-			Session.Tap(GameObject.Find(Map + "ScrollView/Worldmap/WorldmapObject/" + stage), GameObject.Find("UICamera").GetComponent<Camera>());
+			Program.Tap(GameObject.Find(Map + "ScrollView/Worldmap/WorldmapObject/" + stage));
 			UICamera.Click(GameObject.Find(Map + "StageLevelDialog/Easy"));
 			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find(Map + "SupporterPanel/OK"));
@@ -32,7 +32,7 @@ namespace Game.Tests
 		// Taps the monster and answers the one the leader then aims at.
 		internal static MonsterT9 Attack(MonsterT9 monster)
 		{
-			Session.Tap(monster.transform.Find("MonsterRange").gameObject);
+			Program.Tap(monster.transform.Find("MonsterRange").gameObject);
 			MonsterT9 target = BattleT9Controller.selectedMonsterObject.transform.parent.GetComponent<MonsterT9>();
 			Assert.True(PlayerLoop.RunUntil(() => BattleT9Controller.ships[0].GetTargetMonster() == target, 10f));
 			return target;
@@ -51,7 +51,7 @@ namespace Game.Tests
 			StageTreasure treasure = BattleT9Controller.treasures[0];
 			Vector3 at = treasure.transform.position;
 			float[] before = fleet.Select(s => Vector3.Distance(s.transform.position, at)).ToArray();
-			Session.Tap(treasure.gameObject);
+			Program.Tap(treasure.gameObject);
 			Vector3 buoy = GameObject.Find("MoveSelection2(Clone)").transform.position;
 			Assert.True(Vector3.Distance(buoy, new Vector3(at.x, 1f, at.z)) < 0.5f);
 			PlayerLoop.Run(2f);
@@ -89,7 +89,7 @@ namespace Game.Tests
 			Player stored = session.Server.StoredPlayer(Session.Captain);
 			int gold = stored.GP;
 			StartStage(session);
-			Session.Tap(BattleT9Controller.treasures[0].gameObject);
+			Program.Tap(BattleT9Controller.treasures[0].gameObject);
 			Assert.True(PlayerLoop.RunUntil(() => Player.GetPlayer().GP == gold + 30, 10f));
 			Battle battle = Player.GetPlayer().currentBattle;
 			battle.secret = "forged";

@@ -14,12 +14,12 @@ namespace Game.Tests
 		Transform[] OpenCombine()
 		{
 			session.Login();
-			Session.Tap(GameObject.Find("Town/MyDock"));
+			Program.Tap(GameObject.Find("Town/MyDock"));
 			PlayerLoop.Run(3f);
 			Transform[] slots = GameObject.Find("Dock").transform.Cast<Transform>().ToArray();
 			UICamera.Click(GameObject.Find("UI Camera/DockMain/BottomMenu/BtnCombine/Button"));
 			PlayerLoop.Run(1f);
-			Session.Tap(slots[0].gameObject);
+			Program.Tap(slots[0].gameObject);
 			return slots;
 		}
 
@@ -42,8 +42,8 @@ namespace Game.Tests
 			Transform[] slots = OpenCombine();
 			Player player = Player.GetPlayer();
 			long baseID = player.Ships[0].ID;
-			Session.Tap(slots[3].gameObject);
-			Session.Tap(slots[4].gameObject);
+			Program.Tap(slots[3].gameObject);
+			Program.Tap(slots[4].gameObject);
 			Assert.Equal("450", GameObject.Find(View + "/MiddleSelect/LbGold").GetComponent<UILabel>().text);
 			UICamera.Click(GameObject.Find(View + "/BottomMenu/BtnCombineExcute/BtnCombine"));
 			PlayerLoop.Run(8f);
@@ -65,12 +65,12 @@ namespace Game.Tests
 			Transform[] slots = OpenCombine();
 			// Gold the server would still take: only the game's own check keeps the call back.
 			Player.GetPlayer().GP = 10;
-			Session.Tap(slots[1].gameObject);
+			Program.Tap(slots[1].gameObject);
 			Assert.Equal(L.T("popup.combine.fleet"), Alert());
 			UICamera.Click(GameObject.Find("UI Camera/DockMain/Anchor_Center/NotifyPopup(Clone)/YES"));
 			PlayerLoop.Run(1f);
 
-			Session.Tap(slots[3].gameObject);
+			Program.Tap(slots[3].gameObject);
 			UICamera.Click(GameObject.Find(View + "/BottomMenu/BtnCombineExcute/BtnCombine"));
 			Assert.Equal(L.T("popup.general.gold"), Alert());
 			PlayerLoop.Run(1f);

@@ -13,7 +13,7 @@ namespace Game.Tests
 		Transform[] OpenDock()
 		{
 			session.Login();
-			Session.Tap(GameObject.Find("Town/MyDock"));
+			Program.Tap(GameObject.Find("Town/MyDock"));
 			PlayerLoop.Run(3f);
 			return GameObject.Find("Dock").transform.Cast<Transform>().ToArray();
 		}
@@ -21,7 +21,7 @@ namespace Game.Tests
 		// A tap on the ship in the slot, then its detail's BtnSell.
 		static void Sell(Transform slot)
 		{
-			Session.Tap(slot.gameObject);
+			Program.Tap(slot.gameObject);
 			PlayerLoop.Run(1f);
 			UICamera.Click(GameObject.Find("UI Camera/DockMain/ShipDetailInfo/DetailShip/ButtonBar/BtnSell/Button"));
 		}
@@ -42,7 +42,7 @@ namespace Game.Tests
 			Transform[] slots = OpenDock();
 			ShipProperty ship = Player.GetPlayer().Ships[0];
 			long escort = Player.GetPlayer().Fleet()[1];
-			Session.Tap(slots[0].gameObject);
+			Program.Tap(slots[0].gameObject);
 			PlayerLoop.Run(1f);
 			Assert.Equal(ship.Name, Label("UI Camera/DockMain/ShipDetailInfo/DetailShip/InformationBar/LbName"));
 			Assert.Equal(ship.Level.ToString(), Label("UI Camera/DockMain/ShipDetailInfo/DetailShip/InformationBar/LbLevel"));

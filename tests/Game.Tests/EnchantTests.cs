@@ -14,10 +14,10 @@ namespace Game.Tests
 		ShipProperty ChoosePart(string part)
 		{
 			session.Login();
-			Session.Tap(GameObject.Find("Town/MyDock"));
+			Program.Tap(GameObject.Find("Town/MyDock"));
 			PlayerLoop.Run(3f);
 			UICamera.Click(GameObject.Find("UI Camera/DockMain/BottomMenu/BtnEnchant/Button"));
-			Session.Tap(GameObject.Find("Dock").transform.GetChild(0).gameObject);
+			Program.Tap(GameObject.Find("Dock").transform.GetChild(0).gameObject);
 			PlayerLoop.Run(1f);
 			UICamera.Click(GameObject.Find(View + "Inventory/Panel/Grid/EnchantItemList(Clone)/Items/" + part));
 			return Player.GetPlayer().Ships[0];

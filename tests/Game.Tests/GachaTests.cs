@@ -12,7 +12,7 @@ namespace Game.Tests
 		// Taps the town's gacha, then a menu button (after its tab) up to the scene it loads.
 		static void Open(string tab, string button)
 		{
-			Session.Tap(GameObject.Find("Town/Gacha"));
+			Program.Tap(GameObject.Find("Town/Gacha"));
 			PlayerLoop.Run(2.5f);
 			UICamera.Click(GameObject.Find("UI Camera/GachaMain/Background/TabBar/" + tab));
 			UICamera.Click(GameObject.Find("UI Camera/GachaMain/" + button));

@@ -1,4 +1,4 @@
-// The mini-game, placed from Scenes/MiniGame.prefab (no code of the game loads it): falling rows that speed up, coins,
+// The mini-game, placed from Game/Scenes/MiniGame.prefab (no code of the game loads it): falling rows that speed up, coins,
 // a crash that saves the high score and the gold, then the restart or a booked end.
 using System;
 using System.Linq;

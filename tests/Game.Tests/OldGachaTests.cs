@@ -1,5 +1,5 @@
-// The older gacha screens: GachaMainNew's ship lists and rates (Scenes/GachaMainNew.prefab), the cannon shot
-// (Scenes/GatchaShot.prefab, which no code loads), and the ship select with the slot reveal (Scenes/GatchaSelect.prefab).
+// The older gacha screens: GachaMainNew's ship lists and rates (Game/Scenes/GachaMainNew.prefab), the cannon shot
+// (Game/Scenes/GatchaShot.prefab, which no code loads), and the ship select with the slot reveal (Game/Scenes/GatchaSelect.prefab).
 using System;
 using System.Linq;
 using UnityEngine;

@@ -13,7 +13,7 @@ namespace Game.Tests
 
 		static void OpenPalace()
 		{
-			Session.Tap(GameObject.Find("Town/Palace"));
+			Program.Tap(GameObject.Find("Town/Palace"));
 			PlayerLoop.Run(3f);
 		}
 
@@ -129,7 +129,7 @@ namespace Game.Tests
 		// A tap on the free quest slot through the UI camera, and the inventory's first jewel equipped.
 		static void Put(int slot)
 		{
-			Session.Tap(GameObject.Find(Popup + "IconBar/FreeQuest(Clone)/Slot_" + slot), GameObject.FindWithTag("UICamera").GetComponent<Camera>());
+			Program.Tap(GameObject.Find(Popup + "IconBar/FreeQuest(Clone)/Slot_" + slot));
 			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find("UI Camera/ItemInventory/BtnEquip"));
 			PlayerLoop.Run(0.5f);

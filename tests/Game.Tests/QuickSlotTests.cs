@@ -34,7 +34,7 @@ namespace Game.Tests
 		{
 			const string Slot = "UI Camera/DockMain/Anchor_Center/QuickSlotPopup(Clone)/BtnSlot1";
 			session.Login();
-			Session.Tap(GameObject.Find("Town/MyDock"));
+			Program.Tap(GameObject.Find("Town/MyDock"));
 			PlayerLoop.Run(3f);
 			UICamera.Click(GameObject.Find("UI Camera/DockMain/BottomMenu/BtnItemEquip/Button"));
 			Player player = Player.GetPlayer(), stored = session.Server.StoredPlayer(Session.Captain);

@@ -1,5 +1,5 @@
-// A player of the stand-in game server, logged in as LoginTests do; the scenes the game loads are placed from
-// Scenes/<scene>.prefab, as the scene would hold them.
+// A player of the stand-in game server, logged in as LoginTests do; the scenes the game loads are placed as Game.exe
+// places them.
 using System;
 using System.IO;
 using System.Net;
@@ -27,8 +27,7 @@ namespace Game.Tests
 			Intro.Load(Url + "gateway.php", store);
 			// A request left pending by an earlier test must not hold up this one's.
 			NetworkManager.DisposeConnection();
-			foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scenes"), "*.prefab"))
-				Application.scenes[Path.GetFileNameWithoutExtension(file)] = () => Resources.PlaceScene(file);
+			Scenes.Register();
 			Server = new GameServer.Server(Url);
 			if (serve)
 				Server.Start();
@@ -37,16 +36,6 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			Server.Stop();
-		}
-
-		// A tap where the camera (by default the main one) shows the object, as a player's finger.
-		public static void Tap(GameObject target, Camera camera = null)
-		{
-			Input.mousePosition = (camera ?? Camera.main).WorldToScreenPoint(target.transform.position);
-			Input.SetMouseButton(0, true);
-			PlayerLoop.Frame();
-			Input.SetMouseButton(0, false);
-			PlayerLoop.Frame();
 		}
 
 		// Logs in from the title and runs until the town is loaded and has started.

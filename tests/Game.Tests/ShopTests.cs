@@ -12,7 +12,7 @@ namespace Game.Tests
 		ShopSlot[] OpenShop()
 		{
 			session.Login();
-			Session.Tap(GameObject.Find("Town/Shop"));
+			Program.Tap(GameObject.Find("Town/Shop"));
 			PlayerLoop.Run(3f);
 			return GameObject.Find("UI Camera/ShopMain/Grid").GetComponentsInChildren<ShopSlot>();
 		}

@@ -10,7 +10,7 @@ namespace Game.Tests
 	{
 		static void ShowTree()
 		{
-			Session.Tap(GameObject.Find("SocialTree"));
+			Program.Tap(GameObject.Find("SocialTree"));
 			PlayerLoop.Run(3f);
 		}
 
@@ -34,7 +34,7 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(0.5f, -1f, -2f), flower.transform.localPosition);
 			Assert.Equal(1, flower.transform.childCount);
 
-			Session.Tap(flower);
+			Program.Tap(flower);
 			PlayerLoop.Run(1f);
 			Assert.Null(GameObject.Find("SocialTree/Tree/900"));
 			Assert.Empty(session.Server.StoredFlowers());
@@ -55,14 +55,14 @@ namespace Game.Tests
 			int gold = stored.GP, ripe = GameData.GetSocialFruitData(2).rewardGold, unripe = GameData.GetSocialFruitData(1).rewardGold;
 			session.Login();
 			ShowTree();
-			Session.Tap(Fruit(1).gameObject);
+			Program.Tap(Fruit(1).gameObject);
 			PlayerLoop.Run(1f);
 			Assert.Equal(gold + ripe, Player.GetPlayer().GP);
 			Assert.Equal(gold + ripe, stored.GP);
 			Assert.True(stored.GetSocialFruit(0).time >= now);
 			Assert.Equal("Fruit_1(Clone)", Fruit(1).name);
 
-			Session.Tap(Fruit(2).gameObject);
+			Program.Tap(Fruit(2).gameObject);
 			PlayerLoop.Run(1f);
 			Assert.Equal(gold + ripe, stored.GP);
 			Transform prompt = GameObject.Find("UI Camera/SocialMain/PopUp").transform;

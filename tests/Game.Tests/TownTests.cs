@@ -26,7 +26,7 @@ namespace Game.Tests
 		{
 			session.Login();
 			Transform shop = GameObject.Find("UI Camera/ShopMain").transform;
-			Session.Tap(GameObject.Find("Town/Shop"));
+			Program.Tap(GameObject.Find("Town/Shop"));
 			PlayerLoop.Run(2.5f);
 			Assert.Equal(new Vector3(5f, 2f, 4f), Camera.main.transform.position);
 			Assert.Equal(0f, shop.localPosition.x);

@@ -56,8 +56,8 @@ namespace Game.Tests
 			Assert.Equal("4", Label("LbLevel"));
 			Assert.Equal(new[] { "w1", "w2" }, GameObject.Find("UI Camera/Village/Regions/Grid").transform.Cast<Transform>().Select(t => t.name));
 
-			Session.Tap(GameObject.Find("SocialTree"));
-			Session.Tap(GameObject.Find("SocialTree"));
+			Program.Tap(GameObject.Find("SocialTree"));
+			Program.Tap(GameObject.Find("SocialTree"));
 			PlayerLoop.Run(1f);
 			SocialFlower flower = session.Server.StoredFlowers().Single();
 			Assert.Equal(new[] { stored.ID, friend.ID }, new[] { flower.leftPlayerID, flower.rightPlayerID });

@@ -22,7 +22,7 @@ namespace Game.Tests
 		// Taps the stage on the map, then its Easy level.
 		static void SelectEasy(string stage)
 		{
-			Session.Tap(GameObject.Find(Stages + "/" + stage), GameObject.Find("UICamera").GetComponent<Camera>());
+			Program.Tap(GameObject.Find(Stages + "/" + stage));
 			UICamera.Click(GameObject.Find(Map + "StageLevelDialog/Easy"));
 			PlayerLoop.Run(0.5f);
 		}
@@ -70,7 +70,7 @@ namespace Game.Tests
 			// w2s1 has its crystals but w1s2 is not cleared; w2s2 has neither.
 			foreach (string[] stage in new[] { new[] { "w2s1", "0" }, new[] { "w2s2", "4" } })
 			{
-				Session.Tap(GameObject.Find(Stages + "/" + stage[0]), GameObject.Find("UICamera").GetComponent<Camera>());
+				Program.Tap(GameObject.Find(Stages + "/" + stage[0]));
 				Transform lockPopup = GameObject.Find(Stages + "/LockPopup(Clone)").transform;
 				Assert.Equal(GameData.GetStagePosition(stage[0]), lockPopup.localPosition);
 				Assert.Equal(stage[1], lockPopup.Find("Number").GetComponent<UILabel>().text);
