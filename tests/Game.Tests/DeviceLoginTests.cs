@@ -49,7 +49,7 @@ namespace Game.Tests
 			{
 				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("UI Camera/NotifyPopup(Clone)") != null, 2f));
 				PlayerLoop.Run(0.5f);
-				Assert.Equal("LbLoginCancelMessage", GameObject.Find("UI Camera/NotifyPopup(Clone)/Contents").GetComponent<UILabel>().text);
+				Assert.Equal("Sign-in did not finish. Tap OK to try again.", GameObject.Find("UI Camera/NotifyPopup(Clone)/Contents").GetComponent<UILabel>().text);
 
 				// Another error shows the same popup (and the native alert) again.
 				Authorizer.FailNextLogin = "network unreachable";

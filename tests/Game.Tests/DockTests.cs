@@ -27,13 +27,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DockOpensWithThePlayersShipsInTheSlotsOfPageOne()
+		public void DockOpensWithThePlayersShipsInTheSlotsOfPageOneAndTheFleetsTags()
 		{
 			Transform[] slots = OpenDock();
 			Player player = Player.GetPlayer();
 			Assert.Equal(player.GetTotalDockPage() * 9, slots.Length);
 			for (int i = 0; i < slots.Length; i++)
 				Assert.Equal(i < player.Ships.Count ? player.Ships[i].Name : null, slots[i].GetComponentInChildren<ShipDecorator>()?.prop.Name);
+			// The fleet's position tags read as text, not as the locale table's keys.
+			Assert.Equal(new[] { "Leader", "Escort 1", "Escort 2" }, new[] { 1, 2, 3 }.Select(i => Label("UI Camera/PositionTag" + i + "/Label")));
 		}
 
 		[Fact]
@@ -64,6 +66,7 @@ namespace Game.Tests
 			Player player = Player.GetPlayer();
 			int price = player.FindShipProperty(sold).GP;
 			Sell(slots[3]);
+			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find("UI Camera/DockMain/NotifyPopup(Clone)/YES"));
 			PlayerLoop.Run(1f);
 			Assert.Null(player.FindShipProperty(sold));
@@ -74,6 +77,7 @@ namespace Game.Tests
 
 			Sell(slots[0]);
 			Assert.Equal(L.T("popup.mydock.alert.fleetsell"), Label("UI Camera/DockMain/NotifyPopup(Clone)/Contents"));
+			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find("UI Camera/DockMain/NotifyPopup(Clone)/YES"));
 			PlayerLoop.Run(1f);
 			Assert.Equal(3, player.Ships.Count);
@@ -88,6 +92,7 @@ namespace Game.Tests
 			Player player = Player.GetPlayer();
 			int stars = player.MC;
 			UICamera.Click(GameObject.Find("UI Camera/DockMain/BottomMenu/BtnAddDock/Button"));
+			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup(Clone)/YES"));
 			PlayerLoop.Run(5f);
 			Assert.Equal(slots.Length + 9, GameObject.Find("Dock").transform.childCount);
