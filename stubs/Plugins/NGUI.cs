@@ -296,12 +296,16 @@ public class UICamera : MonoBehaviour
 		return true;
 	}
 
-	// Whether a touch reaches go: a camera takes touches, no modal panel keeps it out, it is enabled.
+	// Whether a touch reaches go: a camera takes touches, it has a size on screen (no zero scale on it or above it),
+	// no modal panel keeps it out, it is enabled.
 	static bool Reaches(GameObject go)
 	{
 		List<UICamera> cameras = PlayerLoop.Active<UICamera>().ToList();
 		if (cameras.Count > 0 && !cameras.Any(c => c.enabled))
 			return false;
+		for (Transform t = go.transform; t != null; t = t.parent)
+			if (t.localScale.x == 0f || t.localScale.y == 0f)
+				return false;
 		if (ActivePanel != null && !IsInside(go.transform, ActivePanel.transform))
 			return false;
 		UIButton button = go.GetComponent<UIButton>();

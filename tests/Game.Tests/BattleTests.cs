@@ -20,6 +20,7 @@ namespace Game.Tests
 			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "WorldMap", 3f));
 			PlayerLoop.Run(1f);
 			Program.Tap(GameObject.Find(Map + "ScrollView/Worldmap/WorldmapObject/" + stage));
+			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find(Map + "StageLevelDialog/Easy"));
 			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find(Map + "SupporterPanel/OK"));
@@ -81,6 +82,16 @@ namespace Game.Tests
 				Assert.Equal(ship.XP, session.Server.StoredShips(Session.Captain).Single(s => s.ID == id).XP);
 			}
 			Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "battle")));
+		}
+
+		[Fact]
+		public void TheHiddenClearPopupsOkTakesNoClickMidBattle()
+		{
+			StartStage(session);
+			UICamera.Click(GameObject.Find("UI Camera/Popup/ClearPopupPanel/ClearPopup/OK"));
+			PlayerLoop.Run(2f);
+			Assert.Equal("BattleT9-3", Application.loadedLevelName);
+			Assert.Equal(0, session.Server.StoredPlayer(Session.Captain).GetStageCrystal("w1s1"));
 		}
 
 		[Fact]

@@ -67,6 +67,7 @@ namespace Game.Tests
 			Player.GetPlayer().GP = 10;
 			Program.Tap(slots[1].gameObject);
 			Assert.Equal(L.T("popup.combine.fleet"), Alert());
+			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find("UI Camera/DockMain/Anchor_Center/NotifyPopup(Clone)/YES"));
 			PlayerLoop.Run(1f);
 

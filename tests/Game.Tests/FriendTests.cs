@@ -49,6 +49,7 @@ namespace Game.Tests
 		static void Press(Transform slot, string button)
 		{
 			Assert.True(UICamera.Click(slot.Find(button).gameObject));
+			PlayerLoop.Run(0.5f);
 			Assert.True(UICamera.Click(GameObject.Find("UI Camera/FriendMain/NotifyPopup(Clone)/YES")));
 			PlayerLoop.Run(1f);
 		}

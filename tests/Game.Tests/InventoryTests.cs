@@ -62,6 +62,7 @@ namespace Game.Tests
 			Open();
 			UICamera.Click(Slot(0));
 			UICamera.Click(GameObject.Find("UI Camera/InventoryMain/SellButton"));
+			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find("UI Camera/InventoryMain/NotifyPopup(Clone)/YES"));
 			PlayerLoop.Run(1f);
 			// Three potions of 50 gold at a sale ratio of 50%.
@@ -103,6 +104,7 @@ namespace Game.Tests
 			Open();
 			string popup = "UI Camera/InventoryMain/NotifyPopup(Clone)/YES";
 			UICamera.Click(GameObject.Find("UI Camera/InventoryMain/AddBagButton"));
+			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find(popup));
 			PlayerLoop.Run(1f);
 			Assert.Equal(2, GameObject.Find("UI Camera/InventoryMain/ItemPanel").GetComponentsInChildren<BagSlot>().Length);
@@ -111,6 +113,7 @@ namespace Game.Tests
 			Assert.Equal(2, stored.nBags);
 
 			UICamera.Click(GameObject.Find("UI Camera/InventoryMain/AddBagButton"));
+			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find(popup));
 			PlayerLoop.Run(1f);
 			Assert.Equal(L.PopupGPShortage(), GameObject.Find("UI Camera/InventoryMain/NotifyPopup(Clone)/Contents").GetComponent<UILabel>().text);

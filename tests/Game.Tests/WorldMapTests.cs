@@ -23,6 +23,7 @@ namespace Game.Tests
 		static void SelectEasy(string stage)
 		{
 			Program.Tap(GameObject.Find(Stages + "/" + stage));
+			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find(Map + "StageLevelDialog/Easy"));
 			PlayerLoop.Run(0.5f);
 		}
