@@ -14,6 +14,7 @@ namespace Game.Tests
 		static void Start(string stage, string level)
 		{
 			Program.Tap(GameObject.Find(Map + "ScrollView/Worldmap/WorldmapObject/" + stage));
+			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find(Map + "StageLevelDialog/" + level));
 			PlayerLoop.Run(0.5f);
 			UICamera.Click(GameObject.Find(Map + "SupporterPanel/OK"));
