@@ -839,7 +839,7 @@ public class Player
             if (this.energy < this.maxEnergy)
             {
                 int difenergy = (this.energy + energy) - this.maxEnergy;
-                int realenergy = this.maxEnergy - difenergy;
+                int realenergy = this.maxEnergy - this.energy;
                 if (realenergy > 0)
                 {
                     this.OnValueChanged("addEnergy", realenergy);

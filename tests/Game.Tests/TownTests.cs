@@ -54,6 +54,9 @@ namespace Game.Tests
 			PlayerLoop.Run(2f);
 			Assert.Equal(player.MaxEnergy, player.Energy);
 			Assert.Equal(1f, bar.Value, 3);
+			// The HUD shows the energy when it has been idle for 5 s.
+			PlayerLoop.Run(2f);
+			Assert.Equal(player.MaxEnergy + "/" + player.MaxEnergy, Label("UI Camera/TopBar/Stamina"));
 		}
 
 		[Fact]
