@@ -164,7 +164,7 @@ namespace Game.Tests
 			// After the credits, the town offers the reward.
 			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "MainForNGUI", 40f));
 			PlayerLoop.Run(1f);
-			UICamera.Click(GameObject.Find("Town/NotifyPopup(Clone)/YES"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 			PlayerLoop.Run(1f);
 			Assert.Equal(new[] { stars + GameData.GetEndingReward(), stars + GameData.GetEndingReward() }, new[] { player.MC, stored.MC });
 		}

@@ -25,7 +25,7 @@ namespace Game.Tests
 
 		static string Alert()
 		{
-			return GameObject.Find("UI Camera/DockMain/Anchor_Center/NotifyPopup(Clone)/Contents").GetComponent<UILabel>().text;
+			return GameObject.Find("UI Camera/NotifyPopup/Contents").GetComponent<UILabel>().text;
 		}
 
 		[Fact]
@@ -67,7 +67,7 @@ namespace Game.Tests
 			Player.GetPlayer().GP = 10;
 			Program.Tap(slots[1].gameObject);
 			Assert.Equal(L.T("popup.combine.fleet"), Alert());
-			UICamera.Click(GameObject.Find("UI Camera/DockMain/Anchor_Center/NotifyPopup(Clone)/YES"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 			PlayerLoop.Run(1f);
 
 			Program.Tap(slots[3].gameObject);

@@ -107,7 +107,7 @@ namespace Game.Tests
 
 				Assert.True(UICamera.Click(options.transform.Find("JalsatoID").gameObject));
 				PlayerLoop.Run(0.3f);
-				Transform question = options.transform.Find("NotifyPopup(Clone)");
+				Transform question = GameObject.Find("UI Camera/NotifyPopup").transform;
 				Assert.Contains(Player.GetPlayer().GetGID(), question.Find("Contents").GetComponent<UILabel>().text);
 				Assert.True(UICamera.Click(question.Find("YES").gameObject));
 				Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "Intro" && GameObject.Find("Title"), 5f));

@@ -64,7 +64,7 @@ namespace Game.Tests
 			Player player = Player.GetPlayer();
 			int price = player.FindShipProperty(sold).GP;
 			Sell(slots[3]);
-			UICamera.Click(GameObject.Find("UI Camera/DockMain/NotifyPopup(Clone)/YES"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 			PlayerLoop.Run(1f);
 			Assert.Null(player.FindShipProperty(sold));
 			Assert.DoesNotContain(session.Server.StoredShips(Session.Captain), s => s.ID == sold);
@@ -73,8 +73,8 @@ namespace Game.Tests
 			Assert.Equal(gold + price, stored.GP);
 
 			Sell(slots[0]);
-			Assert.Equal(L.T("popup.mydock.alert.fleetsell"), Label("UI Camera/DockMain/NotifyPopup(Clone)/Contents"));
-			UICamera.Click(GameObject.Find("UI Camera/DockMain/NotifyPopup(Clone)/YES"));
+			Assert.Equal(L.T("popup.mydock.alert.fleetsell"), Label("UI Camera/NotifyPopup/Contents"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 			PlayerLoop.Run(1f);
 			Assert.Equal(3, player.Ships.Count);
 			Assert.Equal(3, session.Server.StoredShips(Session.Captain).Count);
@@ -88,7 +88,7 @@ namespace Game.Tests
 			Player player = Player.GetPlayer();
 			int stars = player.MC;
 			UICamera.Click(GameObject.Find("UI Camera/DockMain/BottomMenu/BtnAddDock/Button"));
-			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup(Clone)/YES"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 			PlayerLoop.Run(5f);
 			Assert.Equal(slots.Length + 9, GameObject.Find("Dock").transform.childCount);
 			Assert.Equal(2, player.GetTotalDockPage());

@@ -47,7 +47,7 @@ namespace Game.Tests
 			ShipProperty ship = ChoosePart("part_steel");
 			UICamera.Click(GameObject.Find(View + "Middle/Select/BtnEnchantExcute/Button"));
 			PlayerLoop.Run(1f);
-			Assert.Equal(L.T("popup.general.enchant"), GameObject.Find("UI Camera/DockMain/Anchor_Center/NotifyPopup(Clone)/Contents").GetComponent<UILabel>().text);
+			Assert.Equal(L.T("popup.general.enchant"), GameObject.Find("UI Camera/NotifyPopup/Contents").GetComponent<UILabel>().text);
 			Assert.Equal(0, Player.GetShip(ship.ID).DPPlus);
 			Assert.Equal(0, session.Server.StoredShips(Session.Captain).Single(s => s.ID == ship.ID).DPPlus);
 			Assert.Equal(1, Player.GetPlayer().CountItem("part_steel"));

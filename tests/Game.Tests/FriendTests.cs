@@ -49,7 +49,7 @@ namespace Game.Tests
 		static void Press(Transform slot, string button)
 		{
 			Assert.True(UICamera.Click(slot.Find(button).gameObject));
-			Assert.True(UICamera.Click(GameObject.Find("UI Camera/FriendMain/NotifyPopup(Clone)/YES")));
+			Assert.True(UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES")));
 			PlayerLoop.Run(1f);
 		}
 

@@ -77,7 +77,7 @@ namespace Game.Tests
 			Assert.Equal(GameData.GetMaxDock() * 9, Player.GetPlayer().Ships.Count);
 			Open("Tab1", "NormalTab/Normal");
 			Assert.Equal("MainForNGUI", Application.loadedLevelName);
-			Assert.Equal(L.T("popup.gacha.dock.full"), Label("UI Camera/NotifyPopup(Clone)/Contents"));
+			Assert.Equal(L.T("popup.gacha.dock.full"), Label("UI Camera/NotifyPopup/Contents"));
 		}
 
 		[Fact]

@@ -62,7 +62,7 @@ namespace Game.Tests
 			Open();
 			UICamera.Click(Slot(0));
 			UICamera.Click(GameObject.Find("UI Camera/InventoryMain/SellButton"));
-			UICamera.Click(GameObject.Find("UI Camera/InventoryMain/NotifyPopup(Clone)/YES"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 			PlayerLoop.Run(1f);
 			// Three potions of 50 gold at a sale ratio of 50%.
 			Assert.Null(Player.GetPlayer().GetItem(0));
@@ -101,7 +101,7 @@ namespace Game.Tests
 			Player stored = session.Server.StoredPlayer(Session.Captain);
 			stored.GP = 600;
 			Open();
-			string popup = "UI Camera/InventoryMain/NotifyPopup(Clone)/YES";
+			string popup = "UI Camera/NotifyPopup/YES";
 			UICamera.Click(GameObject.Find("UI Camera/InventoryMain/AddBagButton"));
 			UICamera.Click(GameObject.Find(popup));
 			PlayerLoop.Run(1f);
@@ -113,7 +113,7 @@ namespace Game.Tests
 			UICamera.Click(GameObject.Find("UI Camera/InventoryMain/AddBagButton"));
 			UICamera.Click(GameObject.Find(popup));
 			PlayerLoop.Run(1f);
-			Assert.Equal(L.PopupGPShortage(), GameObject.Find("UI Camera/InventoryMain/NotifyPopup(Clone)/Contents").GetComponent<UILabel>().text);
+			Assert.Equal(L.PopupGPShortage(), GameObject.Find("UI Camera/NotifyPopup/Contents").GetComponent<UILabel>().text);
 			Assert.Equal(2, Player.GetPlayer().nBags);
 			Assert.Equal(2, stored.nBags);
 		}

@@ -130,9 +130,9 @@ namespace Game.Tests
 			object[] login = { null, 0, "captain@players.example", "captain", "", "", "", "" };
 			new WebClient().UploadData(session.Url + "gateway.php", NetworkManager.EncPacket("LoginService.login", login));
 			NetworkManager.Call<Player>(p => { }, "PlayerService.load");
-			Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("UI Camera/NotifyPopup(Clone)") != null, 5f));
+			Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("UI Camera/NotifyPopup").transform.localScale == Vector3.one, 5f));
 			PlayerLoop.Run(0.5f);
-			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup(Clone)/YES"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "Intro" && GameObject.Find("Title"), 5f));
 
 			Login();

@@ -32,7 +32,7 @@ namespace Game.Tests
 			Assert.NotNull(GameObject.Find("A_Town"));
 
 			Click("JalsatoID");
-			UICamera.Click(GameObject.Find("Town/OptionPopup(Clone)/NotifyPopup(Clone)/YES"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "Intro" && GameObject.Find("Title"), 5f));
 			session.Login();
 			Assert.Equal("MainForNGUI", Application.loadedLevelName);

@@ -78,7 +78,7 @@ namespace Game.Tests
 			OpenRegion("w1");
 			Assert.True(UICamera.Click(GameObject.Find(Popup + "BtnGet")));
 			PlayerLoop.Run(2f);
-			Assert.Equal("Your bag is full. Make room for the reward first.", Label(Popup + "NotifyPopup(Clone)/Contents"));
+			Assert.Equal("Your bag is full. Make room for the reward first.", Label("UI Camera/NotifyPopup/Contents"));
 			Assert.Equal(2, Player.GetPlayer().CountItem("ruby_shard"));
 			Assert.Equal(2, stored.CountItem("ruby_shard"));
 			Assert.Equal("quest_w1p1", stored.GetCurrentQuestID("w1"));

@@ -57,10 +57,10 @@ namespace Game.Tests
 			int gold = stored.GP, potions = player.CountItem("potion_s");
 			player.GP = 49;
 			Buy(potion);
-			Assert.Equal(L.PopupGPShortage(), GameObject.Find("UI Camera/ShopMain/NotifyPopup(Clone)/Contents").GetComponent<UILabel>().text);
+			Assert.Equal(L.PopupGPShortage(), GameObject.Find("UI Camera/NotifyPopup/Contents").GetComponent<UILabel>().text);
 			Assert.Equal(potions, player.CountItem("potion_s"));
 			Assert.Equal(gold, stored.GP);
-			UICamera.Click(GameObject.Find("UI Camera/ShopMain/NotifyPopup(Clone)/YES"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 
 			player.GP = gold;
 			stored.GP = 10;
@@ -69,6 +69,32 @@ namespace Game.Tests
 			Buy(potion);
 			Assert.Equal(10, Player.GetPlayer().GP);
 			Assert.Equal(potions, Player.GetPlayer().CountItem("potion_s"));
+		}
+
+		[Fact]
+		public void AfterTheShopsRefusalTheInventorysQuestionShowsInViewAndIsAnswered()
+		{
+			Player stored = session.Server.StoredPlayer(Session.Captain);
+			stored.GP = 49;
+			Buy(OpenShop().First(s => s.itemId == "potion_s"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
+			UICamera.Click(GameObject.Find("UI Camera/ShopMain/BtnBack"));
+			PlayerLoop.Run(1f);
+
+			UICamera.Click(GameObject.Find("UI Camera/BottomToolBar/BtnInventory"));
+			PlayerLoop.Run(1f);
+			UICamera.Click(GameObject.Find("UI Camera/InventoryMain/ItemPanel").GetComponentsInChildren<ItemSlot>().First(s => s.place == 0).gameObject);
+			UICamera.Click(GameObject.Find("UI Camera/InventoryMain/SellButton"));
+			PlayerLoop.Run(0.5f);
+			Transform question = GameObject.Find("UI Camera/NotifyPopup").transform;
+			Assert.Equal(L.Replace(L.T("popup.inventory.sell"), L.ItemName("potion_s"), "3", "75"), question.Find("Contents").GetComponent<UILabel>().text);
+			Vector3 view = GameObject.Find("UI Camera").GetComponent<Camera>().WorldToViewportPoint(question.position);
+			Assert.InRange(view.x, 0f, 1f);
+			Assert.InRange(view.y, 0f, 1f);
+			Assert.True(UICamera.Click(question.Find("YES").gameObject));
+			PlayerLoop.Run(1f);
+			Assert.Equal(49 + 75, Player.GetPlayer().GP);
+			Assert.Equal(49 + 75, stored.GP);
 		}
 	}
 }

@@ -81,7 +81,7 @@ namespace Game.Tests
 			int cancels = 0;
 			GameData.PurchaseMC((type, value) => { }, () => cancels++);
 			PlayerLoop.Run(0.5f);
-			Transform popup = GameObject.Find("UI Camera/NotifyPopup(Clone)").transform;
+			Transform popup = GameObject.Find("UI Camera/NotifyPopup").transform;
 			Assert.Equal("Not enough stars.\nBuy more?", popup.Find("Contents").GetComponent<UILabel>().text);
 			Assert.Null(GameObject.Find("UI Camera/PurchaseStarDialog(Clone)"));
 

@@ -67,7 +67,7 @@ namespace Game.Tests
 			int gold = stored.GP, stars = stored.MC;
 			MiniGamePref.SaveGold(40);
 			session.Login();
-			UICamera.Click(GameObject.Find("Town/NotifyPopup(Clone)/YES"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 			PlayerLoop.Run(2f);
 
 			Assert.Equal(0, MiniGamePref.GetGold());
@@ -80,7 +80,7 @@ namespace Game.Tests
 
 			LoadingManager.LoadScene(LoadingManager.LoadType.UI, "MainForNGUI");
 			PlayerLoop.Run(3f);
-			Assert.Null(GameObject.Find("Town/NotifyPopup(Clone)"));
+			Assert.Equal(Vector3.zero, GameObject.Find("UI Camera/NotifyPopup").transform.localScale);
 			Assert.Equal(gold + 40, stored.GP);
 		}
 	}
