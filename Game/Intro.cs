@@ -43,6 +43,8 @@ namespace Game
 			controller.version = Version;
 			controller.targetStore = store;
 			controller.VersionObject = version;
+			// As a released title has it: the first-time hints show.
+			controller.skipFTE = false;
 			title.SetActive(true);
 			Application.loadedLevelName = "Intro";
 		}

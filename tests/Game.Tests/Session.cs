@@ -25,6 +25,8 @@ namespace Game.Tests
 			Url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
 			free.Stop();
 			Intro.Load(Url + "gateway.php", store);
+			// The title turns the first-time hints on; a test that shows them turns them on again.
+			GameData.SkipFTE = true;
 			// A request left pending by an earlier test must not hold up this one's.
 			NetworkManager.DisposeConnection();
 			Scenes.Register();
