@@ -15,6 +15,7 @@ namespace UnityEngine
 		public float fieldOfView { get; set; } = 60f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
+		public float nearClipPlane { get; set; } = 0.3f;
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
@@ -77,8 +78,9 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 position)
 		{
 			Vector3 v = ScreenToViewportPoint(position);
+			// An orthographic ray starts on the near clip plane, which may lie behind the camera (as NGUI's cameras have it).
 			if (orthographic)
-				return new Ray(ViewportToWorldPoint(new Vector3(v.x, v.y, 0f)), transform.forward);
+				return new Ray(ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane)), transform.forward);
 			return new Ray(transform.position, ViewportToWorldPoint(new Vector3(v.x, v.y, 1f)) - transform.position);
 		}
 
