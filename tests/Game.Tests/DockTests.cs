@@ -67,7 +67,7 @@ namespace Game.Tests
 			int price = player.FindShipProperty(sold).GP;
 			Sell(slots[3]);
 			PlayerLoop.Run(0.5f);
-			UICamera.Click(GameObject.Find("UI Camera/DockMain/NotifyPopup(Clone)/YES"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 			PlayerLoop.Run(1f);
 			Assert.Null(player.FindShipProperty(sold));
 			Assert.DoesNotContain(session.Server.StoredShips(Session.Captain), s => s.ID == sold);
@@ -76,9 +76,9 @@ namespace Game.Tests
 			Assert.Equal(gold + price, stored.GP);
 
 			Sell(slots[0]);
-			Assert.Equal(L.T("popup.mydock.alert.fleetsell"), Label("UI Camera/DockMain/NotifyPopup(Clone)/Contents"));
+			Assert.Equal(L.T("popup.mydock.alert.fleetsell"), Label("UI Camera/NotifyPopup/Contents"));
 			PlayerLoop.Run(0.5f);
-			UICamera.Click(GameObject.Find("UI Camera/DockMain/NotifyPopup(Clone)/YES"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 			PlayerLoop.Run(1f);
 			Assert.Equal(3, player.Ships.Count);
 			Assert.Equal(3, session.Server.StoredShips(Session.Captain).Count);
@@ -93,7 +93,7 @@ namespace Game.Tests
 			int stars = player.MC;
 			UICamera.Click(GameObject.Find("UI Camera/DockMain/BottomMenu/BtnAddDock/Button"));
 			PlayerLoop.Run(0.5f);
-			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup(Clone)/YES"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 			PlayerLoop.Run(5f);
 			Assert.Equal(slots.Length + 9, GameObject.Find("Dock").transform.childCount);
 			Assert.Equal(2, player.GetTotalDockPage());

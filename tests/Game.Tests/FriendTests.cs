@@ -50,7 +50,7 @@ namespace Game.Tests
 		{
 			Assert.True(UICamera.Click(slot.Find(button).gameObject));
 			PlayerLoop.Run(0.5f);
-			Assert.True(UICamera.Click(GameObject.Find("UI Camera/FriendMain/NotifyPopup(Clone)/YES")));
+			Assert.True(UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES")));
 			PlayerLoop.Run(1f);
 		}
 

@@ -54,6 +54,9 @@ namespace Game.Tests
 			PlayerLoop.Run(2f);
 			Assert.Equal(player.MaxEnergy, player.Energy);
 			Assert.Equal(1f, bar.Value, 3);
+			// The HUD shows the energy when it has been idle for 5 s.
+			PlayerLoop.Run(2f);
+			Assert.Equal(player.MaxEnergy + "/" + player.MaxEnergy, Label("UI Camera/TopBar/Stamina"));
 		}
 
 		[Fact]
@@ -64,7 +67,7 @@ namespace Game.Tests
 			int gold = stored.GP, stars = stored.MC;
 			MiniGamePref.SaveGold(40);
 			session.Login();
-			UICamera.Click(GameObject.Find("Town/NotifyPopup(Clone)/YES"));
+			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 			PlayerLoop.Run(2f);
 
 			Assert.Equal(0, MiniGamePref.GetGold());
@@ -77,7 +80,7 @@ namespace Game.Tests
 
 			LoadingManager.LoadScene(LoadingManager.LoadType.UI, "MainForNGUI");
 			PlayerLoop.Run(3f);
-			Assert.Null(GameObject.Find("Town/NotifyPopup(Clone)"));
+			Assert.Equal(Vector3.zero, GameObject.Find("UI Camera/NotifyPopup").transform.localScale);
 			Assert.Equal(gold + 40, stored.GP);
 		}
 	}
