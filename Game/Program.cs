@@ -62,7 +62,10 @@ namespace Game
 						Application.LoadLevel(argument);
 						break;
 					case "screen":
-						Screen(target);
+						if (argument.Length > 0 && target == null)
+							Console.WriteLine("nothing to show at " + argument);
+						else
+							Screen(target);
 						break;
 					case "wait":
 						PlayerLoop.Run(float.Parse(argument, CultureInfo.InvariantCulture));
