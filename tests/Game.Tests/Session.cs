@@ -19,7 +19,9 @@ namespace Game.Tests
 			PlayerLoop.Reset();
 			LoginManager.Logout();
 			Application.persistentDataPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameData");
+			// A battle or a mini-game's gold saved by an earlier test is not this one's to recover or be paid.
 			File.Delete(Path.Combine(Application.persistentDataPath, "battle"));
+			MiniGamePref.SaveGold(0);
 			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 			free.Start();
 			Url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
