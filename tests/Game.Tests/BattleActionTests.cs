@@ -155,9 +155,7 @@ namespace Game.Tests
 			Player player = Player.GetPlayer();
 			int stars = player.MC;
 			BattleTests.Attack(BattleT9Controller.monsters.Single());
-			Transform clear = GameObject.Find(Popup + "ClearPopupPanel/ClearPopup").transform;
-			Assert.True(PlayerLoop.RunUntil(() => clear.localScale == Vector3.one, 60f));
-			UICamera.Click(clear.Find("OK").gameObject);
+			BattleTests.ClickClearOK(60f);
 			Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("UI Camera/Ending(Clone)") != null, 5f));
 			Assert.Equal("BattleT9-3", Application.loadedLevelName);
 

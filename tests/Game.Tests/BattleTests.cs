@@ -16,18 +16,28 @@ namespace Game.Tests
 		internal static void StartStage(Session session, string stage = "w1s1")
 		{
 			session.Login();
-			UICamera.Click(GameObject.Find("UI Camera/BottomToolBar/BtnWorldMap"));
-			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "WorldMap", 3f));
-			PlayerLoop.Run(1f);
-			Program.Tap(GameObject.Find(Map + "ScrollView/Worldmap/WorldmapObject/" + stage));
-			PlayerLoop.Run(0.5f);
-			UICamera.Click(GameObject.Find(Map + "StageLevelDialog/Easy"));
-			PlayerLoop.Run(0.5f);
+			WorldMapTests.OpenMap();
+			Start(stage, "Easy");
+		}
+
+		// From the world map, the stage on that level, without a supporter: its name shows and its intro is skipped.
+		internal static void Start(string stage, string level)
+		{
+			WorldMapTests.Select(stage, level);
 			UICamera.Click(GameObject.Find(Map + "SupporterPanel/OK"));
-			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "BattleT9-3", 5f));
+			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "BattleT9-3", 5f), stage);
 			PlayerLoop.Run(1f);
+			Assert.Equal(L.StageName(stage), Label("UI Camera/StageName/Label"));
 			UICamera.Click(GameObject.Find("UI Camera/GUI/Skip"));
 			PlayerLoop.Run(1f);
+		}
+
+		// The clear popup, once it has grown within the time given, and its OK, which finishes the battle.
+		internal static void ClickClearOK(float within)
+		{
+			Transform clear = GameObject.Find("UI Camera/Popup/ClearPopupPanel/ClearPopup").transform;
+			Assert.True(PlayerLoop.RunUntil(() => clear.localScale == Vector3.one, within));
+			UICamera.Click(clear.Find("OK").gameObject);
 		}
 
 		// Taps the monster and answers the one the leader then aims at.
@@ -68,9 +78,7 @@ namespace Game.Tests
 
 			// The boss's death clears the stage: the clear popup, and its OK finishes the battle.
 			Attack(BattleT9Controller.monsters.Single(m => m.isBoss));
-			Transform clear = GameObject.Find("UI Camera/Popup/ClearPopupPanel/ClearPopup").transform;
-			Assert.True(PlayerLoop.RunUntil(() => clear.localScale == Vector3.one, 60f));
-			UICamera.Click(clear.Find("OK").gameObject);
+			ClickClearOK(60f);
 			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "WorldMap", 5f));
 			Assert.Equal(new[] { 1, 1 }, new[] { player.GetStageCrystal("w1s1"), stored.GetStageCrystal("w1s1") });
 			Assert.Equal(player.XP, stored.XP);

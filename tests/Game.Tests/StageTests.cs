@@ -8,31 +8,12 @@ namespace Game.Tests
 {
 	public class StageTests : SessionTests
 	{
-		const string Map = "UICamera/WorldmapController/";
-
-		// From the world map, the stage on that level, without a supporter: its name shows and its intro is skipped.
-		static void Start(string stage, string level)
-		{
-			Program.Tap(GameObject.Find(Map + "ScrollView/Worldmap/WorldmapObject/" + stage));
-			PlayerLoop.Run(0.5f);
-			UICamera.Click(GameObject.Find(Map + "StageLevelDialog/" + level));
-			PlayerLoop.Run(0.5f);
-			UICamera.Click(GameObject.Find(Map + "SupporterPanel/OK"));
-			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "BattleT9-3", 5f), stage);
-			PlayerLoop.Run(1f);
-			Assert.Equal(L.StageName(stage), Label("UI Camera/StageName/Label"));
-			UICamera.Click(GameObject.Find("UI Camera/GUI/Skip"));
-			PlayerLoop.Run(1f);
-		}
-
 		// The boss sinks at once (the test's shortcut: sailing to each boss and fighting it would take minutes); its
 		// death clears the stage, and the clear's OK finishes the battle.
 		static void SinkTheBoss()
 		{
 			BattleT9Controller.monsters.Single(m => m.isBoss).Die();
-			Transform clear = GameObject.Find("UI Camera/Popup/ClearPopupPanel/ClearPopup").transform;
-			Assert.True(PlayerLoop.RunUntil(() => clear.localScale == Vector3.one, 10f));
-			UICamera.Click(clear.Find("OK").gameObject);
+			BattleTests.ClickClearOK(10f);
 		}
 
 		static void BackOnTheMap()
@@ -46,19 +27,18 @@ namespace Game.Tests
 		{
 			Player stored = session.Server.StoredPlayer(Session.Captain);
 			session.Login();
-			UICamera.Click(GameObject.Find("UI Camera/BottomToolBar/BtnWorldMap"));
-			BackOnTheMap();
+			WorldMapTests.OpenMap();
 			string stage = "w1s1";
 			for (; !GameData.CheckFinalStage(stage); stage = GameData.GetNextStageID(stage))
 			{
-				Start(stage, "Normal");
+				BattleTests.Start(stage, "Normal");
 				SinkTheBoss();
 				BackOnTheMap();
 			}
 
 			// w1s2 on hard, opened by its clear on normal: the fleet sails to the chest (a second tap when near, as the
 			// fleet stops short of a far point) and the shard found there is the player's with the clear.
-			Start("w1s2", "Hard");
+			BattleTests.Start("w1s2", "Hard");
 			StageTreasure chest = BattleT9Controller.treasures[0];
 			Program.Tap(chest.gameObject);
 			Assert.True(PlayerLoop.RunUntil(() => Vector3.Distance(BattleT9Controller.ships[0].transform.position, chest.transform.position) < 8f, 15f));
@@ -69,7 +49,7 @@ namespace Game.Tests
 			Assert.Equal(1, stored.CountItem("sapphire_shard"));
 
 			// The last stage's first clear plays the ending (whose reward in the town BattleActionTests follows).
-			Start(stage, "Normal");
+			BattleTests.Start(stage, "Normal");
 			SinkTheBoss();
 			Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("UI Camera/Ending(Clone)") != null, 5f));
 		}

@@ -12,19 +12,19 @@ namespace Game.Tests
 		const string Map = "UICamera/WorldmapController/";
 		const string Stages = Map + "ScrollView/Worldmap/WorldmapObject";
 
-		static void OpenMap()
+		internal static void OpenMap()
 		{
 			UICamera.Click(GameObject.Find("UI Camera/BottomToolBar/BtnWorldMap"));
 			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "WorldMap", 3f));
 			PlayerLoop.Run(1f);
 		}
 
-		// Taps the stage on the map, then its Easy level.
-		static void SelectEasy(string stage)
+		// Taps the stage on the map, then that level.
+		internal static void Select(string stage, string level = "Easy")
 		{
 			Program.Tap(GameObject.Find(Stages + "/" + stage));
 			PlayerLoop.Run(0.5f);
-			UICamera.Click(GameObject.Find(Map + "StageLevelDialog/Easy"));
+			UICamera.Click(GameObject.Find(Map + "StageLevelDialog/" + level));
 			PlayerLoop.Run(0.5f);
 		}
 
@@ -44,7 +44,7 @@ namespace Game.Tests
 			Transform locked = map.Cast<Transform>().Single(t => t.localPosition == GameData.GetStagePosition("w2s1"));
 			Assert.Equal("3", locked.Find("Number").GetComponent<UILabel>().text);
 
-			SelectEasy("w1s1");
+			Select("w1s1");
 			Assert.Equal("3", GameObject.Find(Map + "SupporterPanel/LbEN").GetComponent<UILabel>().text);
 			UICamera.Click(GameObject.Find(Map + "SupporterPanel/List/supporter_002"));
 			UICamera.Click(GameObject.Find(Map + "SupporterPanel/OK"));
@@ -77,7 +77,7 @@ namespace Game.Tests
 				Assert.Equal(stage[1], lockPopup.Find("Number").GetComponent<UILabel>().text);
 			}
 
-			SelectEasy("w1s1");
+			Select("w1s1");
 			UICamera.Click(GameObject.Find(Map + "SupporterPanel/OK"));
 			PlayerLoop.Run(0.5f);
 			Assert.Equal(L.Popup(new[] { "energy", "lack" }), GameObject.Find(Map + "NotifyPopup(Clone)/Contents").GetComponent<UILabel>().text);
