@@ -1,7 +1,7 @@
 // Stand-in for the rest of the JALSATO Platform SDK: sign-in answers on a later frame with the device's local user,
-// whose platform friends are those a test gives it, the wallet answers unpaid, the invite dialog keeps whom it
-// invited, reported scores and achievements are kept and loaded back, and the SDK's other dialogs, widget and
-// dashboard are inert.
+// whose platform friends are the ids of the setting GAME_PLATFORM_FRIENDS (joined by ';') or those a test gives it,
+// the wallet answers unpaid, the invite dialog keeps and prints whom it invited, reported scores and achievements are
+// kept and loaded back, and the SDK's other dialogs, widget and dashboard are inert.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,7 +30,7 @@ namespace Jalsato
 		public Texture2D image { get { return null; } }
 		// The friends loaded so far.
 		public IUserProfile[] friends { get; private set; }
-		// The user's friends on the platform, as a test gives them.
+		// The user's friends on the platform, as the setting or a test gives them.
 		public readonly List<IUserProfile> platformFriends = new List<IUserProfile>();
 
 		public void LoadFriends(Action<bool> callback)
@@ -85,6 +85,9 @@ namespace Jalsato
 					PlayerPrefs.SetString("Jalsato.LocalUserId", id);
 				}
 				localUser = new User(id, Environment.UserName);
+				string friends = Environment.GetEnvironmentVariable("GAME_PLATFORM_FRIENDS");
+				if (!string.IsNullOrEmpty(friends))
+					localUser.platformFriends.AddRange(friends.Split(';').Select(friend => new User(friend, friend)));
 			}
 			return localUser;
 		}
@@ -246,6 +249,7 @@ namespace Jalsato
 		public static void Show(Hashtable parameters, Action<string> onOpened, Action<string> onClosed)
 		{
 			Invited.Add((string)parameters["to_user_id"]);
+			Debug.Log("InviteDialog to " + parameters["to_user_id"]);
 		}
 	}
 

@@ -273,9 +273,9 @@ public class UICamera : MonoBehaviour
 	// the release there, and the drop on what the touch is then over. Returns whether the press reached go.
 	public static bool Drag(GameObject go, GameObject target)
 	{
-		if (go == null || !go.activeInHierarchy || !Reaches(go))
-			return false;
 		Camera camera = mainCamera;
+		if (go == null || !go.activeInHierarchy || camera == null || !Reaches(go))
+			return false;
 		Vector3 start = camera.WorldToScreenPoint(go.transform.position);
 		Input.mousePosition = start;
 		currentTouch = new MouseOrTouch();

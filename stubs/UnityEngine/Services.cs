@@ -218,7 +218,7 @@ namespace UnityEngine
 
 	// Inert: there is no Java VM; calls do nothing and return defaults.
 	// The Android bridge. There is no device: calls answer defaults, and each call is kept in calls (class, method and
-	// arguments), where a reader sees what the game asked the device for.
+	// arguments) and printed, where a reader sees what the game asked the device for.
 	public class AndroidJavaObject : IDisposable
 	{
 		public static readonly List<(string className, string methodName, object[] args)> calls = new List<(string, string, object[])>();
@@ -232,13 +232,19 @@ namespace UnityEngine
 
 		public void Call(string methodName, params object[] args)
 		{
-			calls.Add((className, methodName, args));
+			Record(methodName, args);
 		}
 
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
 		{
-			calls.Add((className, methodName, args));
+			Record(methodName, args);
 			return default(ReturnType);
+		}
+
+		void Record(string methodName, object[] args)
+		{
+			calls.Add((className, methodName, args));
+			Debug.Log("AndroidJavaObject " + className + "." + methodName + "(" + string.Join(", ", args) + ")");
 		}
 
 		public FieldType GetStatic<FieldType>(string fieldName)

@@ -42,16 +42,13 @@ namespace Game.Tests
 		public void TheBackKeyAsksToQuitAndTheAnswerThreeQuits()
 		{
 			PlayerLoop.Frame();
-			Input.SetKey(KeyCode.Escape, true);
-			PlayerLoop.Frame();
-			Input.SetKey(KeyCode.Escape, false);
-			PlayerLoop.Frame();
+			Program.Run("key Escape");
 			var alert = AndroidJavaObject.calls.Single(c => c.methodName == "showAlert");
 			Assert.Equal((int)NativeCodeCommunicator.AlertDialogType.APPLICATION_QUIT, alert.args[0]);
 			Assert.Equal(L.GetApplicationQuitMessage(), alert.args[2]);
 			Assert.False(Application.quitRequested);
 
-			GameObject.Find("NativeCodeCommunicator").SendMessage("Callback_AlertWindow", "3");
+			Program.Run("send NativeCodeCommunicator Callback_AlertWindow 3");
 			Assert.True(Application.quitRequested);
 		}
 

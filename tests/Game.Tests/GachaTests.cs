@@ -19,19 +19,6 @@ namespace Game.Tests
 			PlayerLoop.Run(2f);
 		}
 
-		// A finger on the cylinder, pulled down the screen by some pixels and let go.
-		static void Pull(GameObject cylinder, float pixels)
-		{
-			Vector3 point = Camera.main.WorldToScreenPoint(cylinder.transform.position);
-			Input.mousePosition = point;
-			Input.SetMouseButton(0, true);
-			PlayerLoop.Frame();
-			Input.mousePosition = point - new Vector3(0f, pixels, 0f);
-			PlayerLoop.Frame();
-			Input.SetMouseButton(0, false);
-			PlayerLoop.Frame();
-		}
-
 		[Fact]
 		public void GoldDrawFromTheTownAddsTheShipShowsItAndGoesBack()
 		{
@@ -42,10 +29,10 @@ namespace Game.Tests
 			Assert.Equal("Gacha", Application.loadedLevelName);
 			Assert.Equal("NormalGacha", PlayerPrefs.GetString("GachaType"));
 
-			Pull(GameObject.Find("GachaObjects/NormalObjects/Cannons/Cylinder2"), 10f);
+			Program.Swipe(GameObject.Find("GachaObjects/NormalObjects/Cannons/Cylinder2"), new Vector3(0f, -10f, 0f));
 			PlayerLoop.Run(1f);
 			Assert.Equal(ships, player.Ships.Count);
-			Pull(GameObject.Find("GachaObjects/NormalObjects/Cannons/Cylinder2"), 40f);
+			Program.Swipe(GameObject.Find("GachaObjects/NormalObjects/Cannons/Cylinder2"), new Vector3(0f, -40f, 0f));
 			PlayerLoop.Run(7f);
 			ShipProperty drawn = player.Ships.Last();
 			Assert.Equal(ships + 1, player.Ships.Count);
@@ -91,7 +78,7 @@ namespace Game.Tests
 			Open("Tab3", "PremiumTab/Premium");
 			Assert.Equal("PremiumGacha", PlayerPrefs.GetString("GachaType"));
 
-			Pull(GameObject.Find("GachaObjects/GalreviaStarObjects/Cannons/Cylinder1"), 40f);
+			Program.Swipe(GameObject.Find("GachaObjects/GalreviaStarObjects/Cannons/Cylinder1"), new Vector3(0f, -40f, 0f));
 			PlayerLoop.Run(2f);
 			Assert.Equal(L.PopupMCMore(), Label("UI Camera/Gacha/Anchor_Center/NotifyPopup(Clone)/Contents"));
 			Assert.Equal(stored.MC, player.MC);

@@ -1,6 +1,7 @@
 // The mini-game, placed from Game/Scenes/MiniGame.prefab (no code of the game loads it): falling rows that speed up, coins,
 // a crash that saves the high score and the gold, then the restart or a booked end.
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -152,7 +153,7 @@ namespace Game.Tests
 		{
 			Load();
 			GameObject panel = GameObject.Find("MiniGame/Panel");
-			Assert.True(UICamera.Drag(panel, new Vector3(100f, 40f, 0f)));
+			Program.Run("drag MiniGame/Panel 100 40");
 			Assert.Equal(new Vector3(100f, 0f, 0f), ship.transform.localPosition);
 			UICamera.Drag(panel, new Vector3(50f, 0f, 0f));
 			Assert.Equal(100f, ship.transform.localPosition.x);
@@ -168,6 +169,31 @@ namespace Game.Tests
 			Assert.Equal(1, ended);
 			Assert.False(ship.activeSelf);
 			Assert.Equal(score, Label("ScoreLabel"));
+		}
+
+		// Game.exe's commands in a scene with no camera above the panel and no NGUI camera: the score shows as text,
+		// and a tap or an NGUI drag there says it can't be done instead of ending the program.
+		[Fact]
+		public void TypedCommandsThatCantBeCarriedOutSaySo()
+		{
+			Load();
+			TextWriter console = Console.Out;
+			StringWriter output = new StringWriter();
+			Console.SetOut(output);
+			try
+			{
+				Program.Run("screen MiniGame/ScoreLabel");
+				Program.Run("tap MiniGame/Panel");
+				Program.Run("drag MiniGame/Panel MiniGame/Ship");
+				Program.Run("key Jump");
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			string[] lines = output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+			Assert.All(new[] { "  ScoreLabel: " + Label("ScoreLabel"), "nothing to tap at MiniGame/Panel", "nothing to drag at MiniGame/Panel MiniGame/Ship", "no key Jump" },
+				line => Assert.Contains(line, lines));
 		}
 	}
 }

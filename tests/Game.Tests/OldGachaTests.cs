@@ -66,9 +66,12 @@ namespace Game.Tests
 			session.Login();
 			Application.LoadLevel("GatchaShot");
 			PlayerLoop.Frame();
-			// A finger on the left third pulls its cannon 5 down, short of the threshold: it springs back unfired.
+			// A finger on the left third pulls its cannon 150 down, held at the stretch's 100, then back to 5 down, short
+			// of the threshold: it springs back unfired.
 			Transform left = GameObject.Find("Shot/LeftCannon").transform;
 			Finger(100f, 500f, TouchPhase.Began);
+			Finger(100f, 350f, TouchPhase.Moved);
+			Assert.Equal(new Vector3(-200f, -300f, 0f), left.localPosition);
 			Finger(100f, 495f, TouchPhase.Moved);
 			Assert.Equal(new Vector3(-200f, -205f, 0f), left.localPosition);
 			Finger(100f, 495f, TouchPhase.Ended);
@@ -76,16 +79,9 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(-200f, -200f, 0f), left.localPosition);
 			Assert.True(Hidden("Shot/Bomb"));
 
-			// The mouse on the middle third pulls 150 down, held at the stretch's 100, and lets go.
+			// The middle cannon pulled 150 down and let go.
 			Transform middle = GameObject.Find("Shot/MiddleCannon").transform;
-			Input.mousePosition = new Vector3(320f, 500f, 0f);
-			Input.SetMouseButton(0, true);
-			PlayerLoop.Frame();
-			Input.mousePosition = new Vector3(320f, 350f, 0f);
-			PlayerLoop.Frame();
-			Assert.Equal(new Vector3(0f, -300f, 0f), middle.localPosition);
-			Input.SetMouseButton(0, false);
-			PlayerLoop.Frame();
+			Assert.True(Program.Swipe(middle.gameObject, new Vector3(0f, -150f, 0f)));
 			Assert.False(Hidden("Shot/Bomb"));
 			Assert.True(PlayerLoop.RunUntil(() => !Hidden("Shot/Explosion"), 2f));
 			Assert.True(Hidden("Shot/Bomb"));

@@ -46,6 +46,14 @@ namespace Game.Tests
 			Assert.Equal(gold - 50, player.GP);
 			Assert.Equal(gold - 50, stored.GP);
 			Assert.Equal(potion.nameLabel.text, GameObject.Find("UI Camera/LinePopupManager").GetComponentInChildren<LinePopup>().label.text);
+
+			// The second good, named as Game.exe's commands name it among its like-named siblings, once the buy
+			// buttons take taps again.
+			PlayerLoop.Run(1.5f);
+			int drums = player.CountItem(slots[1].itemId);
+			Program.Run("click UI Camera/ShopMain/Grid/Slot(Clone)#2/Button");
+			PlayerLoop.Run(1f);
+			Assert.Equal(drums + 1, stored.CountItem(slots[1].itemId));
 		}
 
 		[Fact]
