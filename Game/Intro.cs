@@ -15,14 +15,15 @@ namespace Game
 			Application.scenes["Intro"] = () => Load(serverURL, store);
 			GameObject camera = new GameObject("UI Camera");
 			camera.tag = "UICamera";
-			camera.AddComponent<Camera>();
+			Camera view = camera.AddComponent<Camera>();
+			view.orthographic = true;
+			view.orthographicSize = Screen.height / 2;
 			camera.AddComponent<UICamera>();
 			new GameObject("Localization").AddComponent<Localization>().startingLanguage = "jp";
 			new GameObject("NetworkManager").AddComponent<NetworkManager>();
 
 			GameObject notice = new GameObject("GameNotice");
 			notice.transform.parent = camera.transform;
-			notice.transform.localPosition = new Vector3(Screen.width, 0f, 0f);
 			GameObject textList = new GameObject("TextList");
 			textList.transform.parent = notice.transform;
 			new GameObject("Text").AddComponent<UILabel>().transform.parent = textList.transform;
@@ -30,6 +31,8 @@ namespace Game
 			ok.transform.parent = notice.transform;
 			ok.AddComponent<UIEventListener>();
 			ok.AddComponent<BoxCollider>();
+			// Off the screen to the right until the notice slides in.
+			notice.transform.localPosition = new Vector3(Screen.width, 0f, 0f);
 
 			GameObject version = new GameObject("Version");
 			version.AddComponent<UILabel>();

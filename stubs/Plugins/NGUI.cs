@@ -297,15 +297,25 @@ public class UICamera : MonoBehaviour
 	}
 
 	// Whether a touch reaches go: a camera takes touches, it has a size on screen (no zero scale on it or above it),
-	// no modal panel keeps it out, it is enabled.
+	// its point lies on the screen through the camera that renders it, no modal panel keeps it out, it is enabled.
 	static bool Reaches(GameObject go)
 	{
 		List<UICamera> cameras = PlayerLoop.Active<UICamera>().ToList();
 		if (cameras.Count > 0 && !cameras.Any(c => c.enabled))
 			return false;
+		Camera camera = null;
 		for (Transform t = go.transform; t != null; t = t.parent)
+		{
 			if (t.localScale.x == 0f || t.localScale.y == 0f)
 				return false;
+			if (camera == null)
+				camera = t.GetComponent<Camera>();
+		}
+		if (camera == null)
+			camera = Camera.main;
+		Vector3 point = camera != null ? camera.WorldToScreenPoint(go.transform.position) : Vector3.zero;
+		if (point.x < 0f || point.x > Screen.width || point.y < 0f || point.y > Screen.height)
+			return false;
 		if (ActivePanel != null && !IsInside(go.transform, ActivePanel.transform))
 			return false;
 		UIButton button = go.GetComponent<UIButton>();

@@ -84,10 +84,12 @@ namespace Game.Tests
 			Assert.Equal(hp, leader.prop.HP);
 			Assert.Equal("1", items.Find("Icon0/LbItemCount").GetComponent<UILabel>().text);
 
-			// The menu's ExitBattle, YES: the battle is finished as lost, with the potion it used.
+			// The closed menu's ExitBattle lies off the screen and takes no touch; the menu's ExitBattle, YES, once each
+			// has slid into view: the battle is finished as lost, with the potion it used.
+			Assert.False(UICamera.Click(GameObject.Find(Popup + "Menu/MenuPopup/ExitBattle")));
 			UICamera.Click(GameObject.Find("UI Camera/GUI/Pause"));
-			UICamera.Click(GameObject.Find(Popup + "Menu/MenuPopup/ExitBattle"));
-			UICamera.Click(GameObject.Find(Popup + "Menu/StopPopup/NotifyPopup/YES"));
+			Assert.True(PlayerLoop.RunUntil(() => UICamera.Click(GameObject.Find(Popup + "Menu/MenuPopup/ExitBattle")), 1f));
+			Assert.True(PlayerLoop.RunUntil(() => UICamera.Click(GameObject.Find(Popup + "Menu/StopPopup/NotifyPopup/YES")), 1f));
 			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "WorldMap", 5f));
 			Assert.Equal(new[] { 0, 1, 1 }, new[] { stored.GetStageCrystal("w1s1"), stored.GetQuickSlotCount(0), stored.GetQuickSlotCount(1) });
 		}

@@ -17,7 +17,9 @@ namespace Game.Tests
 			Application.persistentDataPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameData");
 			uiCamera = new GameObject("UI Camera");
 			uiCamera.tag = "UICamera";
-			uiCamera.AddComponent<Camera>();
+			Camera camera = uiCamera.AddComponent<Camera>();
+			camera.orthographic = true;
+			camera.orthographicSize = Screen.height / 2;
 			uiCamera.AddComponent<UICamera>();
 		}
 

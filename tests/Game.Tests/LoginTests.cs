@@ -80,7 +80,8 @@ namespace Game.Tests
 			Login();
 			Assert.True(PlayerLoop.RunUntil(() => NoticeText() == "Closed for maintenance", 5f));
 
-			UICamera.Click(GameObject.Find("GameNotice/BtnOK"));
+			// Once the notice has slid into view.
+			Assert.True(PlayerLoop.RunUntil(() => UICamera.Click(GameObject.Find("GameNotice/BtnOK")), 1f));
 			PlayerLoop.Run(2f);
 			Assert.Equal("Intro", Application.loadedLevelName);
 			Assert.NotNull(GameObject.Find("Title"));

@@ -79,9 +79,10 @@ namespace Game.Tests
 			Buy(OpenShop().First(s => s.itemId == "potion_s"));
 			UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES"));
 			UICamera.Click(GameObject.Find("UI Camera/ShopMain/BtnBack"));
-			PlayerLoop.Run(1f);
-
-			UICamera.Click(GameObject.Find("UI Camera/BottomToolBar/BtnInventory"));
+			// The closed shop's back button, off the screen, takes no touch; the toolbar's, once it has slid back into view.
+			PlayerLoop.Run(0.5f);
+			Assert.False(UICamera.Click(GameObject.Find("UI Camera/ShopMain/BtnBack")));
+			Assert.True(PlayerLoop.RunUntil(() => UICamera.Click(GameObject.Find("UI Camera/BottomToolBar/BtnInventory")), 3f));
 			PlayerLoop.Run(1f);
 			UICamera.Click(GameObject.Find("UI Camera/InventoryMain/ItemPanel").GetComponentsInChildren<ItemSlot>().First(s => s.place == 0).gameObject);
 			UICamera.Click(GameObject.Find("UI Camera/InventoryMain/SellButton"));

@@ -73,6 +73,8 @@ namespace Game.Tests
 			Assert.Equal(gold + ripe + unripe, Player.GetPlayer().GP);
 			Assert.Equal(gold + ripe + unripe, stored.GP);
 			Assert.Equal(-640f, prompt.localPosition.x);
+			// Closed, off the screen, its OK takes no touch.
+			Assert.False(UICamera.Click(prompt.Find("BtnOkPopup").gameObject));
 		}
 	}
 }

@@ -57,6 +57,8 @@ namespace Game.Tests
 			PlayerLoop.Run(1f);
 			Assert.False(PurchaseStarDialog.IsShow());
 			Assert.Equal(-670f, Dialog().localPosition.x);
+			// Slid out, off the screen, its rows take no touch.
+			Assert.False(UICamera.Click(Dialog().Find("StarList").GetChild(0).Find("Buy").gameObject));
 		}
 
 		[Fact]
