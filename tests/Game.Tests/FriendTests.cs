@@ -94,6 +94,9 @@ namespace Game.Tests
 			Assert.True(UICamera.Click(GameObject.Find("UI Camera/FriendMain/Tab1")));
 			Assert.Equal(Session.Captain, Name(Slots(1).Single()));
 			Assert.Equal("(1 / 10)", Count());
+			// The tabs' captions, and the open tab's as the screen's title.
+			Assert.Equal(new[] { "Friends", "Requests", "Recommended", "Platform Friends", "Friends" },
+				new[] { "Tab1/Label", "Tab2/Label", "Tab3/Label", "Tab4/Label", "SubTitle" }.Select(l => GameObject.Find("UI Camera/FriendMain/" + l).GetComponent<UILabel>().text));
 		}
 
 		[Fact]

@@ -61,6 +61,8 @@ namespace Game.Tests
 			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "MainForNGUI", 3f));
 			PlayerLoop.Run(1f);
 			Assert.True(GameObject.Find("UI Camera/GachaMain").activeSelf);
+			Assert.Equal(new[] { "Gacha", "Gacha", "Gold Gacha", "Friend Gacha", "Star Gacha" },
+				new[] { "LbGachaTitle", "LbGachaSubTitle", "TabBar/Tab1/Label", "TabBar/Tab2/Label", "TabBar/Tab3/Label" }.Select(l => Label("UI Camera/GachaMain/Background/" + l)));
 		}
 
 		[Fact]
@@ -94,6 +96,7 @@ namespace Game.Tests
 			Pull(GameObject.Find("GachaObjects/GalreviaStarObjects/Cannons/Cylinder1"), 40f);
 			PlayerLoop.Run(2f);
 			Assert.Equal(L.PopupMCMore(), Label("UI Camera/Gacha/Anchor_Center/NotifyPopup(Clone)/Contents"));
+			Assert.Equal(new[] { "OK", "Cancel" }, new[] { "YES", "NO" }.Select(b => Label("UI Camera/Gacha/Anchor_Center/NotifyPopup(Clone)/" + b + "/Label")));
 			Assert.Equal(stored.MC, player.MC);
 			Assert.Equal(stored.MC.ToString(), Label("UI Camera/TopBar/Star"));
 			Assert.Equal(ships, player.Ships.Count);

@@ -33,6 +33,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { "Sloop", "Cutter", "Caravel", "Brigantine", "Frigate", "Galleon" }, Names("ShipInfo/Panel/Grid", "LbShipName"));
 			Assert.Equal(new[] { "58%", "36%", "5%", "1%", "(6/6)" }, Rates());
 			Assert.Equal(L.GachaNotice(), Label("ShipInfo/Notice"));
+			Assert.Equal(new[] { "Gold Gacha", "Friend Gacha", "Star Gacha" }, new[] { 1, 2, 3 }.Select(i => Label("ShipInfo/Tabs/Tab" + i + "/Label")));
 
 			UICamera.Click(GameObject.Find("ShipInfo/Tabs/Tab2"));
 			PlayerLoop.Run(0.5f);

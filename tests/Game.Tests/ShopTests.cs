@@ -33,6 +33,7 @@ namespace Game.Tests
 			ShopSlot potion = slots.First(s => s.itemId == "potion_s"), locked = slots.First(s => s.itemId == "potion_l");
 			Assert.Equal(L.ItemName("potion_s"), potion.nameLabel.text);
 			Assert.Equal("50", potion.priceLabel.text);
+			Assert.Equal("Buy", potion.transform.Find("Button/LbBuy").GetComponent<UILabel>().text);
 			Assert.False(potion.buyLock.gameObject.activeSelf);
 			Assert.True(locked.buyLock.gameObject.activeSelf);
 			Assert.Equal("LV:2", locked.levelBound.text);
@@ -92,6 +93,7 @@ namespace Game.Tests
 			Vector3 view = GameObject.Find("UI Camera").GetComponent<Camera>().WorldToViewportPoint(question.position);
 			Assert.InRange(view.x, 0f, 1f);
 			Assert.InRange(view.y, 0f, 1f);
+			Assert.Equal(new[] { "OK", "Cancel" }, new[] { "YES", "NO" }.Select(b => question.Find(b + "/Label").GetComponent<UILabel>().text));
 			Assert.True(UICamera.Click(question.Find("YES").gameObject));
 			PlayerLoop.Run(1f);
 			Assert.Equal(49 + 75, Player.GetPlayer().GP);
