@@ -41,13 +41,22 @@ namespace Game.Tests
 		[Fact]
 		public void TappedShipShowsItsDetailAndTakesTheFirstFleetPosition()
 		{
+			// An enchant's bonus and kills from battles.
+			ShipProperty stored = session.Server.StoredShips(Session.Captain)[0];
+			stored.APPlus = 5;
+			stored.Kills = 3;
 			Transform[] slots = OpenDock();
 			ShipProperty ship = Player.GetPlayer().Ships[0];
 			long escort = Player.GetPlayer().Fleet()[1];
 			Program.Tap(slots[0].gameObject);
 			PlayerLoop.Run(1f);
-			Assert.Equal(ship.Name, Label("UI Camera/DockMain/ShipDetailInfo/DetailShip/InformationBar/LbName"));
-			Assert.Equal(ship.Level.ToString(), Label("UI Camera/DockMain/ShipDetailInfo/DetailShip/InformationBar/LbLevel"));
+			const string Detail = "UI Camera/DockMain/ShipDetailInfo/DetailShip/";
+			Assert.Equal(ship.Name, Label(Detail + "InformationBar/LbName"));
+			Assert.Equal(ship.Level.ToString(), Label(Detail + "InformationBar/LbLevel"));
+			Assert.Equal(new[] { ship.MaxHP.ToString(), ship.AP + "[00ff00](+5)", "(+5)", ship.DP.ToString(), "Kill:3" },
+				new[] { "LbHp", "LbAp", "LbApPlus", "LbDp", "LbKills" }.Select(l => Label(Detail + "StatusBar/" + l)));
+			Assert.Equal(new[] { L.SkillName(ship.Skill1ID), L.SkillDesc(ship.Skill1ID), L.SkillName(ship.Skill2ID), L.SkillDesc(ship.Skill2ID) },
+				new[] { "Title1", "Desc1", "Title2", "Desc2" }.Select(l => Label(Detail + "StatusBar/LbEquipment" + l)));
 
 			UICamera.Click(GameObject.Find("UI Camera/DockMain/ShipDetailInfo/DetailShip/ButtonBar/BtnPosition/Button"));
 			UICamera.Click(GameObject.Find("UI Camera/DockMain/ShipDetailInfo/ChangePositionOverView/BtnFirst/Button"));
