@@ -113,6 +113,9 @@ namespace Game.Tests
 			Assert.Equal(4, player.CountItem("ruby_shard") + player.CountItem("sapphire_shard"));
 
 			OpenRegion("w1");
+			// Its popup shows the reward item's description, and the item is given.
+			Assert.Equal(GameData.GetItemData(random.rewardItemID).Description, Label(Popup + "RewardItemDesc"));
+			int rewards = player.CountItem(random.rewardItemID);
 			for (int slot = 1; slot <= 4; slot++)
 				Put(slot);
 			Assert.True(UICamera.Click(GameObject.Find(Popup + "BtnGet")));
@@ -121,6 +124,7 @@ namespace Game.Tests
 			{
 				Assert.Equal(gold + random.rewardGold, p.GP);
 				Assert.Equal(0, p.CountItem("ruby_shard") + p.CountItem("sapphire_shard"));
+				Assert.Equal(rewards + 1, p.CountItem(random.rewardItemID));
 				Assert.Equal(random.id == "quest_w1r1" ? "quest_w1r2" : "quest_w1r1", p.GetCurrentQuestID("w1"));
 			}
 			Assert.Contains(random.id, stored.GetClearedQuestIDs());
