@@ -48,6 +48,8 @@ namespace Game.Tests
 			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "MainForNGUI", 3f));
 			PlayerLoop.Run(1f);
 			Assert.True(GameObject.Find("UI Camera/GachaMain").activeSelf);
+			Assert.Equal(new[] { "Gacha", "Gacha", "Gold Gacha", "Friend Gacha", "Star Gacha" },
+				new[] { "LbGachaTitle", "LbGachaSubTitle", "TabBar/Tab1/Label", "TabBar/Tab2/Label", "TabBar/Tab3/Label" }.Select(l => Label("UI Camera/GachaMain/Background/" + l)));
 		}
 
 		[Fact]
@@ -81,6 +83,7 @@ namespace Game.Tests
 			Program.Swipe(GameObject.Find("GachaObjects/GalreviaStarObjects/Cannons/Cylinder1"), new Vector3(0f, -40f, 0f));
 			PlayerLoop.Run(2f);
 			Assert.Equal(L.PopupMCMore(), Label("UI Camera/Gacha/Anchor_Center/NotifyPopup(Clone)/Contents"));
+			Assert.Equal(new[] { "OK", "Cancel" }, new[] { "YES", "NO" }.Select(b => Label("UI Camera/Gacha/Anchor_Center/NotifyPopup(Clone)/" + b + "/Label")));
 			Assert.Equal(stored.MC, player.MC);
 			Assert.Equal(stored.MC.ToString(), Label("UI Camera/TopBar/Star"));
 			Assert.Equal(ships, player.Ships.Count);
