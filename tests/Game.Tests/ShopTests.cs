@@ -48,13 +48,13 @@ namespace Game.Tests
 			Assert.Equal(gold - 50, stored.GP);
 			Assert.Equal(potion.nameLabel.text, GameObject.Find("UI Camera/LinePopupManager").GetComponentInChildren<LinePopup>().label.text);
 
-			// The second good, named as Game.exe's commands name it among its like-named siblings, once the buy
-			// buttons take taps again.
+			// The third good, in view and named as Game.exe's commands name it among its like-named siblings, once the
+			// buy buttons take taps again.
 			PlayerLoop.Run(1.5f);
-			int drums = player.CountItem(slots[1].itemId);
-			Program.Run("click UI Camera/ShopMain/Grid/Slot(Clone)#2/Button");
+			int plates = player.CountItem(slots[2].itemId);
+			Program.Run("click UI Camera/ShopMain/Grid/Slot(Clone)#3/Button");
 			PlayerLoop.Run(1f);
-			Assert.Equal(drums + 1, stored.CountItem(slots[1].itemId));
+			Assert.Equal(plates + 1, stored.CountItem(slots[2].itemId));
 		}
 
 		[Fact]
