@@ -139,11 +139,7 @@ namespace Game
 		// then released: a pull of the gacha's cylinder or cannon.
 		public static bool Swipe(GameObject target, Vector3 delta, int frames = 4)
 		{
-			Camera camera = null;
-			for (Transform t = target.transform; camera == null && t != null; t = t.parent)
-				camera = t.GetComponent<Camera>();
-			if (camera == null)
-				camera = Camera.main;
+			Camera camera = UICamera.CameraOf(target);
 			if (camera == null)
 				return false;
 			Vector3 start = camera.WorldToScreenPoint(target.transform.position);

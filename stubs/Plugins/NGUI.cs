@@ -303,16 +303,10 @@ public class UICamera : MonoBehaviour
 		List<UICamera> cameras = PlayerLoop.Active<UICamera>().ToList();
 		if (cameras.Count > 0 && !cameras.Any(c => c.enabled))
 			return false;
-		Camera camera = null;
 		for (Transform t = go.transform; t != null; t = t.parent)
-		{
 			if (t.localScale.x == 0f || t.localScale.y == 0f)
 				return false;
-			if (camera == null)
-				camera = t.GetComponent<Camera>();
-		}
-		if (camera == null)
-			camera = Camera.main;
+		Camera camera = CameraOf(go);
 		Vector3 point = camera != null ? camera.WorldToScreenPoint(go.transform.position) : Vector3.zero;
 		if (point.x < 0f || point.x > Screen.width || point.y < 0f || point.y > Screen.height)
 			return false;
@@ -323,6 +317,15 @@ public class UICamera : MonoBehaviour
 			return false;
 		Collider collider = go.GetComponent<Collider>();
 		return collider == null || collider.enabled;
+	}
+
+	// The camera that shows go: the first camera above it in the hierarchy, else the main camera (null when none).
+	public static Camera CameraOf(GameObject go)
+	{
+		Camera camera = null;
+		for (Transform t = go.transform; camera == null && t != null; t = t.parent)
+			camera = t.GetComponent<Camera>();
+		return camera != null ? camera : Camera.main;
 	}
 
 	static bool IsInside(Transform t, Transform root)
