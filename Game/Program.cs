@@ -169,8 +169,8 @@ namespace Game
 			return string.Join(" ", words, 0, words.Length - 2);
 		}
 
-		// drag PATH DX DY: an EZGUI control's drag by the pixel offset. drag PATH TARGET: NGUI's drag and drop; paths
-		// may hold spaces, so the two are split at the first space where both name an object.
+		// drag PATH DX DY: a finger drawn by the pixel offset (an EZGUI control's drag, or NGUI's). drag PATH TARGET:
+		// NGUI's drag and drop; paths may hold spaces, so the two are split at the first space where both name an object.
 		static bool Drag(string argument)
 		{
 			Vector3 delta;

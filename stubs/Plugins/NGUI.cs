@@ -260,21 +260,21 @@ public class UICamera : MonoBehaviour
 		return true;
 	}
 
-	// A drag across go by delta (screen pixels), as EZGUI delivers it to a panel. Returns whether it reached one.
+	// A finger drawn from go by delta (screen pixels): for an EZGUI panel, its drag as EZGUI delivers it; else as
+	// NGUI's UICamera delivers it: the press on go, the drag by delta, the release there, and the drop on what the
+	// touch is then over. Returns whether the drag reached go.
 	public static bool Drag(GameObject go, Vector3 delta)
 	{
-		UIPanelBase panel = go != null && go.activeInHierarchy ? go.GetComponent<UIPanelBase>() : null;
-		if (panel != null)
-			panel.Drag(delta);
-		return panel != null;
-	}
-
-	// A drag of go onto target, as NGUI's UICamera delivers it: the press on go, the move to target's screen point,
-	// the release there, and the drop on what the touch is then over. Returns whether the press reached go.
-	public static bool Drag(GameObject go, GameObject target)
-	{
 		Camera camera = mainCamera;
-		if (go == null || !go.activeInHierarchy || camera == null || !Reaches(go))
+		if (go == null || !go.activeInHierarchy)
+			return false;
+		UIPanelBase panel = go.GetComponent<UIPanelBase>();
+		if (panel != null)
+		{
+			panel.Drag(delta);
+			return true;
+		}
+		if (camera == null || !Reaches(go))
 			return false;
 		Vector3 start = camera.WorldToScreenPoint(go.transform.position);
 		Input.mousePosition = start;
@@ -282,8 +282,8 @@ public class UICamera : MonoBehaviour
 		try
 		{
 			go.SendMessage("OnPress", true);
-			Input.mousePosition = camera.WorldToScreenPoint(target.transform.position);
-			go.SendMessage("OnDrag", (Vector2)(Input.mousePosition - start));
+			Input.mousePosition = start + delta;
+			go.SendMessage("OnDrag", (Vector2)delta);
 			go.SendMessage("OnPress", false);
 			RaycastHit hit;
 			if (Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider.gameObject != go)
@@ -296,8 +296,16 @@ public class UICamera : MonoBehaviour
 		return true;
 	}
 
+	// A drag of go onto target's screen point, as NGUI's UICamera delivers it. Returns whether the press reached go.
+	public static bool Drag(GameObject go, GameObject target)
+	{
+		Camera camera = mainCamera;
+		return go != null && camera != null && Drag(go, camera.WorldToScreenPoint(target.transform.position) - camera.WorldToScreenPoint(go.transform.position));
+	}
+
 	// Whether a touch reaches go: a camera takes touches, it has a size on screen (no zero scale on it or above it),
-	// its point lies on the screen through the camera that renders it, no modal panel keeps it out, it is enabled.
+	// its point lies on the screen through the camera that renders it, no modal panel keeps it out, it is enabled and
+	// its collider has a size (the game locks a button by shrinking its collider to nothing).
 	static bool Reaches(GameObject go)
 	{
 		List<UICamera> cameras = PlayerLoop.Active<UICamera>().ToList();
@@ -316,16 +324,17 @@ public class UICamera : MonoBehaviour
 		if (button != null && !button.isEnabled)
 			return false;
 		Collider collider = go.GetComponent<Collider>();
-		return collider == null || collider.enabled;
+		return collider == null || collider.enabled && collider.Size.x != 0f && collider.Size.y != 0f;
 	}
 
-	// The camera that shows go: the first camera above it in the hierarchy, else the main camera (null when none).
+	// The camera that shows go: the first camera above it in the hierarchy, else the main camera, else the UI
+	// camera (null when none).
 	public static Camera CameraOf(GameObject go)
 	{
 		Camera camera = null;
 		for (Transform t = go.transform; camera == null && t != null; t = t.parent)
 			camera = t.GetComponent<Camera>();
-		return camera != null ? camera : Camera.main;
+		return camera != null ? camera : Camera.main != null ? Camera.main : mainCamera;
 	}
 
 	static bool IsInside(Transform t, Transform root)

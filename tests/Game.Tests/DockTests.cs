@@ -110,6 +110,15 @@ namespace Game.Tests
 			Player stored = session.Server.StoredPlayer(Session.Captain);
 			Assert.Equal(2, stored.GetTotalDockPage());
 			Assert.Equal(stars - GameData.GetAddDockMC(), stored.MC);
+
+			// A finger drawn across the dock turns the page; past the last page it stays there, a short drag and a
+			// drag back return.
+			foreach (string[] drag in new[] { new[] { "-300", "1" }, new[] { "-300", "1" }, new[] { "100", "1" }, new[] { "300", "0" } })
+			{
+				Program.Run("drag UI Camera/DockMain/DockPanel " + drag[0] + " 0");
+				PlayerLoop.Run(1f);
+				Assert.Equal(DockData.GetCameraPosition(int.Parse(drag[1])), Camera.main.transform.position);
+			}
 		}
 	}
 }

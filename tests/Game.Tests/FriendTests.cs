@@ -59,6 +59,20 @@ namespace Game.Tests
 			return GameObject.Find("UI Camera/FriendMain/Count").GetComponent<UILabel>().text;
 		}
 
+		// Ten players NAME1 … NAME10, each with no relation to the player, a request to the player, or friends both ways.
+		internal static void Ten(Session session, string player, string name, bool request, bool friends)
+		{
+			long me = session.Server.StoredPlayer(player).ID;
+			for (int i = 1; i <= 10; i++)
+			{
+				long other = session.Server.StoredPlayer(name + i).ID;
+				if (request || friends)
+					session.Server.StoredRelations().Add(new FriendRelation { leftPlayerID = other, rightPlayerID = me, accepted = friends });
+				if (friends)
+					session.Server.StoredRelations().Add(new FriendRelation { leftPlayerID = me, rightPlayerID = other, accepted = true });
+			}
+		}
+
 		List<FriendRelation> Relations(string left, string right)
 		{
 			long from = session.Server.StoredPlayer(left).ID, to = session.Server.StoredPlayer(right).ID;
@@ -148,6 +162,42 @@ namespace Game.Tests
 			Press(Slots(4).Single(), "BtnInvite");
 			Assert.Empty(Slots(4));
 			Assert.False(Relations(Platform.GetLocalUser().id, Other).Single().accepted);
+		}
+	
+		[Fact]
+		public void EachListsTenthRowTakesItsButtonsTouches()
+		{
+			Application.platform = RuntimePlatform.Android;
+			Authorizer.DirectLogout(null, null);
+			session = new Session();
+			string me = Platform.GetLocalUser().id;
+			Ten(session, me, "friend", false, true);
+			Ten(session, me, "asking", true, false);
+			Ten(session, me, "player", false, false);
+			Platform.GetLocalUser().platformFriends.AddRange(Enumerable.Range(1, 10).Select(i => new Jalsato.User("sailor" + i, "Sailor" + i)));
+			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "MainForNGUI", 10f));
+			PlayerLoop.Run(1f);
+			Open(2);
+			// Each question the tenth row's button asks is answered No.
+			foreach (string[] button in new[] { new[] { "2", "BtnAccep" }, new[] { "2", "BtnRejection" }, new[] { "3", "BtnInvite" }, new[] { "1", "BtnDelete" } })
+			{
+				Assert.True(UICamera.Click(GameObject.Find("UI Camera/FriendMain/Tab" + button[0])));
+				Assert.True(UICamera.Click(Slots(int.Parse(button[0]))[9].Find(button[1]).gameObject));
+				PlayerLoop.Run(0.5f);
+				Assert.True(UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/NO")));
+				PlayerLoop.Run(0.5f);
+			}
+			Assert.Equal(30, session.Server.StoredRelations().Count);
+			Assert.True(UICamera.Click(GameObject.Find("UI Camera/FriendMain/Tab4")));
+			Assert.True(UICamera.Click(Slots(4)[9].Find("BtnInviteFriend").gameObject));
+			PlayerLoop.Run(1f);
+			Assert.Contains("sailor10", InviteDialog.Invited);
+
+			Assert.True(UICamera.Click(GameObject.Find("UI Camera/FriendMain/Tab1")));
+			Assert.True(UICamera.Click(Slots(1)[9].Find("BtnVisit").gameObject));
+			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "FriendVillage", 3f));
+			PlayerLoop.Run(1f);
+			Assert.Equal("friend10", GameObject.Find("UI Camera/Village/LbName").GetComponent<UILabel>().text);
 		}
 	}
 }

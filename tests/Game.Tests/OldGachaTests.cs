@@ -45,6 +45,7 @@ namespace Game.Tests
 			UICamera.Click(GameObject.Find("ShipList/BtnBack"));
 			PlayerLoop.Run(0.5f);
 			Assert.Equal(640f, GameObject.Find("ShipList").transform.localPosition.x);
+			Assert.False(UICamera.Click(GameObject.Find("ShipList/BtnBack")));
 
 			UICamera.Click(GameObject.Find("ShipInfo/BtnMain"));
 			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "MainForNGUI", 3f));

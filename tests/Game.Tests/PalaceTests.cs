@@ -29,15 +29,22 @@ namespace Game.Tests
 			Player stored = session.Server.StoredPlayer(Session.Captain);
 			stored.AddUnlockRegion("w2");
 			stored.SetRegionGuardianStone("w2", 1);
+			stored.AddUnlockRegion("w3");
+			stored.AddUnlockRegion("w4");
 			stored.AddItem("ruby_shard", 2);
 			session.Login();
 			Player player = Player.GetPlayer();
 			int gold = player.GP, xp = player.XP;
 			OpenPalace();
-			Assert.Equal(2, GameObject.Find("UI Camera/PalaceMain/QuestList/Grid").transform.childCount);
+			Assert.Equal(4, GameObject.Find("UI Camera/PalaceMain/QuestList/Grid").transform.childCount);
 			Assert.Equal("0 / 2", Label("UI Camera/PalaceMain/QuestList/Grid/w1/LbCount"));
 			Assert.Equal("1 / 2", Label("UI Camera/PalaceMain/QuestList/Grid/w2/LbCount"));
 			Assert.Contains("w1", stored.GetUnlockRegionIDs());
+			// The last region's row lies in view as the first's does.
+			OpenRegion("w4");
+			Assert.Equal("Golden hour", Label(Popup + "SubTitle"));
+			UICamera.Click(GameObject.Find(Popup + "BtnPopupBack"));
+			PlayerLoop.Run(1f);
 
 			OpenRegion("w1");
 			Assert.Equal("Shards of the bay", Label(Popup + "SubTitle"));

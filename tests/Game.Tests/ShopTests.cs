@@ -37,10 +37,11 @@ namespace Game.Tests
 			Assert.False(potion.buyLock.gameObject.activeSelf);
 			Assert.True(locked.buyLock.gameObject.activeSelf);
 			Assert.Equal("LV:2", locked.levelBound.text);
-			Assert.Equal(Vector3.zero, locked.transform.Find("Button").GetComponent<BoxCollider>().size);
 
 			Player player = Player.GetPlayer();
 			int gold = player.GP, potions = player.CountItem("potion_s");
+			// The locked good's button has no collider left to touch: it buys nothing.
+			Assert.False(UICamera.Click(locked.transform.Find("Button").gameObject));
 			Buy(potion);
 			Assert.Equal(potions + 1, player.CountItem("potion_s"));
 			Assert.Equal(potions + 1, stored.CountItem("potion_s"));

@@ -60,6 +60,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheTenthFriendInTheSupporterListJoinsTheStage()
+		{
+			FriendTests.Ten(session, Session.Captain, "friend", false, true);
+			session.Login();
+			OpenMap();
+			Select("w1s1");
+			// The two paid supporters, then the ten friends.
+			Transform list = GameObject.Find(Map + "SupporterPanel/List").transform;
+			Assert.Equal(12, list.childCount);
+			Assert.True(UICamera.Click(list.GetChild(11).gameObject));
+			UICamera.Click(GameObject.Find(Map + "SupporterPanel/OK"));
+			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "BattleT9-3", 5f));
+			Assert.Equal(-1, Player.GetPlayer().Fleet()[3]);
+			Assert.Equal(session.Server.StoredShips("friend10")[0].GetShipDataID(), Player.GetShip(-1).GetShipDataID());
+		}
+
+		[Fact]
 		public void ShortEnergyIsBoughtALockedStageShowsItsLockAndTheButtonsLeaveTheMap()
 		{
 			Player stored = session.Server.StoredPlayer(Session.Captain);
