@@ -105,7 +105,8 @@ namespace Game
 		}
 
 		// A path as GameObject.Find takes it, where a segment NAME#N names the N-th active object of that name among
-		// its siblings (from 1, in the order screen prints them), from a root object of the scene.
+		// its siblings (from 1, in the order screen prints them; #N alone, of those with no name), from a root object of
+		// the scene.
 		public static GameObject Find(string path)
 		{
 			if (!path.Contains("#"))
@@ -116,11 +117,11 @@ namespace Game
 			{
 				int mark = segment.LastIndexOf('#'), n;
 				string name = segment;
-				if (mark > 0 && int.TryParse(segment.Substring(mark + 1), out n))
+				if (mark >= 0 && int.TryParse(segment.Substring(mark + 1), out n))
 					name = segment.Substring(0, mark);
 				else
 					n = 1;
-				found = level.Where(t => t.name == name && t.gameObject.activeSelf).ElementAtOrDefault(n - 1);
+				found = level.Where(t => (t.name ?? "") == name && t.gameObject.activeSelf).ElementAtOrDefault(n - 1);
 				if (found == null)
 					return null;
 				level = found.Cast<Transform>();

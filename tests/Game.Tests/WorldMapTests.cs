@@ -66,10 +66,9 @@ namespace Game.Tests
 			session.Login();
 			OpenMap();
 			Select("w1s1");
-			// The two paid supporters, then the ten friends.
-			Transform list = GameObject.Find(Map + "SupporterPanel/List").transform;
-			Assert.Equal(12, list.childCount);
-			Assert.True(UICamera.Click(list.GetChild(11).gameObject));
+			// The two paid supporters, then the ten friends, whose rows have no name.
+			Assert.Equal(12, GameObject.Find(Map + "SupporterPanel/List").transform.childCount);
+			Program.Run("click " + Map + "SupporterPanel/List/#10");
 			UICamera.Click(GameObject.Find(Map + "SupporterPanel/OK"));
 			Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "BattleT9-3", 5f));
 			Assert.Equal(-1, Player.GetPlayer().Fleet()[3]);
