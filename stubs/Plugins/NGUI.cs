@@ -300,7 +300,8 @@ public class UICamera : MonoBehaviour
 	public static bool Drag(GameObject go, GameObject target)
 	{
 		Camera camera = mainCamera;
-		return go != null && camera != null && Drag(go, camera.WorldToScreenPoint(target.transform.position) - camera.WorldToScreenPoint(go.transform.position));
+		return go != null && camera != null
+			&& Drag(go, camera.WorldToScreenPoint(target.transform.position) - camera.WorldToScreenPoint(go.transform.position));
 	}
 
 	// Whether a touch reaches go: a camera takes touches, it has a size on screen (no zero scale on it or above it),

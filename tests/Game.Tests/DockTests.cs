@@ -1,5 +1,5 @@
 // The dock: opened from the town, its slots and ships, a ship's detail and fleet position, selling a ship and
-// buying a dock page.
+// buying a dock page and swiping to it.
 using System;
 using System.Linq;
 using UnityEngine;

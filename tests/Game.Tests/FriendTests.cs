@@ -1,5 +1,5 @@
 // The friend panel from the town's BtnFriend: a request from a level recommendation accepted by the other player,
-// a request declined and a friend removed, and the platform friends on a device.
+// a request declined and a friend removed, the platform friends on a device, and each list's tenth row in reach.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -163,7 +163,7 @@ namespace Game.Tests
 			Assert.Empty(Slots(4));
 			Assert.False(Relations(Platform.GetLocalUser().id, Other).Single().accepted);
 		}
-	
+
 		[Fact]
 		public void EachListsTenthRowTakesItsButtonsTouches()
 		{
