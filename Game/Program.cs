@@ -129,8 +129,8 @@ namespace Game
 			return found.gameObject;
 		}
 
-		// A finger's touch where the camera above the object in the hierarchy (else the main camera) shows it, so the
-		// game's own raycast finds it. Returns whether a camera shows it.
+		// A finger's touch where the camera that shows the object (UICamera.CameraOf) shows it, so the game's own raycast
+		// finds it. Returns whether a camera shows it.
 		public static bool Tap(GameObject target)
 		{
 			return Swipe(target, Vector3.zero, 0);

@@ -265,7 +265,6 @@ public class UICamera : MonoBehaviour
 	// touch is then over. Returns whether the drag reached go.
 	public static bool Drag(GameObject go, Vector3 delta)
 	{
-		Camera camera = mainCamera;
 		if (go == null || !go.activeInHierarchy)
 			return false;
 		UIPanelBase panel = go.GetComponent<UIPanelBase>();
@@ -274,6 +273,7 @@ public class UICamera : MonoBehaviour
 			panel.Drag(delta);
 			return true;
 		}
+		Camera camera = mainCamera;
 		if (camera == null || !Reaches(go))
 			return false;
 		Vector3 start = camera.WorldToScreenPoint(go.transform.position);

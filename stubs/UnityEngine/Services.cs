@@ -216,7 +216,6 @@ namespace UnityEngine
 		}
 	}
 
-	// Inert: there is no Java VM; calls do nothing and return defaults.
 	// The Android bridge. There is no device: calls answer defaults, and each call is kept in calls (class, method and
 	// arguments) and printed, where a reader sees what the game asked the device for.
 	public class AndroidJavaObject : IDisposable
