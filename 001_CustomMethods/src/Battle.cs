@@ -83,6 +83,7 @@ public class Battle {
 		foreach (string itemID in GetRemainItems()) {
 			AddItem(itemID);
 		}
+		remainItems.Clear();
 
 		SyncToLocal();
 	}
