@@ -293,6 +293,7 @@ public class BattleT9Controller : MonoBehaviour {
     /// forced path calls Fin on the camera.
     /// </summary>
     IEnumerator StopStageCam(bool force) {
+        if(!playingPreCam) yield break;
         playingPreCam = false;
         if(stageCam != null)
         {
@@ -749,11 +750,10 @@ public class BattleT9Controller : MonoBehaviour {
         ItemData item = ItemData.Get(itemId);
         int i;
 
-        // Item effects reach only slots 0 to 2, so a ship in slot 3 is never healed, buffed or
-        // revived by items.
+        // Item effects reach every fleet slot, 0 to 3.
         switch(item.GetSkillId()) {
         case "resurrection_rate_hp":
-            for(i=0; i<3; i++) {
+            for(i=0; i<4; i++) {
                 if(ships[i] == null && ShipT9.DeadCrosses[i] != null) {
                     float value = item.GetSkillValue(1);
                     ships[i] = CreateShip(i, ShipT9.DeadCrosses[i].gameObject.transform.position);
@@ -773,7 +773,7 @@ public class BattleT9Controller : MonoBehaviour {
             break;
         case "heal_rate_hp":
             float percent = item.GetSkillValue(1);
-            for(i=0; i<3; i++) {
+            for(i=0; i<4; i++) {
                 if(ships[i] != null) {
                     // Healing is MaxHP × percent / 100; the percentage only chooses which effect
                     // plays, for example 20% uses CURE_50.
@@ -790,7 +790,7 @@ public class BattleT9Controller : MonoBehaviour {
         case "ap_rate":
             float percentAP = item.GetSkillValue(1);
             float durationAP = item.GetSkillValue(2);
-            for(i=0; i<3; i++) {
+            for(i=0; i<4; i++) {
                 if(ships[i] != null) {
                     // The buff adds a share of base plus bonus AP; with AP 100, APPlus 20 and 10%,
                     // that is +12 for the duration.
@@ -802,7 +802,7 @@ public class BattleT9Controller : MonoBehaviour {
         case "dp_rate":
             float percentDP = item.GetSkillValue(1);
             float durationDP = item.GetSkillValue(2);
-            for(i=0; i<3; i++) {
+            for(i=0; i<4; i++) {
                 if(ships[i] != null) {
                     ships[i].ApplyTimedEffect("dp", (ships[i].prop.DP+ships[i].prop.DPPlus) * (percentDP*0.01f), durationDP);
                     EffectManager.ApplyEffect(ships[i].GetRenderObject(), EffectType.DP_BOOST, durationDP);
@@ -812,7 +812,7 @@ public class BattleT9Controller : MonoBehaviour {
         case "critical_rate":
             float percentCritical = item.GetSkillValue(1);
             float durationCritical = item.GetSkillValue(2);
-            for(i=0; i<3; i++) {
+            for(i=0; i<4; i++) {
                 if(ships[i] != null) {
                     ships[i].ApplyTimedEffect("critical", (ships[i].prop.Critical+ships[i].prop.CriticalPlus) * (percentCritical*0.01f), durationCritical);
                     EffectManager.ApplyEffect(ships[i].GetRenderObject(), EffectType.BOOST, durationCritical);
@@ -822,7 +822,7 @@ public class BattleT9Controller : MonoBehaviour {
         case "speed_rate":
             float percentSpeed = item.GetSkillValue(1);
             float durationSpeed = item.GetSkillValue(2);
-            for(i=0; i<3; i++) {
+            for(i=0; i<4; i++) {
                 if(ships[i] != null) {
                     ships[i].ApplyTimedEffect("reload", (ships[i].prop.Reload+ships[i].prop.ReloadPlus) * (percentSpeed*0.01f), durationSpeed);
                     EffectManager.ApplyEffect(ships[i].GetRenderObject(), EffectType.RELOAD_BOOST, durationSpeed);
@@ -832,7 +832,7 @@ public class BattleT9Controller : MonoBehaviour {
         case "ap":
             float valueAP = item.GetSkillValue(1);
             float durationAPAbs = item.GetSkillValue(2);
-            for(i=0; i<3; i++) {
+            for(i=0; i<4; i++) {
                 if(ships[i] != null) {
                     ships[i].ApplyTimedEffect("ap", valueAP, durationAPAbs);
                     EffectManager.ApplyEffect(ships[i].GetRenderObject(), EffectType.AP_BOOST, durationAPAbs);
@@ -842,7 +842,7 @@ public class BattleT9Controller : MonoBehaviour {
         case "dp":
             float valueDP = item.GetSkillValue(1);
             float durationDPAbs = item.GetSkillValue(2);
-            for(i=0; i<3; i++) {
+            for(i=0; i<4; i++) {
                 if(ships[i] != null) {
                     ships[i].ApplyTimedEffect("dp", valueDP, durationDPAbs);
                     EffectManager.ApplyEffect(ships[i].GetRenderObject(), EffectType.DP_BOOST, durationDPAbs);
@@ -851,7 +851,7 @@ public class BattleT9Controller : MonoBehaviour {
             break;
         case "heal_hp":
             float valueHP = item.GetSkillValue(1);
-            for(i=0; i<3; i++) {
+            for(i=0; i<4; i++) {
                 if(ships[i] != null) {
                     // Flat heal: the amount is the same for every ship, and the size only chooses
                     // the effect.
