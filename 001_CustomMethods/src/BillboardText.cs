@@ -80,6 +80,7 @@ public class BillboardText : MonoBehaviour
 					// Update does nothing until this is set, so instances not made through Play
 					// stay still.
 					damageText.bInitialized = true;
+					return damageText;
 				}
 			}
 		}
