@@ -169,7 +169,8 @@ public class Cannon : MonoBehaviour
 		if (delaying) return;
 
         if (timeBomb){
-            multiTargets.Add(other.gameObject.GetInstanceID(), other.gameObject);
+            if (other.CompareTag(shooteeTag))
+                multiTargets.Add(other.gameObject.GetInstanceID(), other.gameObject);
             return;
         }
          
