@@ -137,14 +137,14 @@ public class ClearPopup : MonoBehaviour
 
 	IEnumerator CalculateExp()
 	{
-		for(int i = 0 ; i < CalculateStep; ++i)
+		for(int i = 0 ; i <= CalculateStep; ++i)
 		{
 			for(int j = 0 ; j < 3 ; ++j)
 			{
 				if(null == m_Ship[j])
 					continue;
 				// Integer math: i*gain is multiplied before the divide by 100, so the step keeps
-				// precision. The last step is i=99, so the bar stops one step short of the full
+				// precision. The last step is i=100, so the bar reaches the full
 				// gain.
 				int NewExp = m_Ship[j].XP + i * m_ShipExp[m_Ship[j].ID] / CalculateStep;
 				m_ExpGauge[j].sliderValue = (float)NewExp / (float)m_Ship[j].NextXp;
