@@ -64,13 +64,15 @@ public class ContinuePopup : MonoBehaviour
 		// anything.
 		if(null != m_CallBack)
 		{
+			System.Action<bool> callback = m_CallBack;
+			m_CallBack = null;
 			switch(go.name)
 			{
 			case "YES":
-				m_CallBack(true);
+				callback(true);
 				break;
 			case "NO":
-				m_CallBack(false);
+				callback(false);
 				break;
 			}
 		}
