@@ -6,7 +6,11 @@ public class DisplayShipFloating : MonoBehaviour {
 	/// <summary>
 	/// A random phase offset so several displayed ships do not bob in step.
 	/// </summary>
-	float rand = UnityEngine.Random.Range (-0.5f, 0.5f);
+	float rand;
+
+	void Awake () {
+		rand = UnityEngine.Random.Range (-0.5f, 0.5f);
+	}
 
 	
 	// Use this for initialization
