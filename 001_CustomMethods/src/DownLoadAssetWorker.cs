@@ -49,6 +49,7 @@ public class DownLoadAssetWorker
         {
             length = 0;
             failed = true;
+            fs.Close();
             System.IO.File.Delete(tempPath);
             onComplete("error", string.Empty);
         }
@@ -65,6 +66,7 @@ public class DownLoadAssetWorker
             {
                 length = 0;
                 failed = true;
+                fs.Close();
                 System.IO.File.Delete(tempPath);
                 onComplete("error", string.Empty);
             }
@@ -75,6 +77,8 @@ public class DownLoadAssetWorker
         if (failed)
             return;
 
+        if (File.Exists(persistentPath))
+            File.Delete(persistentPath);
         File.Move(tempPath, persistentPath);
         onComplete(assetKey, persistentPath);
     }
