@@ -105,9 +105,8 @@ public class Effect
 				easeType = EffectManager.EaseType.Linear;
 				targetColor = Color.green;
 				localPosition = Vector3.zero;
-				// This entry plays for 0 seconds, unlike the 1.5 used by the other one-shot cure
-				// entries.
-				duration = 0.0f;
+				// This entry plays for 1.5 seconds, like the other one-shot cure entries.
+				duration = 1.5f;
 				break;
 			case 1:
 				effectName = "cure_dot";
