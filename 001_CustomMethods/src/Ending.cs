@@ -34,9 +34,9 @@ public class Ending : MonoBehaviour
         while (alpha < 1)
         {
             yield return new WaitForFixedUpdate();
-            // The step grows with Time.time, so the longer the game has run the faster the fade;
-            // at Time.time 100 each step adds 1 and the fade ends in one step.
-            alpha += (Time.time) * 0.01f;
+            // The step follows the frame time, so the fade takes about one second however long
+            // the game has run.
+            alpha += Time.deltaTime;
             fadeBackground.alpha = alpha;
         }        
         OnCompleteFadeIn();
@@ -55,7 +55,7 @@ public class Ending : MonoBehaviour
         while (alpha < 1)
         {
             yield return new WaitForFixedUpdate();
-            alpha += (Time.time) * 0.01f;
+            alpha += Time.deltaTime;
             background.alpha = alpha;
         }
 
