@@ -44,11 +44,12 @@ public class FTEManager : MonoBehaviour
 				{
 					Player.GetPlayer().SetFTE(m_FTEType, "true", true);
 				}
-				if(m_Callback != null)
-				{
-					m_Callback();
-				}
+				System.Action callback = m_Callback;
 				Hide();
+				if(callback != null)
+				{
+					callback();
+				}
 			}
 		}
 	}
