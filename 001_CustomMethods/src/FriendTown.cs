@@ -170,8 +170,11 @@ public class FriendTown : MonoBehaviour
         }
         else if (sp < SocialTreeData.Get(7).requirementSP)
         {
-            // SP at or above the grade 7 requirement keeps the starting value, so the result falls
-            // back to grade 1 instead of the top grade.
+            grade = 7;
+        }
+        else
+        {
+            // SP at or above the grade 7 requirement also gives the top grade.
             grade = 7;
         }
 
