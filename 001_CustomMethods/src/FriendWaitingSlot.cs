@@ -20,8 +20,8 @@ public class FriendWaitingSlot : IFriend
 
     void UpdateInfor()
     {
-        // Runs on each Refresh as well, so every refresh adds one more OnClick handler to each
-        // listener.
+        // Runs on each Refresh as well, so each listener's OnClick handler is re-hooked exactly
+        // once.
         ButtonDelagate();
 
         UpdateLabels();
@@ -35,6 +35,7 @@ public class FriendWaitingSlot : IFriend
         {
             // Every UIEventListener in the row is hooked; OnClick tells the buttons apart by
             // object name.
+            btnObk.onClick -= OnClick;
             btnObk.onClick += OnClick;
         }
     }
