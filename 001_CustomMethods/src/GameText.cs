@@ -52,7 +52,7 @@ public class GameText
     public static string alertNoJp = "いいえ";
     public static string alertConfirmJp = "確認";
 
-    public static string reviewMessageJp = "レビューを書いて1,000ゴールドをゲット！今すぐレビューを書きますか？";
+    public static string reviewMessageJp = "レビューを書いて200マンテカスターをゲット！今すぐレビューを書きますか？";
     public static string rewardMessageJp = "200マンテカスターをゲットしました！";
 
     public static string applicationQuitMessageKr = "게임을 종료하시겠습니까?";
