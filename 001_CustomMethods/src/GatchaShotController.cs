@@ -164,6 +164,7 @@ public class GatchaShotController : MonoBehaviour {
 			Touch theTouch = Input.GetTouch(0);
             if(theTouch.phase == TouchPhase.Began) {
 				startingMousePosition = theTouch.position;
+				currentMousePosition = theTouch.position;
 				return true;
 			}
 		}
