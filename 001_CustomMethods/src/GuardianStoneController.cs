@@ -99,7 +99,7 @@ public class GuardianStoneController : MonoBehaviour {
 		else {
 			for(int i= 0;i< regionPieceCount;i++) {
 				if(i == userCurrentpieceCount) {
-					spriteName = GameData.GetGuardianPieceId (regionid, GuardianPieceType.COMPLETE);
+					spriteName = GameData.GetGuardianPieceId (regionid, GuardianPieceType.ACTIVE);
 				}else if(i > userCurrentpieceCount) {
 					spriteName = GameData.GetGuardianPieceId (regionid, GuardianPieceType.INACTIVE);
 				} else {
