@@ -179,6 +179,9 @@ public class InventoryController : MonoBehaviour
 			itemSlots.Reverse ();
 		}
 		
+		backButton.GetComponent<UIEventListener> ().onClick -= ButtonDelegate;
+		addBagButton.GetComponent<UIEventListener> ().onClick -= ButtonDelegate;
+		sellButton.GetComponent<UIEventListener> ().onClick -= ButtonDelegate;
 		backButton.GetComponent<UIEventListener> ().onClick += ButtonDelegate;
 		addBagButton.GetComponent<UIEventListener> ().onClick += ButtonDelegate;
 		sellButton.GetComponent<UIEventListener> ().onClick += ButtonDelegate;
