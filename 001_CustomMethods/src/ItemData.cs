@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 [NetSerializable]
@@ -122,9 +123,9 @@ public class ItemData
 	}
 	public float GetSkillValue(int index)
 	{
-		// An index past the last part throws, and float.Parse follows the current culture's
-		// decimal separator.
-		return float.Parse(skillId.Split(';')[index]);
+		// An index past the last part throws, and the value is parsed with the invariant
+		// culture's decimal separator.
+		return float.Parse(skillId.Split(';')[index], CultureInfo.InvariantCulture);
 	}
 	public string GetJewelRankToString()
 	{
