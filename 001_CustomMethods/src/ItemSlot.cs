@@ -30,7 +30,7 @@ public class ItemSlot : MonoBehaviour
 			select.gameObject.SetActive (false);
 			
 			mItem = null;
-		} else if (mItem != item) {
+		} else {
 			icon.gameObject.SetActive (true);
 			label.gameObject.SetActive (true);
 			select.gameObject.SetActive (false);
