@@ -151,6 +151,7 @@ public class LevelProgressBar : MonoBehaviour {
 					LevelUp();
 
 					Debug.Log("percent >= 1");
+					percent = ((float)(currentExp - GameData.GetShipNextXP(shipData, level - 1))) / ((float)(requestExp - GameData.GetShipNextXP(shipData, level - 1)));
 					Debug.Log("currentExp : " + currentExp + " StartExp : " + startExp + " MarkExp : " + markExp + " expTime : " + expTime + " percent : " + percent);
 				}
 				
