@@ -37,7 +37,7 @@ public class Marker : MonoBehaviour
 
             Hide(false);
 
-            m_Direction = m_Target.transform.position - cam.transform.localPosition;
+            m_Direction = m_Target.transform.position - cam.transform.position;
             m_Direction.Normalize();
     
             // Moves into camera space and drops depth, so the angle is measured in the screen
