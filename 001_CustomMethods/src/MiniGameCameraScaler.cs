@@ -6,7 +6,8 @@ public class MiniGameCameraScaler : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
-		camera = GameObject.Find("GUI Camera").camera;
+		GameObject guiCameraObject = GameObject.Find("GUI Camera");
+		camera = guiCameraObject != null ? guiCameraObject.camera : null;
 		
 		if(camera == null)
 			return;
