@@ -174,7 +174,7 @@ public class Motor : MonoBehaviour
         // its heading.
         if (IsHead() && destDistance < 1f * 1)
         {
-            this.rigidbody.AddForce(-20 * this.rigidbody.velocity * snappyness, ForceMode.VelocityChange);
+            this.rigidbody.AddForce(-this.rigidbody.velocity * snappyness, ForceMode.VelocityChange);
 
             this.rigidbody.AddForce(deltaVelocity * snappyness * destDistance, ForceMode.VelocityChange);
             stop = true;
