@@ -83,9 +83,9 @@ public class MovementMotor : MonoBehaviour
 
         if (rigidbody.useGravity)
         {
-            // With gravity on, the vertical correction is fixed at 0.3 per step instead of
-            // following the target.
-            deltaVelocity.y = 0.3f;
+            // With gravity on, no vertical correction is applied; gravity drives the vertical
+            // motion.
+            deltaVelocity.y = 0;
         }
 
 		// Within 0.7 units a type -1 motor becomes kinematic and raises the shared stop flag.
