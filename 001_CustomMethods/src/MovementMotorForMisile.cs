@@ -89,18 +89,18 @@ public class MovementMotorForMisile : MonoBehaviour
         }
         xzNormalize(ref ac);
 
-        // r is the center of the turning circle on the chosen side; a destination outside that
+        // r is the center of the turning circle on the chosen side; a destination inside that
         // circle reverses the push.
         Vector3 r = transform.position + ac * radius;
         float dist = Vector3.Distance(destPosition, r);
-        if (dist > radius)
+        if (dist < radius)
         {
             ac.x = -ac.x;
             ac.z = -ac.z;
         }
 
-        // The push is maxVelocity * turnRate, which is 5 with the defaults.
-        rigidbody.AddForce(ac * maxVelocity * turnRate, ForceMode.VelocityChange);
+        // The push is maxVelocity * turnRate per second, which is 5 with the defaults.
+        rigidbody.AddForce(ac * maxVelocity * turnRate * Time.deltaTime, ForceMode.VelocityChange);
         // Velocity is re-read after the push so the speed correction keeps the new direction.
         facingDirection = this.rigidbody.velocity;
         xzNormalize(ref facingDirection);
