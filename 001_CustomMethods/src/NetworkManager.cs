@@ -68,6 +68,7 @@ public class NetworkManager : MonoBehaviour
 	public static string GameServerUrl = "http://203.0.113.10/gateway.php";
 	static float timeOut = 15f;
     static bool idle = true;
+    static HashSet<WWW> timedOutRequests = new HashSet<WWW>();
 
     public static void ResetSequence(int seq){
         sequence = seq;
@@ -142,6 +143,8 @@ public class NetworkManager : MonoBehaviour
 	static IEnumerator GatewayCaller<T>(WWW www, Action<T> callback)
 	{
 		yield return www;
+		if (timedOutRequests.Remove(www))
+			yield break;
 		if(www != null)
 		{
             if (www.isDone == false)
@@ -164,11 +167,12 @@ public class NetworkManager : MonoBehaviour
                 else
                     RetryRequest();
             }
-			else if(callback != null)
+			else
 			{
                 ServerLoading.Hide();
 				// call call back
-                callback((T)result);
+                if(callback != null)
+                    callback((T)result);
                 DequeRequest();
                 SendRequest();
 			}
@@ -187,7 +191,7 @@ public class NetworkManager : MonoBehaviour
         if (time >= timeOut){
 
             Debug.Log("CheckTimeOut timeOut" );
-            nmr.StopCoroutine("GatewayCaller<T>");
+            timedOutRequests.Add(www);
             ServerLoading.Hide();
             RetryRequest();
         }
@@ -520,7 +524,7 @@ public class NetworkManager : MonoBehaviour
                         Type elementType = null;
                         int count = (int)reader.Read7BitEncodedInt();
 
-                        if (count == 0 && returnType != null)
+                        if (count == 0 && returnType != null && !returnType.IsArray)
                         {
                             return Activator.CreateInstance(returnType);
                         }
@@ -529,6 +533,11 @@ public class NetworkManager : MonoBehaviour
                         if (returnType == null)
                         {
                             ilist = new ArrayList();
+                        }
+                        else if (returnType.IsArray)
+                        {
+                            elementType = returnType.GetElementType();
+                            ilist = Array.CreateInstance(elementType, count);
                         }
                         else
                         {
@@ -540,7 +549,11 @@ public class NetworkManager : MonoBehaviour
 
                         for (int i = 0; i < count; i++)
                         {
-                            ilist.Add(ReadData(reader, types, fieldInfosList, elementType));
+                            object element = ReadData(reader, types, fieldInfosList, elementType);
+                            if (ilist.IsFixedSize)
+                                ilist[i] = element;
+                            else
+                                ilist.Add(element);
                         }
 
                         return ilist;
