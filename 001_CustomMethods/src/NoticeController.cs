@@ -78,7 +78,7 @@ public class NoticeController : MonoBehaviour
 			lbNotice.GetComponent<UILabel> ().text = texts.Dequeue();
 		}
 
-		int x = (int)lbNotice.GetComponent<UILabel>().relativeSize.x;
+		int x = (int)(lbNotice.GetComponent<UILabel>().relativeSize.x * 30f);
 		// The new label is placed at least 240 out, or 80 past its own width.
 		if(x < 240)
 			x = 240;
