@@ -78,11 +78,13 @@ public class OneButtonPopup : MonoBehaviour {
 	public void OKAction()
 	{
 		Hide ();
-		// The callback runs after Hide starts, then End clears it so a second press does nothing.
-		if (OKFunction != null) {
-			OKFunction();
-		}
+		// The callback runs after Hide starts; End clears it before the call, so a second press
+		// only runs a handler added since.
+		Action ok = OKFunction;
 		End ();
+		if (ok != null) {
+			ok();
+		}
 	}
 	
 	public void End()
