@@ -461,9 +461,10 @@ public class PalaceQuestController : MonoBehaviour
 	
 	private void OnCompleteQuest (bool tf)
 	{
-		// On server failure the colliders are re-enabled, but isEffect stays set, so
-		// ButtonDelegate keeps ignoring clicks.
+		// On server failure the colliders are re-enabled and isEffect is cleared, so
+		// ButtonDelegate accepts clicks again.
 		if (!tf) {
+			isEffect = false;
 			NotifyPopup.Show(transform.parent.gameObject, "Error", NotifyPopup.eDialogStyle.NOTIFY_OK, CloseAlert, 330);
 			foreach (UIEventListener button in buttons) {
 				button.GetComponent<BoxCollider>().enabled = true;

@@ -92,6 +92,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AHandInTheServerRefusesLeavesThePopupsButtonsWorking()
+		{
+			Player stored = session.Server.StoredPlayer(Session.Captain);
+			stored.AddItem("ruby_shard", 2);
+			session.Login();
+			// Spent since the login: the server refuses the hand-in.
+			stored.DeleteItem("ruby_shard", 2);
+			OpenPalace();
+			OpenRegion("w1");
+			Assert.True(UICamera.Click(GameObject.Find(Popup + "BtnGet")));
+			PlayerLoop.Run(2f);
+			Assert.Equal("Something went wrong. Try again.", Label("UI Camera/NotifyPopup/Contents"));
+			Assert.True(UICamera.Click(GameObject.Find("UI Camera/NotifyPopup/YES")));
+			PlayerLoop.Run(1f);
+			Assert.True(UICamera.Click(GameObject.Find(Popup + "BtnPopupBack")));
+			PlayerLoop.Run(1f);
+			Assert.False(UICamera.Click(GameObject.Find(Popup + "BtnGet")));
+			Assert.Equal("quest_w1p1", stored.GetCurrentQuestID("w1"));
+		}
+
+		[Fact]
 		public void LastQuestLeadsToRandomQuestsThatTakeFourJewelsFromTheSlots()
 		{
 			Player stored = session.Server.StoredPlayer(Session.Captain);
