@@ -24,7 +24,7 @@ public class ServerLoading : MonoBehaviour {
         FORCE
     }
     /// <summary>
-    /// Records which instance was created most recently. HideAuto and RetryShow use it to pick Hide
+    /// Records which instance was shown most recently. HideAuto and RetryShow use it to pick Hide
     /// or ShowForce.
     /// </summary>
     private static LoadingType loadingType = LoadingType.NORMAL;
@@ -34,8 +34,8 @@ public class ServerLoading : MonoBehaviour {
         get {
             if (instance == null)
             {
-                // loadingType is only set when an instance is first created. Later calls reuse the
-                // existing one and leave the type unchanged.
+                // loadingType is set when an instance is first created, and again by Show and
+                // ShowForce on every call.
                 loadingType = LoadingType.NORMAL;
                 instance = (new GameObject("ServerLoading")).AddComponent<ServerLoading>();
             }
@@ -74,11 +74,13 @@ public class ServerLoading : MonoBehaviour {
 	public static void Show () {
         
 		if( isRetryPopup ) return;
+		loadingType = LoadingType.NORMAL;
 		Instance.Init();
     }
 
     public static void ShowForce()
     {
+        loadingType = LoadingType.FORCE;
         InstanceForce.Init();
     }
 
