@@ -18,7 +18,7 @@ public class ShipMovement : MonoBehaviour {
 		Debug.Log("Rotate : "+PosX+" , Throtle : "+PosY);
 		transform.RotateAround(transform.forward, PosX * Time.deltaTime);
 		// Velocity is recomputed every frame, so it carries nothing over from the last frame.
-		velocity = transform.up * (100.0f*PosY) * Time.deltaTime;
+		velocity = transform.up * (100.0f*PosY);
 
 		transform.position+=velocity* Time.deltaTime;
 	}
