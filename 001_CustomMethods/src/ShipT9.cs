@@ -958,6 +958,10 @@ public class ShipT9 : MonoBehaviour, IUnitShootee, IUnitShooter
     void GatherFollower(int index, Vector3 destPosition, ShipMovementTactic tactic = ShipMovementTactic.MOVE)
     {
         var backDirection = destPosition - this.transform.position;
+        if (backDirection == Vector3.zero)
+        {
+            backDirection = this.transform.forward;
+        }
         backDirection = backDirection.normalized * -1f * FleetFormationBackDistance;
         var leftDirection = Vector3.Cross(backDirection, Vector3.down);
         leftDirection = leftDirection.normalized * FleetFormationLeftDistance;
