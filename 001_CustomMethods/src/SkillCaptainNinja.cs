@@ -44,7 +44,7 @@ public class SkillCaptainNinja : MonoBehaviour, ISkill {
 				return;
 			}
 			// loop starts at 1, so only one dash runs before cleanup.
-			if(loop <= 0) {
+			if(loop <= 0 && delay <= 0f && dashing <= 0f) {
 				CleanUp();
 				return;
 			}
