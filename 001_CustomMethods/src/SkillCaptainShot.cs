@@ -44,7 +44,7 @@ public class SkillCaptainShot : MonoBehaviour, ISkill {
 					if(monster.GetTarget() == null) return;
 					
 					monster.animation.wrapMode = WrapMode.Once;
-					monster.animation.Play(clips[skillPhase].name);
+					monster.animation.Play(clips[skillPhase - 1].name);
 					Cannon cannon = Cannon.Create("Fireball");
 					Vector3 result = monster.transform.position + monster.transform.forward * 100;		
 					// Fireball flies level at height 3 toward a point 100 units ahead.
