@@ -30,10 +30,10 @@ public class SkillFork : MonoBehaviour, ISkill {
 	void Update ()
 	{
 		if (initialized) {
-			// On losing the target the component is destroyed without calling Freeze(false),
-			// leaving the monster frozen.
+			// On losing the target the monster is unfrozen and the component is destroyed.
 			if(monster.gameObject == null || target == null || (target != null && target.IsDead()))
 			{
+				if (monster != null) monster.motor.Freeze(false);
 				Destroy(this);
 				return;
 			}
