@@ -40,14 +40,14 @@ public class SkillSeahorseShot : MonoBehaviour, ISkill {
 			switch(i)
 			{
 			case 0: 
-				// The rotation is about the world origin, not the monster, because result is a
-				// world position.
-				result = Quaternion.AngleAxis(-30, Vector3.up) * result;
+				// The rotation is applied to the monster's facing, so the fireball is angled
+				// relative to the monster.
+				result = monster.transform.position + Quaternion.AngleAxis(-30, Vector3.up) * monster.transform.forward * 100;
 				result.y = 0.5f;
 				cannon.SetDestination(result, true, 0.2f);
 				cannon.ShootT9(monster, monster.GetAP(), 0.4f); break;
 			case 1: 
-				result = Quaternion.AngleAxis(40, Vector3.up) * result;
+				result = monster.transform.position + Quaternion.AngleAxis(40, Vector3.up) * monster.transform.forward * 100;
 				result.y = 0.5f;
 				cannon.SetDestination(result, true, 0.2f);
 				cannon.ShootT9(monster, monster.GetAP(), 0.4f); break;
