@@ -81,6 +81,10 @@ public class SkillShield : MonoBehaviour
     private void CleanUp()
     {
         timer = 0;
+        if (ship)
+        {
+            ship.OnSkillEvent -= OnSkillEvent;
+        }
         Destroy(shield);
         Destroy(this);
     }
