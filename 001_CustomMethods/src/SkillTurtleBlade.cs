@@ -40,14 +40,14 @@ public class SkillTurtleBlade : MonoBehaviour, ISkill {
 			switch(i)
 			{
 			case 0: 
-				// The rotation is about the world origin, so the spread changes with the monster's
-				// world position.
-				result = Quaternion.AngleAxis(-30, Vector3.up) * result;
+				// The rotation is about the monster's position, so the spread follows its
+				// facing.
+				result = monster.transform.position + Quaternion.AngleAxis(-30, Vector3.up) * monster.transform.forward * 100;
 				result.y = 0.5f;
 				cannon.SetDestination(result, true, 0.1f);
 				cannon.ShootT9(monster, monster.GetAP(), 1.1f); break;
 			case 1: 
-				result = Quaternion.AngleAxis(40, Vector3.up) * result;
+				result = monster.transform.position + Quaternion.AngleAxis(40, Vector3.up) * monster.transform.forward * 100;
 				result.y = 0.5f;
 				cannon.SetDestination(result, true, 0.1f);
 				cannon.ShootT9(monster, monster.GetAP(), 1.1f); break;
