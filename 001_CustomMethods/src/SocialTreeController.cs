@@ -258,6 +258,8 @@ public class SocialTreeController : MonoBehaviour
 	{
 
 		isVisible = false;
+		isPopUp = false;
+		StopAllCoroutines();
 		touchPoint.SetActive(true);
 
 		iTween.MoveTo(bottom, iTween.Hash("x", 800, "isLocal", true, "time", 0.5f));

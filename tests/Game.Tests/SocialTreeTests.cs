@@ -62,6 +62,12 @@ namespace Game.Tests
 			Assert.True(stored.GetSocialFruit(0).time >= now);
 			Assert.Equal("Fruit_1(Clone)", Fruit(1).name);
 
+			// The screen closed with the prompt open and shown again: the fruit's tap opens the prompt again.
+			Program.Tap(Fruit(2).gameObject);
+			PlayerLoop.Run(1f);
+			Assert.True(UICamera.Click(GameObject.Find("UI Camera/SocialMain/Bottom/BtnBack")));
+			PlayerLoop.Run(3f);
+			ShowTree();
 			Program.Tap(Fruit(2).gameObject);
 			PlayerLoop.Run(1f);
 			Assert.Equal(gold + ripe, stored.GP);
