@@ -261,8 +261,12 @@ public class StageTreasure : MonoBehaviour
 			obj.transform.position = pos + Vector3.up;
 		}
 		
-		if (rewardCoin > 0) {
+		if (rewardCoin > 0)
 			battleGP = rewardCoin;
+		// Rewards are reported before the coin popups, which can run past the five-second destroy.
+		Player.GetPlayer ().currentBattle.GotTreasure (battleItemIDs, battleGP);
+
+		if (rewardCoin > 0) {
 			for (int i = 0; i < effectCount; i++) {
 				totalRewards += rewardCoin / effectCount;
 				BillboardText.Play ("+" + (rewardCoin / effectCount).ToString (), BillboardText.TextType.GOLD, pos + (Vector3.left * Random.Range (-2.0f, 2.0f)), 2.0f, 2.0f);
@@ -275,9 +279,5 @@ public class StageTreasure : MonoBehaviour
 				BillboardText.Play ("+" + (rewardCoin - totalRewards).ToString (), BillboardText.TextType.GOLD, pos, 2.0f, 2.0f);
 			}
 		}
-		
-		// Rewards are reported only after the coin popups; with 0.5 s per popup, more than nine
-		// popups run past the five-second destroy.
-		Player.GetPlayer ().currentBattle.GotTreasure (battleItemIDs, battleGP);
 	}
 }
