@@ -78,6 +78,7 @@ public class StonePanel
 		        root.transform.localPosition = pos;
 		        root.transform.localScale = Vector3.one;
 				
+				return root;
 			}
 		}
 
