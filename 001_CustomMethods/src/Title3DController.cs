@@ -40,6 +40,7 @@ public class Title3DController : MonoBehaviour
 	private bool buttonPressed = false;
 
 	private string popupAction = string.Empty;
+	private float noticeHiddenX;
 
     public void Awake()
 	{
@@ -50,6 +51,7 @@ public class Title3DController : MonoBehaviour
 		if(noticePopupObject != null)
 		{
 			noticePopupObject.GetComponentInChildren<UIEventListener>().onClick += ButtonDelegate;
+			noticeHiddenX = noticePopupObject.transform.position.x;
 		}
 		else
 		{
@@ -189,6 +191,8 @@ public class Title3DController : MonoBehaviour
 		// the title screen.
 		if(gameContinue)
 		{
+			gameContinue = false;
+			iTween.MoveTo(noticePopupObject, iTween.Hash("x", noticeHiddenX, "time", 0.3f));
 			LoadAssets();
 		}
 			
