@@ -29,7 +29,7 @@ public class TorlalinButtonScale : MonoBehaviour
 	
 	void OnDisable () 
 	{
-		if (tweenTarget != null)
+		if (mInitDone && tweenTarget != null)
 		{
 			TweenScale ts = tweenTarget.GetComponent<TweenScale>();
 
