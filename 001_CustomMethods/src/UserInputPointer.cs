@@ -20,6 +20,8 @@ public class UserInputPointer : MonoBehaviour
     public Camera uiCamera = null;
 
     bool mouseDown = false;
+    bool mouseDownLatched = false;
+    bool mouseUpLatched = false;
 
     public event UserInputHitDelegate OnUserInputHit;
     public event UserInputHitDelegate OnUserInputHitting;
@@ -32,9 +34,19 @@ public class UserInputPointer : MonoBehaviour
     {
     }
 
+    void Update()
+    {
+        if (Input.GetMouseButtonDown(0))
+            mouseDownLatched = true;
+        if (Input.GetMouseButtonUp(0))
+            mouseUpLatched = true;
+    }
+
     public void ResetState()
     {
         mouseDown = false;
+        mouseDownLatched = false;
+        mouseUpLatched = false;
     }
 
 	void FixedUpdate()
@@ -47,8 +59,13 @@ public class UserInputPointer : MonoBehaviour
             return;
 		}
 
+        bool pressed = mouseDownLatched;
+        bool released = mouseUpLatched;
+        mouseDownLatched = false;
+        mouseUpLatched = false;
+
         //mouse down holding
-        if (Input.GetMouseButtonDown(0))
+        if (pressed)
             mouseDown = true;
 
         if (mouseDown)
@@ -92,7 +109,7 @@ public class UserInputPointer : MonoBehaviour
         }
 
         //mouse up
-        if (mouseDown && Input.GetMouseButtonUp(0))
+        if (mouseDown && released)
         {
             mouseDown = false;
             mousePosition = Input.mousePosition;
