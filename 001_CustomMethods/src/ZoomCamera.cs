@@ -149,6 +149,7 @@ public class ZoomCamera : MonoBehaviour {
 		// The return position is taken from the dock page, not from where the camera started.
 		originPosition = DockData.GetCameraPosition(currentPage);
 		currentPosition = transCamera.position;
+		time = 0;
 		
 		target = go.transform.position;
 		
