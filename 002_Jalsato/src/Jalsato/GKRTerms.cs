@@ -6,6 +6,7 @@ namespace Jalsato {
 	public class GKRTerms : MonoBehaviour {
 		private static WebViewObject webViewObject;
 		private static GKRTermsHTTP termsHttp;
+		private static Action<string> termsFailure;
 		private static string userAgreementText;
 		private static string perInfoPolicyText;
 		private static bool userAgreement = false;
@@ -54,6 +55,7 @@ namespace Jalsato {
 			StartTermsWebView();
 			SetVisible();
 
+			termsFailure = onFailure;
 			GetRemoteHtml(userAgreementUrl, perInfoPolicyUrl);
 		}
 
@@ -81,7 +83,7 @@ namespace Jalsato {
 					userAgreementText = content.Trim();
 					StartTermsWebView();
 				},
-				onFailure => {Debug.Log("HTTP onFailure: " + onFailure.error);},
+				onFailure => {Debug.Log("HTTP onFailure: " + onFailure.error); if (termsFailure != null) { termsFailure(onFailure.error); termsFailure = null; }},
 				userAgreementUrl
 				);
 
@@ -95,7 +97,7 @@ namespace Jalsato {
 					perInfoPolicyText = content.Trim();
 					StartTermsWebView();
 				},
-				onFailure => {Debug.Log("HTTP onFailure: " + onFailure.error);},
+				onFailure => {Debug.Log("HTTP onFailure: " + onFailure.error); if (termsFailure != null) { termsFailure(onFailure.error); termsFailure = null; }},
 				perInfoPolicyUrl
 				);
 		}
