@@ -276,6 +276,7 @@ namespace Jalsato
 		static readonly List<Achievement> reported = new List<Achievement>();
 
 		public string id { get; set; }
+		public double percentCompleted { get; set; }
 
 		public static void LoadAchievements(Action<IAchievement[]> callback)
 		{

@@ -97,6 +97,7 @@ namespace Jalsato
 				{
 					foreach (Achievement achievement in achievements) {
 						if (achievement.id == achievementId) {
+							achievement.percentCompleted = progress;
 							achievement.ReportProgress(callback);
 							return;
 						}
