@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -181,7 +182,7 @@ public class StageData
 		// Vectors within a token are '@' separated and fields within an entry are '^' separated.
 		string[] array = this.meta.Split(new char[]{ '$', '\t' });
 		string[] array2 = array[num++].Split(new char[] { '@' });
-		this.shipInitPosition = new Vector3(float.Parse(array2[0]), float.Parse(array2[1]), float.Parse(array2[2]));
+		this.shipInitPosition = new Vector3(float.Parse(array2[0], CultureInfo.InvariantCulture), float.Parse(array2[1], CultureInfo.InvariantCulture), float.Parse(array2[2], CultureInfo.InvariantCulture));
 
 		int num2 = int.Parse(array[num++]);
 		for (int i = 0; i < num2; i++)
@@ -194,21 +195,21 @@ public class StageData
 
 			array2 = array3[1].Split(new char[] { '@' });
 			Vector3 item = Vector3.zero;
-			item.x = float.Parse(array2[0]); item.y = float.Parse(array2[1]); item.z = float.Parse(array2[2]);
+			item.x = float.Parse(array2[0], CultureInfo.InvariantCulture); item.y = float.Parse(array2[1], CultureInfo.InvariantCulture); item.z = float.Parse(array2[2], CultureInfo.InvariantCulture);
 			this.islandPositions.Add(item);
 
 			array4 = array3[2].Split(new char[] { '@' });
 			Quaternion item2 = default(Quaternion);
-			item2.x = float.Parse(array4[0]);
-			item2.y = float.Parse(array4[1]);
-			item2.z = float.Parse(array4[2]);
+			item2.x = float.Parse(array4[0], CultureInfo.InvariantCulture);
+			item2.y = float.Parse(array4[1], CultureInfo.InvariantCulture);
+			item2.z = float.Parse(array4[2], CultureInfo.InvariantCulture);
 			// The quaternion is taken as given, with no normalisation.
-			item2.w = float.Parse(array4[3]);
+			item2.w = float.Parse(array4[3], CultureInfo.InvariantCulture);
 			this.islandRotations.Add(item2);
 
 			array2 = array3[3].Split(new char[] { '@' });
 			Vector3 item3 = Vector3.zero;
-			item3.x = float.Parse(array2[0]); item3.y = float.Parse(array2[1]); item3.z = float.Parse(array2[2]);
+			item3.x = float.Parse(array2[0], CultureInfo.InvariantCulture); item3.y = float.Parse(array2[1], CultureInfo.InvariantCulture); item3.z = float.Parse(array2[2], CultureInfo.InvariantCulture);
 
 			this.islandScales.Add(item3);
 		}
@@ -220,13 +221,13 @@ public class StageData
 			string[] array5 = text2.Split(new char[] { '^' });
 
 			// Field 0 of a zone entry is not read.
-			this.monsterRanges.Add(float.Parse(array5[1]));
+			this.monsterRanges.Add(float.Parse(array5[1], CultureInfo.InvariantCulture));
 
 			string[] array6 = array5[2].Split(new char[] { '@' });
 			Vector3 zero = Vector3.zero;
-			zero.x = float.Parse(array6[0]);
-			zero.y = float.Parse(array6[1]);
-			zero.z = float.Parse(array6[2]);
+			zero.x = float.Parse(array6[0], CultureInfo.InvariantCulture);
+			zero.y = float.Parse(array6[1], CultureInfo.InvariantCulture);
+			zero.z = float.Parse(array6[2], CultureInfo.InvariantCulture);
 			this.monsterPositions.Add(zero);
 
 			List<string> list = new List<string>();
@@ -254,9 +255,9 @@ public class StageData
 			string[] array8 = text4.Split(new char[] { '^' });
 			string[] array9 = array8[1].Split(new char[] { '@' });
 			Vector3 zero2 = Vector3.zero;
-			zero2.x = float.Parse(array9[0]);
-			zero2.y = float.Parse(array9[1]);
-			zero2.z = float.Parse(array9[2]);
+			zero2.x = float.Parse(array9[0], CultureInfo.InvariantCulture);
+			zero2.y = float.Parse(array9[1], CultureInfo.InvariantCulture);
+			zero2.z = float.Parse(array9[2], CultureInfo.InvariantCulture);
 			this.treasurePositions.Add(zero2);
 			List<string> list4 = new List<string>();
 			for (int n = 0; n < 4; n++)
