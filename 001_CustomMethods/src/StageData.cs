@@ -82,14 +82,14 @@ public class StageData
 		StageTreasure[] result = new StageTreasure[this.treasureIds.Count];
 		for (int i = 0; i < result.Length; i++)
 		{
-			string[] array = this.treasureIds[i][level].Split(new char[]
+			string[] ids = this.treasureIds[i][level].Split(new char[]
 			{
 				';',
 				','
 			});
-			if (array.Length > 0)
+			if (ids.Length > 0)
 			{
-				result[i] = StageTreasure.Create(array[UnityEngine.Random.Range(0, array.Length)], this.treasurePositions[i]);
+				result[i] = StageTreasure.Create(ids[UnityEngine.Random.Range(0, ids.Length)], this.treasurePositions[i]);
 			}
 		}
 		return result;
@@ -110,35 +110,35 @@ public class StageData
 	/// </summary>
 	public MonsterT9[] CreateMonsters(int level)
 	{
-		List<MonsterT9> list = new List<MonsterT9>();
+		List<MonsterT9> monsters = new List<MonsterT9>();
 		for (int i = 0; i < this.monsterIds.Count; i++)
 		{
-			string[] array = this.monsterIds[i][level].Split(new char[]
+			string[] ids = this.monsterIds[i][level].Split(new char[]
 			{
 				','
 			});
 			// Random.Range on ints excludes the upper bound, hence the +1 to make max reachable.
-			int num = UnityEngine.Random.Range(this.monsterMin[i][level], this.monsterMax[i][level] + 1);
-			if (array.Length > 0)
+			int count = UnityEngine.Random.Range(this.monsterMin[i][level], this.monsterMax[i][level] + 1);
+			if (ids.Length > 0)
 			{
-				int num2 = 0;
-				while (num2 < num)
+				int spawned = 0;
+				while (spawned < count)
 				{
-					MonsterProperty prop = MonsterData.Get(array[UnityEngine.Random.Range(0, array.Length)]).CreateProprty();
-					MonsterT9 monsterT = MonsterT9.Create(prop);
-					list.Add(monsterT);
-					float y = (float)UnityEngine.Random.Range(0, 360);
+					MonsterProperty prop = MonsterData.Get(ids[UnityEngine.Random.Range(0, ids.Length)]).CreateProprty();
+					MonsterT9 monster = MonsterT9.Create(prop);
+					monsters.Add(monster);
+					float angle = UnityEngine.Random.Range(0, 360);
 					// Monsters spawn between 15% and 50% of the zone range from its centre, so a
 					// range of 20 places them 3 to 10 units out.
-					float num3 = UnityEngine.Random.Range(this.monsterRanges[i] * 0.15f, this.monsterRanges[i] * 0.5f);
-					monsterT.transform.position = Util.Circle(this.monsterPositions[i], y, num3);
+					float distance = UnityEngine.Random.Range(this.monsterRanges[i] * 0.15f, this.monsterRanges[i] * 0.5f);
+					monster.transform.position = Util.Circle(this.monsterPositions[i], angle, distance);
 					// Every monster starts facing the ship's starting point.
-					monsterT.transform.LookAt(this.GetShipInitPosition());
-					num2++;
+					monster.transform.LookAt(this.GetShipInitPosition());
+					spawned++;
 				}
 			}
 		}
-		return list.ToArray();
+		return monsters.ToArray();
 	}
 
 	/// <summary>
@@ -148,13 +148,13 @@ public class StageData
 	public StageWall[] CreateWalls()
 	{
 		// The integer cast drops odd halves, so a range of 101 also gives 50.
-		int num = (int)((float)this.range * 0.5f);
-		StageWall[] array = new StageWall[4];
-		array[0] = StageWall.Create("RangeWall2", Vector3.left * (float)num, Quaternion.Euler(0f, 90f, 0f), new Vector3((float)(num * 2), 5f, 1f));
-		array[1] = StageWall.Create("RangeWall2", Vector3.right * (float)num, Quaternion.Euler(0f, 270f, 0f), new Vector3((float)(num * 2), 5f, 1f));
-		array[2] = StageWall.Create("RangeWall2", Vector3.forward * (float)num, Quaternion.Euler(0f, 180f, 0f), new Vector3((float)(num * 2), 5f, 1f));
-		array[3] = StageWall.Create("RangeWall2", Vector3.back * (float)num, Quaternion.Euler(0f, 0f, 0f), new Vector3((float)(num * 2), 5f, 1f));
-		return array;
+		int half = (int)(this.range * 0.5f);
+		StageWall[] walls = new StageWall[4];
+		walls[0] = StageWall.Create("RangeWall2", Vector3.left * half, Quaternion.Euler(0f, 90f, 0f), new Vector3(half * 2, 5f, 1f));
+		walls[1] = StageWall.Create("RangeWall2", Vector3.right * half, Quaternion.Euler(0f, 270f, 0f), new Vector3(half * 2, 5f, 1f));
+		walls[2] = StageWall.Create("RangeWall2", Vector3.forward * half, Quaternion.Euler(0f, 180f, 0f), new Vector3(half * 2, 5f, 1f));
+		walls[3] = StageWall.Create("RangeWall2", Vector3.back * half, Quaternion.Euler(0f, 0f, 0f), new Vector3(half * 2, 5f, 1f));
+		return walls;
 	}
 
 	/// <summary>
@@ -178,109 +178,108 @@ public class StageData
 		this.treasureIds = new List<List<string>>();
 		this.treasurePositions = new List<Vector3>();
 
-		int num = 0;
+		int next = 0;
 		// Vectors within a token are '@' separated and fields within an entry are '^' separated.
-		string[] array = this.meta.Split(new char[]{ '$', '\t' });
-		string[] array2 = array[num++].Split(new char[] { '@' });
-		this.shipInitPosition = new Vector3(float.Parse(array2[0], CultureInfo.InvariantCulture), float.Parse(array2[1], CultureInfo.InvariantCulture), float.Parse(array2[2], CultureInfo.InvariantCulture));
+		string[] tokens = this.meta.Split(new char[]{ '$', '\t' });
+		string[] vector = tokens[next++].Split(new char[] { '@' });
+		this.shipInitPosition = new Vector3(float.Parse(vector[0], CultureInfo.InvariantCulture), float.Parse(vector[1], CultureInfo.InvariantCulture), float.Parse(vector[2], CultureInfo.InvariantCulture));
 
-		int num2 = int.Parse(array[num++]);
-		for (int i = 0; i < num2; i++)
+		int islandCount = int.Parse(tokens[next++]);
+		for (int i = 0; i < islandCount; i++)
 		{
-			string text = array[num++];
-			string[] array3 = text.Split(new char[] { '^' });
-			string[] array4;
+			string island = tokens[next++];
+			string[] fields = island.Split(new char[] { '^' });
+			string[] rotation;
 
-			this.islandIds.Add(array3[0]);
+			this.islandIds.Add(fields[0]);
 
-			array2 = array3[1].Split(new char[] { '@' });
-			Vector3 item = Vector3.zero;
-			item.x = float.Parse(array2[0], CultureInfo.InvariantCulture); item.y = float.Parse(array2[1], CultureInfo.InvariantCulture); item.z = float.Parse(array2[2], CultureInfo.InvariantCulture);
-			this.islandPositions.Add(item);
+			vector = fields[1].Split(new char[] { '@' });
+			Vector3 islandPosition = Vector3.zero;
+			islandPosition.x = float.Parse(vector[0], CultureInfo.InvariantCulture); islandPosition.y = float.Parse(vector[1], CultureInfo.InvariantCulture); islandPosition.z = float.Parse(vector[2], CultureInfo.InvariantCulture);
+			this.islandPositions.Add(islandPosition);
 
-			array4 = array3[2].Split(new char[] { '@' });
-			Quaternion item2 = default(Quaternion);
-			item2.x = float.Parse(array4[0], CultureInfo.InvariantCulture);
-			item2.y = float.Parse(array4[1], CultureInfo.InvariantCulture);
-			item2.z = float.Parse(array4[2], CultureInfo.InvariantCulture);
+			rotation = fields[2].Split(new char[] { '@' });
+			Quaternion islandRotation = default(Quaternion);
+			islandRotation.x = float.Parse(rotation[0], CultureInfo.InvariantCulture);
+			islandRotation.y = float.Parse(rotation[1], CultureInfo.InvariantCulture);
+			islandRotation.z = float.Parse(rotation[2], CultureInfo.InvariantCulture);
 			// The quaternion is taken as given, with no normalisation.
-			item2.w = float.Parse(array4[3], CultureInfo.InvariantCulture);
-			this.islandRotations.Add(item2);
+			islandRotation.w = float.Parse(rotation[3], CultureInfo.InvariantCulture);
+			this.islandRotations.Add(islandRotation);
 
-			array2 = array3[3].Split(new char[] { '@' });
-			Vector3 item3 = Vector3.zero;
-			item3.x = float.Parse(array2[0], CultureInfo.InvariantCulture); item3.y = float.Parse(array2[1], CultureInfo.InvariantCulture); item3.z = float.Parse(array2[2], CultureInfo.InvariantCulture);
+			vector = fields[3].Split(new char[] { '@' });
+			Vector3 islandScale = Vector3.zero;
+			islandScale.x = float.Parse(vector[0], CultureInfo.InvariantCulture); islandScale.y = float.Parse(vector[1], CultureInfo.InvariantCulture); islandScale.z = float.Parse(vector[2], CultureInfo.InvariantCulture);
 
-			this.islandScales.Add(item3);
+			this.islandScales.Add(islandScale);
 		}
 
-		int num3 = int.Parse(array[num++]);
-		for (int j = 0; j < num3; j++)
+		int zoneCount = int.Parse(tokens[next++]);
+		for (int j = 0; j < zoneCount; j++)
 		{
-			string text2 = array[num++];
-			string[] array5 = text2.Split(new char[] { '^' });
+			string zone = tokens[next++];
+			string[] fields = zone.Split(new char[] { '^' });
 
 			// Field 0 of a zone entry is not read.
-			this.monsterRanges.Add(float.Parse(array5[1], CultureInfo.InvariantCulture));
+			this.monsterRanges.Add(float.Parse(fields[1], CultureInfo.InvariantCulture));
 
-			string[] array6 = array5[2].Split(new char[] { '@' });
-			Vector3 zero = Vector3.zero;
-			zero.x = float.Parse(array6[0], CultureInfo.InvariantCulture);
-			zero.y = float.Parse(array6[1], CultureInfo.InvariantCulture);
-			zero.z = float.Parse(array6[2], CultureInfo.InvariantCulture);
-			this.monsterPositions.Add(zero);
+			string[] position = fields[2].Split(new char[] { '@' });
+			Vector3 zonePosition = Vector3.zero;
+			zonePosition.x = float.Parse(position[0], CultureInfo.InvariantCulture);
+			zonePosition.y = float.Parse(position[1], CultureInfo.InvariantCulture);
+			zonePosition.z = float.Parse(position[2], CultureInfo.InvariantCulture);
+			this.monsterPositions.Add(zonePosition);
 
-			List<string> list = new List<string>();
-			List<int> list2 = new List<int>();
-			List<int> list3 = new List<int>();
+			List<string> ids = new List<string>();
+			List<int> mins = new List<int>();
+			List<int> maxes = new List<int>();
 			// Fields 3 to 6 hold one "ids@min@max" group per level, which fixes four levels.
 			for (int k = 0; k < 4; k++)
 			{
-				string[] array7 = array5[3 + k].Split(new char[]
+				string[] group = fields[3 + k].Split(new char[]
 				{
 					'@'
 				});
-				list.Add(array7[0]);
-				list2.Add(int.Parse(array7[1])); list3.Add(int.Parse(array7[2]));
+				ids.Add(group[0]);
+				mins.Add(int.Parse(group[1])); maxes.Add(int.Parse(group[2]));
 			}
-			this.monsterIds.Add(list);
-			this.monsterMin.Add(list2);
-			this.monsterMax.Add(list3);
+			this.monsterIds.Add(ids);
+			this.monsterMin.Add(mins);
+			this.monsterMax.Add(maxes);
 		}
 
-		int num4 = int.Parse(array[num++]);
-		for (int l = 0; l < num4; l++)
+		int spotCount = int.Parse(tokens[next++]);
+		for (int l = 0; l < spotCount; l++)
 		{
-			string text4 = array[num++];
-			string[] array8 = text4.Split(new char[] { '^' });
-			string[] array9 = array8[1].Split(new char[] { '@' });
-			Vector3 zero2 = Vector3.zero;
-			zero2.x = float.Parse(array9[0], CultureInfo.InvariantCulture);
-			zero2.y = float.Parse(array9[1], CultureInfo.InvariantCulture);
-			zero2.z = float.Parse(array9[2], CultureInfo.InvariantCulture);
-			this.treasurePositions.Add(zero2);
-			List<string> list4 = new List<string>();
+			string spot = tokens[next++];
+			string[] fields = spot.Split(new char[] { '^' });
+			string[] position = fields[1].Split(new char[] { '@' });
+			Vector3 spotPosition = Vector3.zero;
+			spotPosition.x = float.Parse(position[0], CultureInfo.InvariantCulture);
+			spotPosition.y = float.Parse(position[1], CultureInfo.InvariantCulture);
+			spotPosition.z = float.Parse(position[2], CultureInfo.InvariantCulture);
+			this.treasurePositions.Add(spotPosition);
+			List<string> ids = new List<string>();
 			for (int n = 0; n < 4; n++)
 			{
 				// Fields 2 to 5 hold the treasure id lists for the four levels.
-				list4.Add(array8[2 + n]);
+				ids.Add(fields[2 + n]);
 			}
-			this.treasureIds.Add(list4);
+			this.treasureIds.Add(ids);
 		}
 
 		// Only the level-0 lists are scanned here. The last treasure with a reward item wins,
 		// trying item1, then item2, then item3, so jewelType stays null if none resolve.
 		foreach (List<string> current in this.treasureIds)
 		{
-			string[] array10 = current[0].Split(new char[]
+			string[] ids = current[0].Split(new char[]
 			{
 				';',
 				','
 			});
-			string[] array11 = array10;
-			for (int num5 = 0; num5 < array11.Length; num5++)
+			for (int k = 0; k < ids.Length; k++)
 			{
-				string treasureId = array11[num5];
+				string treasureId = ids[k];
 				TreasureData treasureData = TreasureData.GetTreasureData(treasureId);
 				if (treasureData != null)
 				{
