@@ -406,8 +406,8 @@ public class GameData
 		// The price is for the bag after the current count, so it matches the price shown in the
 		// confirm popup.
 		int bagPrice = GameData.GetBagPrice(Player.GetPlayer().nBags + 1);
-		bool flag = Player.GetPlayer().UseGP(bagPrice);
-		if (flag)
+		bool paid = Player.GetPlayer().UseGP(bagPrice);
+		if (paid)
 		{
 			// The bag is added and GP is spent locally before the server call. On failure the
 			// caller gets "err" after the network-fail popup, and the local change is not undone
@@ -479,8 +479,8 @@ public class GameData
 
 	public static int CalcDamage(int ap, int dp, float critical, string shooterElement, string shooteeElement)
 	{
-		bool flag = false;
-		return GameData.CalcDamage(ap, dp, critical, shooterElement, shooteeElement, ref flag);
+		bool bcritical = false;
+		return GameData.CalcDamage(ap, dp, critical, shooterElement, shooteeElement, ref bcritical);
 	}
 
 	/// <summary>
@@ -496,7 +496,7 @@ public class GameData
 		{
 			return 0;
 		}
-		float num = 1f;
+		float multiplier = 1f;
 		// Random.Range(0f, 1f) can return 1, so a critical value of 1 or more always crits, and a
 		// critical of 0 still crits on an exact 0 roll.
 		if (UnityEngine.Random.Range(0f, 1f) <= critical)
@@ -504,30 +504,30 @@ public class GameData
 			// bcritical is only ever set to true here, never reset, so the caller must pass it in
 			// as false.
 			bcritical = true;
-			num = 2f;
+			multiplier = 2f;
 		}
 		// The elements form a cycle: earth beats lightning, lightning beats water, water beats
 		// fire, fire beats earth. Only the attacker-beats-target direction gets the 1.2 bonus. The
 		// reverse direction gets no penalty.
 		if (shooterElement == "earth" && shooteeElement == "lightning")
 		{
-			num *= 1.2f;
+			multiplier *= 1.2f;
 		}
 		else if (shooterElement == "fire" && shooteeElement == "earth")
 		{
-			num *= 1.2f;
+			multiplier *= 1.2f;
 		}
 		else if (shooterElement == "water" && shooteeElement == "fire")
 		{
-			num *= 1.2f;
+			multiplier *= 1.2f;
 		}
 		else if (shooterElement == "lightning" && shooteeElement == "water")
 		{
-			num *= 1.2f;
+			multiplier *= 1.2f;
 		}
 		// A dp of -100 divides by zero. Any dp below -100 makes the quotient negative, and Max
 		// then clamps the result to 1.
-		return (int)Mathf.Max((float)ap * num * 100f / (float)(100 + dp), 1f);
+		return (int)Mathf.Max(ap * multiplier * 100f / (100 + dp), 1f);
 	}
 
 	/// <summary>
@@ -536,12 +536,12 @@ public class GameData
 	/// </summary>
 	public static int CalcHeal(int ap, float critical)
 	{
-		float num = 1f;
+		float multiplier = 1f;
 		if (UnityEngine.Random.Range(0f, 1f) <= critical)
 		{
-			num = 2f;
+			multiplier = 2f;
 		}
-		return (int)Mathf.Max((float)ap * num, 1f);
+		return (int)Mathf.Max(ap * multiplier, 1f);
 	}
 
 	public static string GetServerVersion()
@@ -572,10 +572,10 @@ public class GameData
 
 	public static int GetSkillPrice(string skillId)
 	{
-		int num = GameData.instance.skillTable[skillId];
+		int price = GameData.instance.skillTable[skillId];
 		// A zero or negative table entry is replaced with 99. A skill missing from the table
 		// throws.
-		return (num <= 0) ? 99 : num;
+		return (price <= 0) ? 99 : price;
 	}
 
 	public static string GetLightCrystalID()
@@ -595,34 +595,32 @@ public class GameData
 		{
 			return null;
 		}
-		List<int> list = new List<int>();
-		List<string> list2 = new List<string>();
-		int num = 0;
-		string[] array = items.Split(new char[]
+		List<int> weights = new List<int>();
+		List<string> ids = new List<string>();
+		string[] entries = items.Split(new char[]
 		{
 			','
 		});
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < entries.Length; i++)
 		{
-			string text = array[i];
-			string[] array2 = text.Split(new char[]
+			string entry = entries[i];
+			string[] parts = entry.Split(new char[]
 			{
 				';'
 			});
-			list2.Add(array2[0]);
-			list.Add(int.Parse(array2[1]));
-			num++;
+			ids.Add(parts[0]);
+			weights.Add(int.Parse(parts[1]));
 		}
-		int num2 = 0;
+		int total = 0;
 		// The int overload of Random.Range excludes the upper bound, so the roll is 1 to 99.
 		// Weights "a;30,b;70" give a for rolls 1 to 30 and b for rolls 31 to 99.
-		float num3 = UnityEngine.Random.Range(1, 100);
-		for (int j = 0; j < list.Count; j++)
+		float roll = UnityEngine.Random.Range(1, 100);
+		for (int j = 0; j < weights.Count; j++)
 		{
-			num2 += list[j];
-			if (num3 <= (float)num2)
+			total += weights[j];
+			if (roll <= total)
 			{
-				return GameData.GetItemData(list2[j]);
+				return GameData.GetItemData(ids[j]);
 			}
 		}
 		// This is reached when the weights sum to less than the roll, so the reward is null.
@@ -898,29 +896,29 @@ public class GameData
 	/// </summary>
 	public static string GetNextRegionID(string currentRegionID)
 	{
-		List<string> list = new List<string>();
+		List<string> regionIDs = new List<string>();
 		foreach (string current in GameData.instance.regionMapDatas.Keys)
 		{
-			list.Add(current);
+			regionIDs.Add(current);
 		}
-		list.Sort();
+		regionIDs.Sort();
 		int index = 0;
-		bool flag = false;
-		for (int i = 0; i < list.Count; i++)
+		bool found = false;
+		for (int i = 0; i < regionIDs.Count; i++)
 		{
-			Debug.Log("regionIDs : " + list[i]);
-			if (list[i].Equals(currentRegionID))
+			Debug.Log("regionIDs : " + regionIDs[i]);
+			if (regionIDs[i].Equals(currentRegionID))
 			{
 				index = i + 1;
-				flag = true;
+				found = true;
 			}
 		}
-		if (flag)
+		if (found)
 		{
-			if (index < list.Count)
+			if (index < regionIDs.Count)
 			{
-				Debug.Log("next region ID : " + list[index]);
-				return list[index];
+				Debug.Log("next region ID : " + regionIDs[index]);
+				return regionIDs[index];
 			}
 			return currentRegionID;
 		}
@@ -1108,20 +1106,20 @@ public class GameData
 	/// </summary>
 	public static string GetOriginStageID(string stageid)
 	{
-		string[] array = stageid.Split(new char[]
+		string[] parts = stageid.Split(new char[]
 		{
 			'_'
 		});
-		return array[0];
+		return parts[0];
 	}
 
 	public static string GetStageLevel(string stageid)
 	{
-		string[] array = stageid.Split(new char[]
+		string[] parts = stageid.Split(new char[]
 		{
 			'_'
 		});
-		return array[1];
+		return parts[1];
 	}
 
 	public static string BindStageIDAndLevel(string stageid, string level)
@@ -1152,36 +1150,36 @@ public class GameData
 	/// The age is the current time minus the given time. The fruit grade is the first grade in
 	/// ascending key order whose maxTime exceeds the age. The last key is never checked. An age
 	/// beyond all checked grades gets the second-to-last grade. The result is then capped by the
-	/// fruit max grade of the player's tree. At least two fruit rows are required, or list[Count -
-	/// 2] throws.
+	/// fruit max grade of the player's tree. At least two fruit rows are required, or grades[Count
+	/// - 2] throws.
 	/// </summary>
 	public static int GetSocialFruitGrade(long time)
 	{
-		long num = GalreviaTime.GetTime() - time;
-		bool flag = true;
-		int num2 = 0;
-		List<int> list = GameData.instance.socialFruitDatas.Keys.ToList<int>();
-		list.Sort();
-		for (int i = 0; i < list.Count - 1; i++)
+		long age = GalreviaTime.GetTime() - time;
+		bool olderThanAll = true;
+		int grade = 0;
+		List<int> grades = GameData.instance.socialFruitDatas.Keys.ToList<int>();
+		grades.Sort();
+		for (int i = 0; i < grades.Count - 1; i++)
 		{
-			SocialFruitData socialFruitData = GameData.instance.socialFruitDatas[list[i]];
-			if (num < GameData.instance.socialFruitDatas[list[i]].maxTime)
+			SocialFruitData socialFruitData = GameData.instance.socialFruitDatas[grades[i]];
+			if (age < GameData.instance.socialFruitDatas[grades[i]].maxTime)
 			{
-				num2 = socialFruitData.grade;
-				flag = false;
+				grade = socialFruitData.grade;
+				olderThanAll = false;
 				break;
 			}
 		}
-		if (flag)
+		if (olderThanAll)
 		{
-			num2 = GameData.instance.socialFruitDatas[list[list.Count - 2]].grade;
+			grade = GameData.instance.socialFruitDatas[grades[grades.Count - 2]].grade;
 		}
 		SocialTreeData socialTreeData = GameData.instance.socialTreeDatas[GameData.GetSocialTreeGrade(Player.GetPlayer().AccumulateSP)];
-		if (num2 > socialTreeData.fruitMaxGrade)
+		if (grade > socialTreeData.fruitMaxGrade)
 		{
-			num2 = socialTreeData.fruitMaxGrade;
+			grade = socialTreeData.fruitMaxGrade;
 		}
-		return num2;
+		return grade;
 	}
 
 	/// <summary>
@@ -1191,25 +1189,25 @@ public class GameData
 	/// </summary>
 	public static int GetSocialTreeGrade(int sp)
 	{
-		bool flag = true;
-		int num = 0;
-		List<int> list = GameData.instance.socialTreeDatas.Keys.ToList<int>();
-		list.Sort();
-		for (int i = 0; i < list.Count; i++)
+		bool aboveAll = true;
+		int grade = 0;
+		List<int> grades = GameData.instance.socialTreeDatas.Keys.ToList<int>();
+		grades.Sort();
+		for (int i = 0; i < grades.Count; i++)
 		{
-			SocialTreeData socialTreeData = GameData.instance.socialTreeDatas[list[i]];
+			SocialTreeData socialTreeData = GameData.instance.socialTreeDatas[grades[i]];
 			if (sp < socialTreeData.requirementSP)
 			{
-				num = socialTreeData.grade;
-				flag = false;
+				grade = socialTreeData.grade;
+				aboveAll = false;
 				break;
 			}
 		}
-		if (flag)
+		if (aboveAll)
 		{
-			num = GameData.instance.socialTreeDatas[list[list.Count - 1]].grade;
+			grade = GameData.instance.socialTreeDatas[grades[grades.Count - 1]].grade;
 		}
-		return num;
+		return grade;
 	}
 
 	/// <summary>
@@ -1217,15 +1215,15 @@ public class GameData
 	/// </summary>
 	public static int GetQuestCount(string regionid)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (QuestData current in GameData.instance.questDatas.Values)
 		{
 			if (!current.random && current.regionID.Equals(regionid))
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	private static List<Vector3> GetStagePosition()
