@@ -64,11 +64,11 @@ public class LevelProgressBar : MonoBehaviour {
 
 	private void UpdateExp()
 	{
-		int num = 0;
+		int gain = 0;
 
 		if(queueExp.Count != 0) {
 
-			num = queueExp.Peek();
+			gain = queueExp.Peek();
 
 
 			// isExpMark plus markExp of 0 means a new gain is starting. The target is then fixed
@@ -79,7 +79,7 @@ public class LevelProgressBar : MonoBehaviour {
 				}
 				SetGlowAlpha(1.0f);
 				startExp = currentExp;
-				markExp = currentExp + num;
+				markExp = currentExp + gain;
 				isExpMark = false;
 			}
 
@@ -163,7 +163,7 @@ public class LevelProgressBar : MonoBehaviour {
 
 				markExp = 0;
 
-				num = queueExp.Dequeue() * 0;
+				queueExp.Dequeue();
 
 				expTime = 0f;
 				
