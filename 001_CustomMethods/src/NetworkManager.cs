@@ -514,10 +514,10 @@ public class NetworkManager : MonoBehaviour
                     return reader.ReadInt16();
 
                 case TypeIndex.Int32:
-                    return (int)reader.ReadInt32();
+                    return reader.ReadInt32();
 
                 case TypeIndex.Int64:
-                    return (long)reader.ReadInt64();
+                    return reader.ReadInt64();
 
                 case TypeIndex.Collection:
                     {

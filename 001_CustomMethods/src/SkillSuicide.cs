@@ -49,8 +49,8 @@ public class SkillSuicide : MonoBehaviour, ISkill {
 	}
 
 	 void CollisionEnter(GameObject target) {
-		// A dashing ship is immune; the cast assumes the ship collider sits under a ShipT9 parent.
-		if(target.CompareTag("Ship") && !((ShipT9)target.transform.parent.GetComponent<ShipT9>()).motor.IsDashing())
+		// A dashing ship is immune; the lookup assumes the ship collider sits under a ShipT9 parent.
+		if(target.CompareTag("Ship") && !target.transform.parent.GetComponent<ShipT9>().motor.IsDashing())
 		{
 			Cannon cannon = Cannon.Create("empty");		
 			cannon.SetTarget("Ship");
