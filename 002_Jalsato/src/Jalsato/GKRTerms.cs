@@ -83,7 +83,7 @@ namespace Jalsato {
 					userAgreementText = content.Trim();
 					StartTermsWebView();
 				},
-				onFailure => {Debug.Log("HTTP onFailure: " + onFailure.error); if (termsFailure != null) { termsFailure(onFailure.error); termsFailure = null; }},
+				OnHttpFailure,
 				userAgreementUrl
 				);
 
@@ -97,9 +97,16 @@ namespace Jalsato {
 					perInfoPolicyText = content.Trim();
 					StartTermsWebView();
 				},
-				onFailure => {Debug.Log("HTTP onFailure: " + onFailure.error); if (termsFailure != null) { termsFailure(onFailure.error); termsFailure = null; }},
+				OnHttpFailure,
 				perInfoPolicyUrl
 				);
+		}
+
+		// Either document failing to load is handed on once to the caller's failure callback.
+		private static void OnHttpFailure(WWW www)
+		{
+			Debug.Log("HTTP onFailure: " + www.error);
+			if (termsFailure != null) { termsFailure(www.error); termsFailure = null; }
 		}
 
 		// アセットとして管理しているリソースからHTMLとViewで表示する画像を作成する
