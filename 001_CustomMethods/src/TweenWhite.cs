@@ -7,9 +7,9 @@ using UnityEngine;
 public class TweenWhite : UITweener
 {
 	// Start the tweening operation
-	public static TweenColor Begin (GameObject go, float duration, Color color)
+	public static TweenWhite Begin (GameObject go, float duration, Color color)
 	{
-		TweenColor comp = UITweener.Begin<TweenColor>(go, duration);
+		TweenWhite comp = UITweener.Begin<TweenWhite>(go, duration);
 		comp.from = comp.color;
 		comp.to = color;
 		return comp;
