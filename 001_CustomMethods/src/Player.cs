@@ -1284,9 +1284,9 @@ public class Player
 	
 	public void SetFleetPosition(long shipid, FleetPosition position){
 
-		// FleetPosition.Idle falls through to the default case and keeps index 0, so it writes
-		// into the main slot.
-		int index = 0;
+		// FleetPosition.Idle falls through to the default case and keeps index -1: the ship leaves
+		// the fleet, and no slot takes it.
+		int index = -1;
 		long oldshipid =  0;
 
         switch (position) {
@@ -1314,7 +1314,7 @@ public class Player
 
 		// The ship already in the target position is remembered, so a ship that moves from another
 		// slot can trade places with it.
-		if (fleet[index] >0)
+		if (index >= 0 && fleet[index] >0)
 			oldshipid = fleet [index];
 		for (int i=0; i<3; i++){
 			if(fleet[i]>0 && fleet[i] == shipid){
@@ -1322,7 +1322,8 @@ public class Player
 			}
 		}
 
-		fleet[index] = shipid;
+		if (index >= 0)
+			fleet[index] = shipid;
 
 		// The server is told about the new position for every non-negative ship ID, including 0.
 		if(shipid >= 0){
